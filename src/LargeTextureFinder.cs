@@ -1,0 +1,9 @@
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// Has no members.
+/// </summary>
+public class LargeTextureFinder
+{
+}
