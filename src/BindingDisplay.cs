@@ -72,11 +72,11 @@ public class BindingDisplay : MonoBehaviour
         {
             foreach (string action in PlayerActions)
             {
-                PlayerAction playerAction = action.GetPlayerActionFromSet(actionSet);
+                PlayerAction playerAction = BindingUtil.GetPlayerActionFromSet(action, actionSet);
 
                 if (playerAction.Bindings != null && playerAction.Bindings.Count > 0)
                 {
-                    InputControlType inputControlType = playerAction.GetInputControlType(actionSet);
+                    InputControlType inputControlType = BindingUtil.GetInputControlType(playerAction, actionSet);
 
                     if (inputControlType != InputControlType.None)
                     {
@@ -99,7 +99,7 @@ public class BindingDisplay : MonoBehaviour
 
                     else
                     {
-                        KeyCombo keyCombo = playerAction.GetKeyCombo(actionSet);
+                        KeyCombo keyCombo = BindingUtil.GetKeyCombo(playerAction, actionSet);
                         string keyComboValue = keyCombo.ToString();
                         // Strips " Arrow" so that arrow-key names show shorter in the text.
                         keyComboValue = keyComboValue.Replace(" Arrow", String.Empty);

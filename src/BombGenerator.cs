@@ -203,38 +203,38 @@ public class BombGenerator : MonoBehaviour
         logger.DebugFormat("Instantiating RequiresTimerVisibility components on {0}", randomFace.name);
         // These are placed before the any-face modules so they get the timer face's spawn points
         // first.
-        foreach (BombComponent prefab in requiresTimerVisibilityComponents)
+        foreach (BombComponent componentPrefab in requiresTimerVisibilityComponents)
         {
             if (randomFace.ComponentSpawnPoints.Count > 0)
             {
-                InstantiateComponent(randomFace, prefab, settings);
+                InstantiateComponent(randomFace, componentPrefab, settings);
             }
             else if (validBombFaces.Count > 0)
             {
                 // "More components needing timer visibility are selected in the component pools than there's space for on the bomb."
-                logger.WarnFormat("Bomb component {0} RequiresTimerVisibility but there is no room left on the face of the timer!", prefab);
+                logger.WarnFormat("Bomb component {0} RequiresTimerVisibility but there is no room left on the face of the timer!", componentPrefab);
                 // When the timer face is full, a module needing timer visibility goes on a random
                 // face instead.
                 var face = validBombFaces[rand.Next(0, validBombFaces.Count)];
-                InstantiateComponent(face, prefab, settings);
+                InstantiateComponent(face, componentPrefab, settings);
             }
             else
             {
-                logger.WarnFormat("No valid faces remain to instantiate: {0}", prefab.name);
+                logger.WarnFormat("No valid faces remain to instantiate: {0}", componentPrefab.name);
             }
         }
 
         logger.Debug("Instantiating remaining components on any valid face.");
-        foreach (BombComponent prefab in anyFaceComponents)
+        foreach (BombComponent componentPrefab in anyFaceComponents)
         {
             if (validBombFaces.Count > 0)
             {
                 var face = validBombFaces[rand.Next(0, validBombFaces.Count)];
-                InstantiateComponent(face, prefab, settings);
+                InstantiateComponent(face, componentPrefab, settings);
             }
             else
             {
-                logger.WarnFormat("No valid faces remain to instantiate: {0}", prefab.name);
+                logger.WarnFormat("No valid faces remain to instantiate: {0}", componentPrefab.name);
             }
         }
 

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Each frame fades the diagram parts for the tutorial's current state; Disabled acts as if the
-/// state were Intro.
+/// state were Waiting.
 /// </summary>
 public class ControlsDiagram : MonoBehaviour
 {
@@ -51,7 +51,7 @@ public class ControlsDiagram : MonoBehaviour
 		{
 			return;
 		}
-		ControlsTutorialScreen.State a = ((!Disabled) ? Screen.CurrentState : ControlsTutorialScreen.State.Intro);
+		ControlsTutorialScreen.State a = ((!Disabled) ? Screen.CurrentState : ControlsTutorialScreen.State.Waiting);
 		if (currentState != a)
 		{
 			currentState = a;

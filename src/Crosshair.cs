@@ -1,4 +1,5 @@
 using UnityEngine;
+using Assets.Scripts;
 using Assets.Scripts.Input;
 using Assets.Scripts.VR;
 using Assets.Scripts.Platform;

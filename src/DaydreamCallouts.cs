@@ -23,8 +23,8 @@ public class DaydreamCallouts : ControllerCallouts
         }
         else
         {
-            // Disabled forces the NA state, which lights none of the hints.
-            ControlsTutorialScreen.State newState = Disabled ? ControlsTutorialScreen.State.NA : this.Screen.CurrentState;
+            // Disabled forces the Waiting state, which lights none of the hints.
+            ControlsTutorialScreen.State newState = Disabled ? ControlsTutorialScreen.State.Waiting : this.Screen.CurrentState;
             // Hints are rebuilt only when the state changes, not every frame.
             if (this.currentState != newState)
             {

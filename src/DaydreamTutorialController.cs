@@ -1,7 +1,6 @@
 using UnityEngine;
 using Assets.Scripts.Menu.ControlsTutorial;
 using Assets.Scripts.Platform;
-using Assets.Scripts.VR.Platform;
 
 public class DaydreamTutorialController : TutorialController
 {

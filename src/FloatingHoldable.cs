@@ -4,6 +4,7 @@ using log4net;
 using UnityEngine.Serialization;
 using System;
 using DarkTonic.MasterAudio;
+using Assets.Scripts;
 using Assets.Scripts.Input;
 
 // Representation of arbitrary objects that the player can pick up.

@@ -10,7 +10,6 @@ using Assets.Scripts.Utility;
 
 using DarkTonic.MasterAudio;
 
-using KMFramework;
 
 public class GameplayRoom : Room {
 	public CeilingLight CeilingLight;

@@ -109,7 +109,7 @@ public class InvisibleMazeCell : MonoBehaviour
                 break;
             case BombGame.Direction.Right:
                 wall.transform.localScale = new Vector3(wall.transform.localScale.x, wall.transform.localScale.y, wallsDim);
-                wall.transform.localPosition = new Vector3(wall.transform.localScale.x / 2 + .5f, 0, 0);
+                wall.transform.localPosition = new Vector3(.5f - wall.transform.localScale.x / 2, 0, 0);
                 break;
         }
 

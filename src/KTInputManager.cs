@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+using Assets.Scripts;
 using Assets.Scripts.Input;
 using Assets.Scripts.Platform;
 
@@ -279,7 +280,7 @@ public class KTInputManager : MonoBehaviour {
         // placeholder added on detach, show up here.
         CurrentSecondScreenDevices = secondScreenDevices;
         if (SecondScreenManager.Instance != null) {
-            SecondScreenManager.Instance.SecondScreenControls.SetDevices(CurrentSecondScreenDevices);
+            SecondScreenManager.Instance.SecondScreenControls.ReplaceWithNewDevices(CurrentSecondScreenDevices);
         }
         // The count excludes the first device. For example, three devices log "X (and 2 more)".
         logger.InfoFormat("Current SecondScreen device changed to {0} (and {1} more)!", secondScreenDevices[0].Name, secondScreenDevices.Count - 1);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Assets.Scripts.VR.Oculus;
 using Assets.Scripts.Input;
 using Assets.Scripts.Platform;
-using Assets.Scripts.Display;
 
 public class KTOVRCameraRig : AbstractCameraRig
 {

@@ -92,7 +92,7 @@ public class LightmapRoom : MonoBehaviour
 
                 // Natural ordering keeps lightmap index 10 after 9 instead of after 1, matching
                 // the indices stored on renderers.
-                config.LightMapTextures = config.LightMapTextures.OrderBy(t2d => t2d.name, new NaturalSortComparer<string>(ascending: true)).ToArray();
+                config.LightMapTextures = config.LightMapTextures.OrderBy(t2d => t2d.name, new NaturalSortComparer<string>(inAscendingOrder: true)).ToArray();
                 config.LightMaps = new LightmapData[config.LightMapTextures.Length];
 
                 for(int li = 0; li < config.LightMapTextures.Length; li++)

@@ -3,13 +3,9 @@ using Assets;
 using UnityEngine;
 using Assets.Scripts.DossierMenu;
 using Assets.Scripts.Init;
-using Assets.Scripts.Licensing;
-using Assets.Scripts.PacketManagement;
 using Assets.Scripts.Platform;
 using Assets.Scripts.Records;
 using DarkTonic.MasterAudio;
-using Leaderboard;
-using Missions;
 
 /// <summary>
 /// The main menu that shows after the intro is complete.

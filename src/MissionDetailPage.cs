@@ -131,7 +131,7 @@ public class MissionDetailPage : DetailPage, Assets.Scripts.BombBinder.IAddition
     {
         MasterAudio.PlaySound3DAtTransformAndForget("menubuttonpressed", this.transform);
         Vector3 buttonPosition = StartButton.transform.position;
-        KTInputManager.Instance.AddInteractionPunch(buttonPosition, magnitude: 1.0f, speed: 0.75f, duration: 0.3f);
+        KTInputManager.Instance.AddInteractionPunch(buttonPosition, 1.0f, 0.75f, 0.3f);
 
         if (this.currentMission != null && canStartMission)
         {
@@ -152,7 +152,7 @@ public class MissionDetailPage : DetailPage, Assets.Scripts.BombBinder.IAddition
                 SetupState.LastBombBinderTOCIndex = currentTOCIndex;
                 SetupState.LastBombBinderTOCPage = currentTOCPage;
 
-                SceneManager.Instance.EnterGameplayState();
+                SceneManager.Instance.EnterGameplayState(false);
             }
         }
         else

@@ -7,7 +7,7 @@ using log4net;
 using Assets.Scripts;
 using Assets.Scripts.BombBinder;
 using Assets.Scripts.Missions;
-using Assets.Scripts.Settings.DemoSettings;
+using static Assets.Scripts.Settings.DemoSettings;
 
 //Manages the "missions" category of the BombBinder, spawns MissionTableOfContentsPage prefabs.
 public class MissionTableOfContentsPageManager : MonoBehaviour

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Assets.Scripts.Input;
-using Assets.Scripts.Rendering;
 using UnityEngine;
 
 /// <summary>

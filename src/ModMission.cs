@@ -41,7 +41,7 @@ public class ModMission : Mission
             component.AllowedSources = p.AllowedSources;
             component.AllSolvableVetoComponentTypes = new List<ComponentTypeEnum>();
             component.ComponentTypes = new List<ComponentTypeEnum>();
-            foreach (KMComponentPool.ComponentTypeEnum type in p.ComponentTypes)
+            foreach (ComponentTypeEnum type in p.ComponentTypes)
             {
                 component.ComponentTypes.Add(type);
             }

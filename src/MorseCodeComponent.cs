@@ -42,10 +42,10 @@ public class MorseCodeComponent : BombComponent, IButtonParent
   public float DotLength = 0.45f;
 
   [Tooltip("The duration of the silence between letters, in dot units. Standard is 3. Can be increased for Farnsworth timing.")]
-  [Range(3, 6)]
+  [UnityEngine.Range(3, 6)]
   public int LetterSpaceDurationInUnits = 3;
 
-  [Range(7, 14)]
+  [UnityEngine.Range(7, 14)]
   [Tooltip("The duration of the silence between words, in dot units. Standard is 7. Can be increased for Farnsworth timing.")]
   public int WordSpaceDurationInUnits = 7;
 

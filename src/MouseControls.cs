@@ -479,7 +479,7 @@ public class MouseControls : AbstractControls
         if (isButtonHeld)
         {
             // Stop yaw at certain values depending on whether the back or front face is being viewed.
-            if (selectableManager.GetActiveFace() == FaceEnum.FrontFace)
+            if (selectableManager.GetActiveFace() == FaceEnum.Front)
             {
                 if (yaw > 270)
                 {

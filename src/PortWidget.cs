@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Timers;
 using UnityEngine;
-using Google.ProtocolBuffers;
 
 public class PortWidget : Widget
 {

@@ -43,7 +43,7 @@ public class Rotater : MonoBehaviour
 
     var angleDifference = targetEuler - startEuler;
     // For example, 90° at speed 10 takes 9 seconds.
-    var secondsDuration =  angleDifference / RotationSpeed;
+    var secondsDuration =  Mathf.Abs(angleDifference) / RotationSpeed;
 
     endSeconds = secondsDuration + startSeconds;
   }

@@ -14,9 +14,9 @@ using System;
 using Assets.Scripts.Services;
 using Assets.Scripts.Leaderboards;
 using Assets.Scripts.Tournaments;
-using Assets.Scripts.Events;
+using Events;
 using InControl;
-using Assets.Scripts.Utility.Serialization;
+using BombGame;
 
 /// <summary>
 /// SceneManager manages the game states and the transitions between them.

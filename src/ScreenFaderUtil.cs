@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using log4net;
 using System;
+using BombGame;
 
 /// <summary>
 /// Two lazily created faders persist across scene loads. StateChangeFader covers stage transitions;

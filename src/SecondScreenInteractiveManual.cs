@@ -98,14 +98,14 @@ public class SecondScreenInteractiveManual : MonoBehaviour
 				Logo.gameObject.SetActive(true);
 				WaitingForVRInstructions.gameObject.SetActive(true);
 				VRReadyInstructions.gameObject.SetActive(false);
-				MenuAnimationHelper.CancelAndAnimateIn(WaitingForVRInstructions);
+				MenuAnimationHelper.CancelAndAnimateIn(WaitingForVRInstructions, null);
 				break;
 			case StateEnum.WaitingForSecondScreenInput:
 				InteractiveManual.gameObject.SetActive(false);
 				Logo.gameObject.SetActive(true);
 				WaitingForVRInstructions.gameObject.SetActive(false);
 				VRReadyInstructions.gameObject.SetActive(true);
-				MenuAnimationHelper.CancelAndAnimateIn(VRReadyInstructions);
+				MenuAnimationHelper.CancelAndAnimateIn(VRReadyInstructions, null);
 				break;
 			case StateEnum.SecondScreenInputAcquired:
 				InteractiveManual.gameObject.SetActive(true);

@@ -151,7 +151,7 @@ public class SimonComponent : BombComponent, IButtonParent
         // effect at the next press.
         SerialNumber sn = Bomb.WidgetManager.GetBehavior<SerialNumber>();
 
-        int[] solutionMap = Rules.RuleManager.Instance.SimonRuleSet.GetSolutionMap(sn, Bomb.NumStrikes);
+        int[] solutionMap = Assets.Scripts.Rules.RuleManager.Instance.SimonRuleSet.GetSolutionMap(sn, Bomb.NumStrikes);
 
         return solutionMap[index];
     }

@@ -6,7 +6,6 @@ using Assets.Scripts.Stats;
 using UnityEngine;
 using Assets.Scripts.Rules;
 using Rand = UnityEngine.Random;
-using BombGame.States;
 
 public class TicTacToeComponent : BombComponent
 {

@@ -1,4 +1,3 @@
-using Assets.Scripts.Networking;
 using Assets.Scripts.Platform;
 using Assets.Scripts.Utility;
 using TMPro;

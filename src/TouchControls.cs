@@ -375,7 +375,7 @@ public class TouchControls : AbstractControls
 		// 110..250. On the front face, zSpin from 100 to 270 leaves yaw unlimited.
 		if(isButtonHeld)
 		{
-			if(selectableManager.GetActiveFace() == SelectableManager.FaceEnum.Front)
+			if(selectableManager.GetActiveFace() == FaceEnum.Front)
 			{
 				if(zSpin > 270f)
 				{

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Assets.Scripts;
 
 /// <summary>
 /// The tip of a tracked controller, shown either as a sphere with highlight states or as a laser

@@ -4,7 +4,6 @@ using Assets.Scripts.Platform;
 using Assets.Scripts.Progression;
 using Assets.Scripts.Utility;
 using BombGame;
-using KMGameInfo;
 using TMPro;
 using UnityEngine;
 
@@ -111,8 +110,8 @@ public class VerificationScreen : MenuScreen
 	protected override void Update()
 	{
 		base.Update();
-		// For keyboard players this watches for wrong input and pushes the controls screen.
-		if (KTInputManager.Instance.CurrentControlType == KTInputManager.InputMethod.Keyboard && selectionActive)
+		// For gamepad players this watches for wrong input and pushes the controls screen.
+		if (KTInputManager.Instance.CurrentControlType == Assets.Scripts.Input.ControlType.Gamepad && selectionActive)
         {
 			if(MenuManager.WasIncorrectInput(true))
             {

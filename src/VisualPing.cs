@@ -1,4 +1,3 @@
-using Assets.Scripts.State;
 using System;
 using UnityEngine;
 

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using KMFramework.Multiplayer;
-using BombGame.States;
 using Assets.Scripts.Records;
 using Assets.Scripts.Stats;
 using System.Collections.Generic;
@@ -108,7 +106,7 @@ namespace Assets.Scripts.Components
                 if (nextComponent == RhythmSubComponent.SubComponentType.None)
                 {
                     HandlePass();
-                    rhythmMaker.StopRhythm();
+                    rhythmMaker.StopRhythm(0);
                 }
             });
 
@@ -362,7 +360,7 @@ namespace Assets.Scripts.Components
 
         protected virtual void StopAndReset()
         {
-            rhythmMaker.StopRhythm();
+            rhythmMaker.StopRhythm(0);
 
             // Reset everything
             actionQueue.Clear();

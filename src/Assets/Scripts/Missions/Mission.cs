@@ -1,5 +1,4 @@
 using System;
-using Assets.Scripts.Loot;
 using UnityEngine;
 
 namespace Assets.Scripts.Missions

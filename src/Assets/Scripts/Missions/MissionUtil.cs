@@ -5,7 +5,6 @@ using Assets.Scripts.BombBinder;
 using Assets.Scripts.Records;
 using UnityEngine;
 using log4net;
-using Assets.Scripts.Mods.Mission.Freeplay;
 using Assets.Scripts.Mods.Mission;
 
 namespace Assets.Scripts.Missions

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Events;
+using Events;
 using Assets.Scripts.Tournaments;
 using InControl;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using Assets.Scripts.Missions;
-using Assets.Scripts.Missions.Icons;
 
 namespace Assets.Scripts.Records
 {

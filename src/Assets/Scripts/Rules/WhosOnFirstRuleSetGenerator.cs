@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Scripts.Random;
 using Assets.Scripts.Services;
 
 namespace Assets.Scripts.Rules

@@ -3,6 +3,8 @@ using UnityEngine;
 
 namespace Assets.Scripts.Test
 {
+    using Input = UnityEngine.Input;
+
     /// <summary>
     /// Checks how button down, held and up states behave across a deliberately stalled frame.
     /// Button 2 starts a run, and the run ends after more than 10 frames in a row with no input.

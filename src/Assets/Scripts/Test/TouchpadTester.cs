@@ -4,6 +4,8 @@ using System.Collections.Generic;
 
 namespace Assets.Scripts.Test
 {
+    using Input = UnityEngine.Input;
+
     public class TouchpadTester : MonoBehaviour
     {
 

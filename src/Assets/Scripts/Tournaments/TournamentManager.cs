@@ -1,7 +1,6 @@
 using UnityEngine;
 using log4net;
 using Assets.Scripts.Records;
-using Assets.Scripts.State.Ready.Missions;
 using Assets.Scripts.Platform;
 
 namespace Assets.Scripts.Tournaments {

@@ -1,0 +1,11 @@
+namespace Assets.Scripts.Components.VennWire
+{
+    public enum CutInstruction
+    {
+        Cut,
+        DoNotCut,
+        CutIfSerialEven,
+        CutIfParallelPortPresent,
+        CutIfTwoOrMoreBatteriesPresent
+    }
+}

@@ -1,0 +1,9 @@
+namespace Assets.Scripts.Input
+{
+	public enum MouseButtons
+	{
+		Left,
+		Right,
+		Middle
+	}
+}

@@ -1,0 +1,8 @@
+namespace Assets.Scripts.Missions
+{
+	public enum BombTypeEnum
+	{
+		Default = 0,
+		Tabletop
+	}
+}

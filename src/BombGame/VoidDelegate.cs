@@ -1,0 +1,4 @@
+namespace BombGame
+{
+    public delegate void VoidDelegate();
+}

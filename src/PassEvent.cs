@@ -1,0 +1,4 @@
+/// <summary>
+/// Returns whether the pass was the final one.
+/// </summary>
+public delegate bool PassEvent(BombComponent source);

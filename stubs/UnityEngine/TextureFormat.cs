@@ -1,0 +1,10 @@
+// Stand-in for UnityEngine.TextureFormat: the pixel formats src asks Texture2D for.
+namespace UnityEngine
+{
+    public enum TextureFormat
+    {
+        RGB24 = 3,
+        ARGB32 = 5,
+        RGBA32 = 4
+    }
+}

@@ -1,0 +1,58 @@
+// Stand-in for UnityEngine.Time: frame time that advances only when the host steps a frame
+// (EngineLoop.Step), so tests can run time fast and the Host in real time. timeScale scales
+// deltaTime, time and WaitForSeconds; realtimeSinceStartup sums the unscaled frame times.
+namespace UnityEngine
+{
+    public static class Time
+    {
+        internal static double now;
+        internal static double realNow;
+        internal static double levelLoadTime;
+        internal static float delta;
+        internal static int frame;
+        internal static bool inFixedStep;
+
+        // Inside FixedUpdate this is the fixed step, as in the engine.
+        public static float deltaTime
+        {
+            get { return inFixedStep ? fixedDeltaTime : delta; }
+        }
+
+        public static float time
+        {
+            get { return (float)now; }
+        }
+
+        public static float timeSinceLevelLoad
+        {
+            get { return (float)(now - levelLoadTime); }
+        }
+
+        public static float realtimeSinceStartup
+        {
+            get { return (float)realNow; }
+        }
+
+        public static float timeScale { get; set; } = 1f;
+
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+
+        internal static void Advance(float unscaledDelta)
+        {
+            frame++;
+            delta = unscaledDelta * timeScale;
+            now += delta;
+            realNow += unscaledDelta;
+        }
+
+        internal static void Reset()
+        {
+            now = realNow = levelLoadTime = 0;
+            delta = 0f;
+            frame = 0;
+            inFixedStep = false;
+            timeScale = 1f;
+            fixedDeltaTime = 0.02f;
+        }
+    }
+}
