@@ -99,9 +99,9 @@ public class BombGenerator : MonoBehaviour
 
         // An override skips GetBombPrefab and its rand draw, so later draws for the same seed
         // differ from a run without an override.
-        GameObject prefab = (this.BombPrefabOverride != null) ? this.BombPrefabOverride : this.GetBombPrefab(settings);
+        GameObject bombPrefab = (this.BombPrefabOverride != null) ? this.BombPrefabOverride : this.GetBombPrefab(settings);
         
-        var temp = (GameObject)Instantiate(prefab, spawn.transform.position, spawn.transform.rotation); // Location and Rotation of the actual bomb case in the scene
+        var temp = (GameObject)Instantiate(bombPrefab, spawn.transform.position, spawn.transform.rotation); // Location and Rotation of the actual bomb case in the scene
         bomb = temp.GetComponent<Bomb>();
         bomb.Seed = seed; // Set seed value for the bomb object. The seed value is the mission seed
         
@@ -203,38 +203,38 @@ public class BombGenerator : MonoBehaviour
         logger.DebugFormat("Instantiating RequiresTimerVisibility components on {0}", randomFace.name);
         // These are placed before the any-face modules so they get the timer face's spawn points
         // first.
-        foreach (BombComponent componentPrefab in requiresTimerVisibilityComponents)
+        foreach (BombComponent prefab in requiresTimerVisibilityComponents)
         {
             if (randomFace.ComponentSpawnPoints.Count > 0)
             {
-                InstantiateComponent(randomFace, componentPrefab, settings);
+                InstantiateComponent(randomFace, prefab, settings);
             }
             else if (validBombFaces.Count > 0)
             {
                 // "More components needing timer visibility are selected in the component pools than there's space for on the bomb."
-                logger.WarnFormat("Bomb component {0} RequiresTimerVisibility but there is no room left on the face of the timer!", componentPrefab);
+                logger.WarnFormat("Bomb component {0} RequiresTimerVisibility but there is no room left on the face of the timer!", prefab);
                 // When the timer face is full, a module needing timer visibility goes on a random
                 // face instead.
                 var face = validBombFaces[rand.Next(0, validBombFaces.Count)];
-                InstantiateComponent(face, componentPrefab, settings);
+                InstantiateComponent(face, prefab, settings);
             }
             else
             {
-                logger.WarnFormat("No valid faces remain to instantiate: {0}", componentPrefab.name);
+                logger.WarnFormat("No valid faces remain to instantiate: {0}", prefab.name);
             }
         }
 
         logger.Debug("Instantiating remaining components on any valid face.");
-        foreach (BombComponent componentPrefab in anyFaceComponents)
+        foreach (BombComponent prefab in anyFaceComponents)
         {
             if (validBombFaces.Count > 0)
             {
                 var face = validBombFaces[rand.Next(0, validBombFaces.Count)];
-                InstantiateComponent(face, componentPrefab, settings);
+                InstantiateComponent(face, prefab, settings);
             }
             else
             {
-                logger.WarnFormat("No valid faces remain to instantiate: {0}", componentPrefab.name);
+                logger.WarnFormat("No valid faces remain to instantiate: {0}", prefab.name);
             }
         }
 

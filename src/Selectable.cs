@@ -123,6 +123,10 @@ public class Selectable : MonoBehaviour
 
     public int GetNextEmptyChildIndex()
     {
+        if (Children == null)
+        {
+            return -1;
+        }
         for (int i = 0; i < Children.Length; i++)
         {
             if (Children[i] == null)
@@ -171,7 +175,7 @@ public class Selectable : MonoBehaviour
 
     protected bool IsNavigable(Selectable child)
     {
-        return child != null && child.enabled && child.gameObject.activeInHierarchy && Array.IndexOf(Children, child) >= 0;
+        return child != null && child.enabled && child.gameObject.activeInHierarchy && Children != null && Array.IndexOf(Children, child) >= 0;
     }
 
     /// <summary>
@@ -180,13 +184,7 @@ public class Selectable : MonoBehaviour
     /// </summary>
     public void OnDrillTo()
     {
-        foreach (Selectable child in Children)
-        {
-            if (child != null && child.SelectableArea != null)
-            {
-                child.SelectableArea.ActivateSelectableArea();
-            }
-        }
+        SetChildSelectableAreasActive(true);
         if (SelectableArea != null)
         {
             SelectableArea.DeactivateSelectableArea();
@@ -195,11 +193,23 @@ public class Selectable : MonoBehaviour
 
     public void DeactivateImmediateChildSelectableAreas()
     {
-        foreach (Selectable child in Children)
+        SetChildSelectableAreasActive(false);
+    }
+
+    protected void SetChildSelectableAreasActive(bool active)
+    {
+        foreach (Selectable child in Children ?? new Selectable[0])
         {
             if (child != null && child.SelectableArea != null)
             {
-                child.SelectableArea.DeactivateSelectableArea();
+                if (active)
+                {
+                    child.SelectableArea.ActivateSelectableArea();
+                }
+                else
+                {
+                    child.SelectableArea.DeactivateSelectableArea();
+                }
             }
         }
     }

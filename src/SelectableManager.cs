@@ -98,6 +98,8 @@ public class SelectableManager : MonoBehaviour
         }
         else
         {
+            // The root's children may have changed since it was last navigated.
+            ChangeParent(root);
             SetSelection(child, root, false);
         }
     }
@@ -402,7 +404,8 @@ public class SelectableManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Lets every FloatingHoldable move by physics and makes every node's children touchable.
+    /// Motion controllers grab objects themselves: whatever is held is put down and every
+    /// FloatingHoldable moves by physics.
     /// </summary>
     public void EnableMotionControls()
     {

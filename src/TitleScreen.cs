@@ -7,6 +7,7 @@ public class TitleScreen : MonoBehaviour
 {
     public TextMeshPro ManualVersionText;
     public TextMeshPro ContinuePromptText;
+    public float FadeOutTime = 0.5f;
     protected bool initialized;
     protected bool showingRequiredControlTypeText;
 
@@ -30,6 +31,17 @@ public class TitleScreen : MonoBehaviour
     {
 		if (initialized)
         { 
+            // The pad that continues becomes the player's device.
+            bool buttonPressed = InControl.InputManager.ActiveDevice.AnyButton.WasPressed;
+            if (buttonPressed || Input.GetMouseButtonDown(0))
+            {
+                initialized = false;
+                if (buttonPressed)
+                {
+                    KTInputManager.Instance.SetCurrentDevice(InControl.InputManager.ActiveDevice);
+                }
+                ScreenFaderUtil.StateChangeFader.FadeToBlack(FadeOutTime, true, () => Application.LoadLevel("mainScene"));
+            }
         }
     }
 }

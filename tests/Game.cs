@@ -40,7 +40,9 @@ namespace Tests
                 {
                     if (!field.IsLiteral && !field.IsInitOnly && field.FieldType.IsAssignableFrom(type) && field.Name.ToLowerInvariant() == "instance")
                     {
-                        field.SetValue(null, null);
+                        // A singleton made eagerly is made anew; a lazy one on its next use.
+                        bool eager = field.GetValue(null) != null && !typeof(UnityEngine.Object).IsAssignableFrom(type) && !type.IsAbstract;
+                        field.SetValue(null, eager ? Activator.CreateInstance(type, true) : null);
                     }
                 }
             }

@@ -48,6 +48,10 @@ namespace Tests
 
         public void Dispose()
         {
+            // The demo manager sets the mission to load for the next round; the next test starts
+            // without one.
+            GameplayState.MissionToLoad = null;
+            GameplayState.BombSeedToUse = -1;
             Game.Restart();
         }
 

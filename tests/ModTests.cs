@@ -1,10 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
 using Assets.Scripts.Services;
 using Assets.Scripts.Settings;
+using Events;
 using log4net;
 using log4net.Appender;
 using log4net.Config;
@@ -140,6 +142,28 @@ namespace Tests
             Assert.True(ModManager.Instance.ModsEnabled);
             Assert.True(File.Exists(Game.SavedFile(Path.Combine("Modsettings", id + "-settings.txt"))));
             Assert.True(IsLoaded(id));
+        }
+
+        [Fact]
+        public void AModRoomsCeilingLightAndTheGameStateReachTheModsGameInfo()
+        {
+            var modObject = new GameObject("ModInfo");
+            var info = modObject.AddComponent<KMGameInfo>();
+            modObject.AddComponent<ModGameInfo>();
+            var lights = new List<bool>();
+            var states = new List<KMGameInfo.State>();
+            info.OnLightsChange = on => lights.Add(on);
+            info.OnStateChange = state => states.Add(state);
+            var light = new GameObject("Room").AddComponent<ModCeilingLight>();
+
+            light.KillLights();
+            light.TurnOn(false);
+            light.TurnOff(true);
+            GameEvents.OnGameStateChange(SceneManager.State.Gameplay);
+            UnityEngine.Object.DestroyImmediate(modObject);
+
+            Assert.Equal(new[] { false, true, false }, lights);
+            Assert.Equal(new[] { KMGameInfo.State.Gameplay }, states);
         }
     }
 }

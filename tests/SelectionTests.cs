@@ -23,6 +23,7 @@ namespace Tests
 
         public void Dispose()
         {
+            KTInputManager.CurrentDevice = InControl.InputDevice.Null;
             Game.Restart();
         }
 
@@ -289,7 +290,7 @@ namespace Tests
         /// The input manager with this test's selectable manager, as the held object reaches it
         /// through KTInputManager.Instance.
         /// </summary>
-        private SelectableManager StartInputManager()
+        private SelectableManager StartInputManager(GameObject gamepadControlsPrefab = null)
         {
             GameObject managerPrefab;
             using (EngineLoop.Prefabs())
@@ -299,7 +300,9 @@ namespace Tests
             }
             GameObject inputObject = new GameObject("InputManager");
             inputObject.SetActive(false);
-            inputObject.AddComponent<KTInputManager>().SelectableManagerPrefab = managerPrefab;
+            KTInputManager inputManager = inputObject.AddComponent<KTInputManager>();
+            inputManager.SelectableManagerPrefab = managerPrefab;
+            inputManager.GamepadControlsPrefab = gamepadControlsPrefab;
             inputObject.SetActive(true);
             return KTInputManager.Instance.SelectableManager;
         }
@@ -326,7 +329,7 @@ namespace Tests
                 new Assets.Scripts.Input.FaceSelectable { Face = Assets.Scripts.Input.FaceEnum.Rear, Selectable = rear }
             };
             KTInputManager.Instance.RootSelectable = room;
-            KTInputManager.Instance.SelectRootDefault();
+            inputSelection.SelectRootDefault();
             Assert.Equal("bomb", inputSelection.GetCurrentSelectable().name);
 
             inputSelection.HandleInteract();
@@ -362,6 +365,47 @@ namespace Tests
             Assert.Same(room, inputSelection.GetCurrentParent());
             Assert.Null(inputSelection.GetCurrentFloatingHoldable());
             Assert.Equal(FloatingHoldable.HoldStateEnum.ReturningToPosition, holdable.HoldState);
+        }
+
+        [Fact]
+        public void TheGamepadMovesInteractsAndGoesBack()
+        {
+            Assets.Scripts.Settings.PlayerSettingsManager.Instance.Initialize();
+            GameObject gamepadPrefab;
+            using (EngineLoop.Prefabs())
+            {
+                gamepadPrefab = new GameObject("GamepadControls");
+                gamepadPrefab.AddComponent<GamepadControls>();
+            }
+            InControl.InputDevice pad = new InControl.InputDevice("Gamepad");
+            InControl.InputManager.AttachDevice(pad);
+            KTInputManager.CurrentDevice = pad;
+            SelectableManager inputSelection = StartInputManager(gamepadPrefab);
+            Selectable room = Grid("Room", null, 1, "bomb", "binder");
+            Selectable bomb = Child(room, "bomb");
+            bomb.Children = new[] { Node("wires"), Node("keypad") };
+            bomb.ChildRowLength = 2;
+            bomb.Init();
+            KTInputManager.Instance.RootSelectable = room;
+            inputSelection.SelectRootDefault();
+
+            Action<InControl.InputControlType> press = control =>
+            {
+                pad.SetControlValue(control, 1f);
+                EngineLoop.Step(0.02f);
+                pad.SetControlValue(control, 0f);
+                EngineLoop.Step(0.02f);
+            };
+            EngineLoop.Step(0.02f);
+            press(InControl.InputControlType.DPadDown);
+            Assert.Equal("binder", inputSelection.GetCurrentSelectable().name);
+            press(InControl.InputControlType.DPadUp);
+            press(InControl.InputControlType.Action1);
+            Assert.Equal("wires", inputSelection.GetCurrentSelectable().name);
+            press(InControl.InputControlType.DPadRight);
+            Assert.Equal("keypad", inputSelection.GetCurrentSelectable().name);
+            press(InControl.InputControlType.Action2);
+            Assert.Equal("bomb", inputSelection.GetCurrentSelectable().name);
         }
 
         [Fact]
