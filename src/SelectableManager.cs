@@ -378,8 +378,8 @@ public class SelectableManager : MonoBehaviour
 
     /// <summary>
     /// The active face follows the spin: from 90 to 270 degrees the rear face looks at the player
-    /// (the spin starts at 180 when the object was picked up rear side up). When it changes while a
-    /// face of the held object is being navigated, the other face's children are navigated.
+    /// (the spin starts at 180 when the object was picked up rear side up). While a face of the held
+    /// object is being navigated, it is the face that looks at the player.
     /// </summary>
     public void HandleFaceSelection()
     {
@@ -388,15 +388,11 @@ public class SelectableManager : MonoBehaviour
             return;
         }
         FaceEnum face = (zSpin > 90f && zSpin < 270f) ? FaceEnum.Rear : FaceEnum.Front;
-        if (face == currentFloatingHoldable.ActiveFace)
-        {
-            return;
-        }
         currentFloatingHoldable.ActiveFace = face;
         if (IsFaceOfHeldObject(currentParent))
         {
             Selectable faceSelectable = currentFloatingHoldable.GetFaceSelectable(face);
-            if (faceSelectable != null && faceSelectable.GetCurrentChild() != null)
+            if (faceSelectable != null && faceSelectable != currentParent && faceSelectable.GetCurrentChild() != null)
             {
                 SetSelection(faceSelectable.GetCurrentChild(), faceSelectable, false);
             }

@@ -7,8 +7,9 @@ using Direction = BombGame.Direction;
 namespace Tests
 {
     /// <summary>
-    /// Issue 7's selection rules on a tree of Selectables built in code: moving through a parent's
-    /// grid, drilling in on interact, going back up on cancel, and a locked selection.
+    /// Issue 7's selection rules on trees of Selectables built in code: moving through a parent's
+    /// grid, drilling in on interact, going back up on cancel, a locked selection, which areas take
+    /// pointer hits, a held object's faces, and the same moves from the gamepad.
     /// </summary>
     [Collection("Game")]
     public class SelectionTests : IDisposable
