@@ -1,4 +1,11 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using InControl;
+using TMPro;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 namespace Host
 {
@@ -8,14 +15,188 @@ namespace Host
     /// </summary>
     public static class GameHost
     {
+        private static readonly Dictionary<string, InputControlType> padWords = new Dictionary<string, InputControlType>
+        {
+            { "up", InputControlType.DPadUp }, { "down", InputControlType.DPadDown },
+            { "left", InputControlType.DPadLeft }, { "right", InputControlType.DPadRight },
+            { "a", InputControlType.Action1 }, { "b", InputControlType.Action2 },
+            { "x", InputControlType.Action3 }, { "y", InputControlType.Action4 },
+            { "lb", InputControlType.LeftBumper }, { "rb", InputControlType.RightBumper },
+            { "lt", InputControlType.LeftTrigger }, { "rt", InputControlType.RightTrigger },
+            { "start", InputControlType.Start }, { "back", InputControlType.Back },
+        };
+
+        private static readonly Dictionary<string, KeyCode> keyWords = new Dictionary<string, KeyCode>
+        {
+            { "esc", KeyCode.Escape }, { "escape", KeyCode.Escape }, { "enter", KeyCode.Return },
+            { "return", KeyCode.Return }, { "space", KeyCode.Space }, { "backspace", KeyCode.Backspace },
+            { "tab", KeyCode.Tab },
+        };
+
+        private static readonly Dictionary<string, Object> prefabs = new Dictionary<string, Object>();
+        private static readonly List<InputControlType> held = new List<InputControlType>();
+        private static bool hooked;
+
+        /// <summary>
+        /// The one gamepad the player holds.
+        /// </summary>
+        public static InputDevice Pad { get; private set; }
+
+        /// <summary>
+        /// The name of the scene last loaded.
+        /// </summary>
+        public static string SceneName { get; internal set; }
+
         public static void Start()
         {
+            if (!hooked)
+            {
+                hooked = true;
+                EngineLoop.OnReset += prefabs.Clear;
+                EngineLoop.AfterUpdate += Release;
+            }
             EngineLoop.Reset();
+            held.Clear();
+            SceneName = null;
+            Scenes.Register();
+            InputPrefabs.RegisterResources();
+            BombPrefabs.RegisterResources();
+            Pad = new InputDevice("Gamepad");
+            InputManager.AttachDevice(Pad);
             Application.LoadLevel("loadingScene");
         }
 
-        public static void Press(string word)
+        /// <summary>
+        /// A pad control or key word, down for the next frame and released after it.
+        /// </summary>
+        public static bool Press(string word)
         {
+            word = word.Trim().ToLowerInvariant();
+            InputControlType control;
+            KeyCode key;
+            if (padWords.TryGetValue(word, out control))
+            {
+                Pad.SetControlValue(control, 1f);
+                held.Add(control);
+                return true;
+            }
+            if (keyWords.TryGetValue(word, out key) || TryKey(word, out key))
+            {
+                // A key pressed and released between two frames counts as down for one frame.
+                EngineLoop.SetKey(key, true);
+                EngineLoop.SetKey(key, false);
+                return true;
+            }
+            return false;
+        }
+
+        private static bool TryKey(string word, out KeyCode key)
+        {
+            key = default(KeyCode);
+            if (word.Length == 1 && char.IsDigit(word[0]))
+            {
+                key = KeyCode.Alpha0 + (word[0] - '0');
+                return true;
+            }
+            if (word.Length == 1 && word[0] >= 'a' && word[0] <= 'z')
+            {
+                key = KeyCode.A + (word[0] - 'a');
+                return true;
+            }
+            return false;
+        }
+
+        private static void Release()
+        {
+            foreach (InputControlType control in held)
+            {
+                Pad.SetControlValue(control, 0f);
+            }
+            held.Clear();
+        }
+
+        /// <summary>
+        /// What the player sees: the selected object and the text on it; with nothing selected, the
+        /// texts shown in the scene.
+        /// </summary>
+        public static string Describe()
+        {
+            StringBuilder text = new StringBuilder();
+            text.AppendFormat("[{0}]", SceneName);
+            Selectable selected = CurrentSelectable();
+            if (selected != null)
+            {
+                text.AppendFormat(" selected: {0}", selected.name);
+                AppendTexts(text, selected.gameObject);
+            }
+            else
+            {
+                foreach (TextMeshPro shown in Object.FindObjectsOfType<TextMeshPro>().Where(t => t.gameObject.activeInHierarchy))
+                {
+                    AppendText(text, shown.text);
+                }
+            }
+            return text.ToString();
+        }
+
+        public static Selectable CurrentSelectable()
+        {
+            return KTInputManager.Instance == null ? null : KTInputManager.Instance.GetCurrentSelectable();
+        }
+
+        private static void AppendTexts(StringBuilder text, GameObject root)
+        {
+            foreach (TextMeshPro shown in root.GetComponentsInChildren<TextMeshPro>())
+            {
+                AppendText(text, shown.text);
+            }
+            foreach (TextMesh shown in root.GetComponentsInChildren<TextMesh>())
+            {
+                AppendText(text, shown.text);
+            }
+        }
+
+        private static void AppendText(StringBuilder text, string shown)
+        {
+            if (!string.IsNullOrEmpty(shown))
+            {
+                text.AppendFormat(" | {0}", shown.Replace("\n", " "));
+            }
+        }
+
+        /// <summary>
+        /// The prefab made once per engine reset under its key; build runs as a prefab asset.
+        /// </summary>
+        internal static T Prefab<T>(string key, Func<T> build) where T : Object
+        {
+            Object prefab;
+            if (!prefabs.TryGetValue(key, out prefab) || prefab == null)
+            {
+                using (EngineLoop.Prefabs())
+                {
+                    prefab = build();
+                }
+                prefabs[key] = prefab;
+            }
+            return (T)prefab;
+        }
+
+        /// <summary>
+        /// A new object under parent (or a root without one) carrying T.
+        /// </summary>
+        internal static T Add<T>(GameObject parent, string name) where T : Component
+        {
+            return Child(parent, name).AddComponent<T>();
+        }
+
+        internal static GameObject Child(GameObject parent, string name)
+        {
+            GameObject go = new GameObject(name);
+            if (parent != null)
+            {
+                go.transform.parent = parent.transform;
+            }
+            return go;
         }
     }
 }

@@ -4,9 +4,12 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
+using Assets.Scripts.Missions;
+using Assets.Scripts.Records;
 using Assets.Scripts.Services;
 using Assets.Scripts.Settings;
 using Events;
+using InControl;
 using log4net;
 using log4net.Appender;
 using log4net.Config;
@@ -16,8 +19,9 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Issue 9's loading jobs: a mod folder read by Mod.LoadMod, and the ModManager that loads the
-    /// platform's mod folders when the player's settings allow mods.
+    /// Issue 9's jobs: a mod folder read by Mod.LoadMod, the ModManager that loads the platform's
+    /// mod folders when the player's settings allow mods, and the proxies that answer a mod's
+    /// bomb info, game info, game commands and gamepad.
     /// </summary>
     public class ModTests : IDisposable
     {
@@ -34,6 +38,7 @@ namespace Tests
         public void Dispose()
         {
             Environment.SetEnvironmentVariable("STEAM_WORKSHOP_PATH", null);
+            KTInputManager.CurrentDevice = InputDevice.Null;
             LogManager.GetRepository(typeof(Mod).Assembly).ResetConfiguration();
         }
 
@@ -164,6 +169,188 @@ namespace Tests
 
             Assert.Equal(new[] { false, true, false }, lights);
             Assert.Equal(new[] { KMGameInfo.State.Gameplay }, states);
+        }
+
+        /// <summary>
+        /// A mod's object: its kit part with the game's proxy beside it, as Mod.cs pairs them.
+        /// </summary>
+        private static TKit ModPart<TKit, TProxy>() where TKit : Component where TProxy : Component
+        {
+            GameObject modObject = new GameObject(typeof(TKit).Name);
+            TKit kit = modObject.AddComponent<TKit>();
+            modObject.AddComponent<TProxy>();
+            return kit;
+        }
+
+        /// <summary>
+        /// A bomb as the generator leaves it: a timer, solvable, needy and empty components, a mod
+        /// module, and a port widget and a serial number on its edge.
+        /// </summary>
+        private static Bomb BuildBomb(float time)
+        {
+            Bomb bomb = new GameObject("Bomb").AddComponent<Bomb>();
+            bomb.WidgetManager = new WidgetManager();
+            AddComponent<TimerComponent>(bomb, ComponentTypeEnum.Timer, false);
+            AddComponent<BombComponent>(bomb, ComponentTypeEnum.Wires, true).IsSolved = true;
+            AddComponent<BombComponent>(bomb, ComponentTypeEnum.Keypad, true);
+            AddComponent<BombComponent>(bomb, ComponentTypeEnum.NeedyKnob, false);
+            AddComponent<BombComponent>(bomb, ComponentTypeEnum.Empty, false);
+            GameObject modModule = new GameObject("TwoBits");
+            modModule.AddComponent<KMBombModule>().ModuleDisplayName = "Two Bits";
+            Place(bomb, modModule.AddComponent<ModBombComponent>()).OnLoadFromBundle();
+
+            GameObject ports = new GameObject("PortWidget");
+            ports.SetActive(false);
+            ports.AddComponent<PortWidget>().PortGroups = new List<GameObject> { new GameObject("NoPorts") };
+            ports.SetActive(true);
+            foreach (Widget widget in new Widget[] { ports.GetComponent<PortWidget>(), new GameObject("Serial").AddComponent<SerialNumber>() })
+            {
+                widget.InitWidget(bomb.WidgetManager);
+                bomb.WidgetManager.AddWidget(widget);
+            }
+            bomb.SetTotalTime(time);
+            return bomb;
+        }
+
+        private static T AddComponent<T>(Bomb bomb, ComponentTypeEnum type, bool solvable) where T : BombComponent
+        {
+            T component = new GameObject(type.ToString()).AddComponent<T>();
+            component.ComponentType = type;
+            component.IsSolvable = solvable;
+            return Place(bomb, component);
+        }
+
+        private static T Place<T>(Bomb bomb, T component) where T : BombComponent
+        {
+            component.transform.parent = bomb.transform;
+            component.Bomb = bomb;
+            bomb.BombComponents.Add(component);
+            return component;
+        }
+
+        /// <summary>
+        /// The round the bomb is in play in, as the scene manager holds it once gameplay is entered;
+        /// the states are set on objects that never wake, since only the bomb is asked for.
+        /// </summary>
+        private class RoundAccess : GameplayState
+        {
+            public static void Play(Bomb bomb)
+            {
+                GameObject states = new GameObject("SceneManager");
+                states.SetActive(false);
+                RoundAccess round = states.AddComponent<RoundAccess>();
+                round.Bomb = bomb;
+                states.AddComponent<SceneManagerAccess>().Use(round);
+            }
+        }
+
+        private class SceneManagerAccess : SceneManager
+        {
+            public void Use(GameplayState round)
+            {
+                Instance = this;
+                GameplayState = round;
+            }
+        }
+
+        [Fact]
+        public void ModBombInfoAnswersFromTheBombInPlay()
+        {
+            KMBombInfo info = ModPart<KMBombInfo, ModBombInfo>();
+            Assert.False(info.IsBombPresentHandler());
+            Assert.Equal(0f, info.TimeHandler());
+            Assert.Empty(info.ModuleNamesHandler());
+
+            Bomb bomb = BuildBomb(125f);
+            RoundAccess.Play(bomb);
+            bomb.GetTimer().StartTimer();
+            for (int i = 0; i < 75; i++)
+            {
+                EngineLoop.Step(0.02f);
+            }
+            bomb.OnStrike(null);
+
+            Assert.True(info.IsBombPresentHandler());
+            Assert.Equal(123.5f, info.TimeHandler(), 2);
+            Assert.Equal("02:03", info.FormattedTimeHandler());
+            Assert.Equal(1, info.StrikesHandler());
+            Assert.Equal(new[] { "Wires", "Keypad", "Needy Knob", "Two Bits" }, info.ModuleNamesHandler());
+            Assert.Equal(new[] { "Wires", "Keypad", "Two Bits" }, info.SolvableModuleNamesHandler());
+            Assert.Equal(new[] { "Wires" }, info.SolvedModuleNamesHandler());
+            // The serial number has no answer to a ports query and is left out.
+            Assert.Equal(new[] { "{\"presentPorts\":[]}" }, info.WidgetQueryResponsesHandler(KMBombInfo.QUERYKEY_GET_PORTS, null));
+        }
+
+        [Fact]
+        public void ABombsDefusalAndDetonationReachTheModsBombInfoUntilItIsGone()
+        {
+            KMBombInfo info = ModPart<KMBombInfo, ModBombInfo>();
+            var heard = new List<string>();
+            info.OnBombSolved = () => heard.Add("solved");
+            info.OnBombExploded = () => heard.Add("exploded");
+
+            Bomb defused = BuildBomb(60f);
+            foreach (BombComponent component in defused.BombComponents)
+            {
+                component.IsSolved = component.IsSolvable;
+            }
+            defused.OnPass(defused.BombComponents[1]);
+            BuildBomb(60f).Detonate(GameResultEnum.ExplodedDueToStrikes);
+            UnityEngine.Object.DestroyImmediate(info.gameObject);
+            BuildBomb(60f).Detonate(GameResultEnum.ExplodedDueToTime);
+
+            Assert.Equal(new[] { "solved", "exploded" }, heard);
+        }
+
+        [Fact]
+        public void AModsStrikeCountsOnTheBombAndIsRecordedAsTheMods()
+        {
+            KMGameCommands commands = ModPart<KMGameCommands, ModGameCommands>();
+            Bomb bomb = BuildBomb(300f);
+            RoundAccess.Play(bomb);
+            Mission mission = ScriptableObject.CreateInstance<Mission>();
+            mission.GeneratorSetting.NumStrikes = 3;
+            RecordManager.Instance.Initialize();
+            RecordManager.Instance.StartNewRound(mission, bomb);
+            bomb.GetTimer().TimeRemaining = 290f;
+
+            commands.OnCauseStrike("Wrong bit");
+
+            Assert.Equal(1, bomb.NumStrikes);
+            StrikeSource strike = RecordManager.Instance.GetCurrentRecord().Strikes[0];
+            Assert.Equal(ComponentTypeEnum.Mod, strike.ComponentType);
+            Assert.Equal("Wrong bit", strike.GetComponentName());
+            Assert.Equal(10f, strike.Time);
+        }
+
+        [Fact(Skip = "SceneManager.StartMission leaves the setup state for the gameplay scene; Host's RoomPrefabs builds no setup or gameplay state yet")]
+        public void AModStartsAMissionWithASeed()
+        {
+        }
+
+        [Fact]
+        public void ModGamepadReadsThePlayersPad()
+        {
+            KMGamepad gamepad = ModPart<KMGamepad, ModGamepad>();
+            var pad = new InputDevice("Gamepad");
+            InputManager.AttachDevice(pad);
+            pad.SetControlValue(InputControlType.Action1, 1f);
+            pad.SetControlValue(InputControlType.LeftStickLeft, 0.5f);
+            EngineLoop.Step(0.02f);
+            // The title screen makes the pad that pressed a button the player's device.
+            KTInputManager.CurrentDevice = InputManager.ActiveDevice;
+
+            Assert.True(gamepad.OnGetButtonDown(KMGamepad.ButtonEnum.ButtonA, 0));
+            Assert.False(gamepad.OnGetButtonDown(KMGamepad.ButtonEnum.ButtonB, 0));
+            Assert.Equal(-0.5f, gamepad.OnGetAxisValue(KMGamepad.AxisEnum.LeftStickHorizontal, 0));
+            // No second-screen pad answers: controller 1 is the empty device, 2 does not exist.
+            Assert.False(gamepad.OnGetButtonDown(KMGamepad.ButtonEnum.ButtonA, 1));
+            Assert.Equal(0f, gamepad.OnGetAxisValue(KMGamepad.AxisEnum.LeftStickHorizontal, 2));
+
+            pad.SetControlValue(InputControlType.Action1, 0f);
+            EngineLoop.Step(0.02f);
+            Assert.True(gamepad.OnGetButtonUp(KMGamepad.ButtonEnum.ButtonA, 0));
+            Assert.False(gamepad.OnGetButtonDown(KMGamepad.ButtonEnum.ButtonA, 0));
         }
     }
 }

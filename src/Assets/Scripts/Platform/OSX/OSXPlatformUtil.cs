@@ -107,7 +107,9 @@ namespace Assets.Scripts.Platform.OSX
             string baseDirectoryOld = Application.persistentDataPath.Replace("LorleRio/Keep Talking and Nobody Explodes", "com.keeptalkinggame.");
             baseDirectoryOld = baseDirectoryOld.Replace("com.lorlerio.keeptalkingandnobodyexplodes", "com.keeptalkinggame.");
 
-            if (!Directory.Exists(baseDirectoryOld))
+            // A path with neither old name is the current folder itself: nothing to migrate, and
+            // it must not be deleted below.
+            if (baseDirectoryOld == Application.persistentDataPath || !Directory.Exists(baseDirectoryOld))
             {
                 return;
             }

@@ -1,0 +1,49 @@
+using UnityEngine;
+using static Host.GameHost;
+
+namespace Host
+{
+    /// <summary>
+    /// The player: the controller and camera rig the platform loads by path, and the input manager
+    /// with its selectable manager and the controls of the types this platform supports.
+    /// </summary>
+    public static class InputPrefabs
+    {
+        public static void RegisterResources()
+        {
+            EngineLoop.RegisterResource("All/Prefabs/KTPlayerController", PlayerController);
+            EngineLoop.RegisterResource("All/Prefabs/FixedCameraRig", FixedCameraRig);
+        }
+
+        private static Object PlayerController()
+        {
+            PlayerController controller = Add<PlayerController>(null, "KTPlayerController");
+            controller.FloatingHoldableTargetTransform = Add<HoldableTarget>(controller.gameObject, "FloatingHoldableTarget");
+            controller.FloatingHoldableTargetTransform.transform.localPosition = new Vector3(0f, 0f, 0.3f);
+            return controller.gameObject;
+        }
+
+        private static Object FixedCameraRig()
+        {
+            FixedCameraRig rig = Add<FixedCameraRig>(null, "FixedCameraRig");
+            rig.YawControl = Child(rig.gameObject, "Yaw").transform;
+            rig.PitchControl = Child(rig.YawControl.gameObject, "Pitch").transform;
+            rig.AnimationRotationControl = Child(rig.PitchControl.gameObject, "AnimationRotation").transform;
+            rig.CenterCamera = Add<Camera>(rig.AnimationRotationControl.gameObject, "CenterCamera");
+            rig.CenterCamera.gameObject.AddComponent<ScreenFader>();
+            rig.NonVROrthoCameraPrefab = Add<Camera>(null, "NonVROrthoCamera");
+            return rig.gameObject;
+        }
+
+        public static KTInputManager InputManager()
+        {
+            return Prefab("KTInputManager", () =>
+            {
+                KTInputManager manager = Add<KTInputManager>(null, "KTInputManager");
+                manager.SelectableManagerPrefab = Add<SelectableManager>(null, "SelectableManager").gameObject;
+                manager.GamepadControlsPrefab = Add<GamepadControls>(null, "GamepadControls").gameObject;
+                return manager;
+            });
+        }
+    }
+}

@@ -1,0 +1,460 @@
+using Assets.Scripts.DossierMenu;
+using TMPro;
+using UnityEngine;
+using static Host.GameHost;
+
+namespace Host
+{
+    /// <summary>
+    /// The paper props the player reads and picks from: the bomb binder with its contents, detail
+    /// and result pages, the dossier menu, the freeplay case and the tournament whiteboard.
+    /// </summary>
+    public static class MenuPrefabs
+    {
+        internal static TextMeshPro Text(GameObject parent, string name, string text = null)
+        {
+            TextMeshPro shown = Add<TextMeshPro>(parent, name);
+            if (text != null)
+            {
+                shown.text = text;
+            }
+            return shown;
+        }
+
+        internal static TypewrittenText Typed(GameObject parent, string name)
+        {
+            TextMeshPro shown = Text(parent, name);
+            return shown.gameObject.AddComponent<TypewrittenText>();
+        }
+
+        /// <summary>
+        /// A selectable with its label under it.
+        /// </summary>
+        internal static Selectable Button(GameObject parent, string name, string label)
+        {
+            Selectable button = Add<Selectable>(parent, name);
+            Text(button.gameObject, "Label", label);
+            Area(button);
+            return button;
+        }
+
+        /// <summary>
+        /// The collider through which pointers hit the selectable.
+        /// </summary>
+        internal static SelectableArea Area(Selectable selectable)
+        {
+            SelectableArea area = Add<SelectableArea>(selectable.gameObject, "SelectableArea");
+            area.Selectable = selectable;
+            area.gameObject.AddComponent<BoxCollider>();
+            return area;
+        }
+
+        internal static MissionIdentifierText Identifier(GameObject parent)
+        {
+            MissionIdentifierText identifier = Add<MissionIdentifierText>(parent, "MissionName");
+            identifier.SingleLine = Text(identifier.gameObject, "SingleLine");
+            identifier.DoubleLine = Text(identifier.gameObject, "DoubleLine");
+            return identifier;
+        }
+
+        private static T Holdable<T>(string name) where T : Component
+        {
+            GameObject root = new GameObject(name);
+            Area(root.AddComponent<Selectable>());
+            root.AddComponent<Rigidbody>();
+            root.AddComponent<FloatingHoldable>();
+            return root.AddComponent<T>();
+        }
+
+        public static BombBinder BombBinder()
+        {
+            return Prefab("BombBinder", () =>
+            {
+                BombBinder binder = Holdable<BombBinder>("BombBinder");
+                binder.gameObject.AddComponent<Animator>();
+                GameObject root = binder.gameObject;
+
+                MissionTableOfContentsPageManager contents = Add<MissionTableOfContentsPageManager>(root, "TableOfContents");
+                contents.BombBinder = binder;
+                binder.MissionTableOfContentsPageManager = contents;
+                contents.MissionListPagePrefab = ContentsPage();
+
+                binder.MissionDetailPage = Detail<MissionDetailPage>(root, "MissionDetailPage", binder);
+                binder.MissionDetailPage.TextTime = Text(binder.MissionDetailPage.gameObject, "Time");
+                binder.MissionDetailPage.TextModuleCount = Text(binder.MissionDetailPage.gameObject, "ModuleCount");
+                binder.MissionDetailPage.TextStrikes = Text(binder.MissionDetailPage.gameObject, "Strikes");
+                binder.MissionDetailPage.TextBestTime = Text(binder.MissionDetailPage.gameObject, "BestTime");
+                binder.MissionDetailPage.DefusedStamp = Child(binder.MissionDetailPage.gameObject, "DefusedStamp");
+                binder.TutorialDetailPage = Detail<TutorialDetailPage>(root, "TutorialDetailPage", binder);
+                binder.TutorialDetailPage.Photo = Add<MeshRenderer>(binder.TutorialDetailPage.gameObject, "Photo").gameObject;
+
+                binder.LeaderboardPage = Leaderboard(root);
+                binder.ResultDefusedPage = Result<ResultDefusedPage>(root, "ResultDefusedPage", binder);
+                binder.ResultDefusedPage.RemainingTimeTitle = Typed(binder.ResultDefusedPage.gameObject, "RemainingTimeTitle");
+                binder.ResultDefusedPage.RemainingTime = Typed(binder.ResultDefusedPage.gameObject, "RemainingTime");
+                binder.ResultDefusedPage.NewBestTime = Typed(binder.ResultDefusedPage.gameObject, "NewBestTime");
+                binder.ResultExplodedPage = Result<ResultExplodedPage>(root, "ResultExplodedPage", binder);
+                binder.ResultExplodedPage.RemainingTimeTitle = Typed(binder.ResultExplodedPage.gameObject, "RemainingTimeTitle");
+                binder.ResultExplodedPage.RemainingTime = Typed(binder.ResultExplodedPage.gameObject, "RemainingTime");
+                binder.ResultExplodedPage.CauseOfExplosionTitle = Typed(binder.ResultExplodedPage.gameObject, "CauseOfExplosionTitle");
+                binder.ResultExplodedPage.CauseOfExplosion = Typed(binder.ResultExplodedPage.gameObject, "CauseOfExplosion");
+                binder.ResultFreeplayDefusedPage = Result<ResultFreeplayDefusedPage>(root, "ResultFreeplayDefusedPage", binder);
+                binder.ResultFreeplayExplodedPage = Result<ResultFreeplayExplodedPage>(root, "ResultFreeplayExplodedPage", binder);
+                binder.ResultTournamentPage = Result<ResultTournamentPage>(root, "ResultTournamentPage", binder);
+                binder.ResultTournamentPage.RemainingTimeTitle = Typed(binder.ResultTournamentPage.gameObject, "RemainingTimeTitle");
+                binder.ResultTournamentPage.RemainingTime = Typed(binder.ResultTournamentPage.gameObject, "RemainingTime");
+                binder.ResultTournamentPage.CauseOfExplosionTitle = Typed(binder.ResultTournamentPage.gameObject, "CauseOfExplosionTitle");
+                binder.ResultTournamentPage.CauseOfExplosion = Typed(binder.ResultTournamentPage.gameObject, "CauseOfExplosion");
+                binder.ResultTournamentPage.DefusedStamp = Child(binder.ResultTournamentPage.gameObject, "DefusedStamp");
+                foreach (ResultFreeplayPage page in new ResultFreeplayPage[] { binder.ResultFreeplayDefusedPage, binder.ResultFreeplayExplodedPage })
+                {
+                    page.FreeplayTime = Text(page.gameObject, "Time");
+                    page.FreeplayModules = Text(page.gameObject, "Modules");
+                    page.FreeplayNeedy = Text(page.gameObject, "Needy");
+                    page.FreeplayHardcore = Text(page.gameObject, "Hardcore");
+                }
+                foreach (ResultMissionPage page in new ResultMissionPage[] { binder.ResultDefusedPage, binder.ResultExplodedPage })
+                {
+                    page.InitialTime = Text(page.gameObject, "InitialTime");
+                    page.NumModules = Text(page.gameObject, "NumModules");
+                    page.NumStrikes = Text(page.gameObject, "NumStrikes");
+                }
+                binder.BackPage = Child(root, "BackPage");
+                binder.FrontCoverOccluder = Add<CrosshairOccluder>(root, "FrontCoverOccluder");
+                return binder;
+            });
+        }
+
+        private static T Detail<T>(GameObject binder, string name, BombBinder owner) where T : DetailPage
+        {
+            T page = Add<T>(binder, name);
+            page.gameObject.AddComponent<Selectable>();
+            page.BombBinder = owner;
+            page.TextTitle = Identifier(page.gameObject);
+            page.TextDescription = Text(page.gameObject, "Description");
+            page.StartButton = Button(page.gameObject, "StartButton", "Start");
+            page.BackButton = Button(page.gameObject, "BackButton", "Back");
+            return page;
+        }
+
+        private static T Result<T>(GameObject binder, string name, BombBinder owner) where T : ResultPage
+        {
+            T page = Add<T>(binder, name);
+            page.gameObject.AddComponent<Selectable>();
+            page.BombBinder = owner;
+            page.ContinueButton = Button(page.gameObject, "ContinueButton", "Continue");
+            page.RetryButton = Button(page.gameObject, "RetryButton", "Retry");
+            page.RestartDemoButton = Button(page.gameObject, "RestartDemoButton", "Restart Demo");
+            page.MissionName = Identifier(page.gameObject);
+            page.Stamp = Child(page.gameObject, "Stamp");
+            return page;
+        }
+
+        private static LeaderboardPage Leaderboard(GameObject binder)
+        {
+            LeaderboardPage page = Add<LeaderboardPage>(binder, "LeaderboardPage");
+            page.RankText = Text(page.gameObject, "Rank");
+            page.NameText = Text(page.gameObject, "Name");
+            page.TimeText = Text(page.gameObject, "Time");
+            page.Subtitle = Text(page.gameObject, "Subtitle");
+            page.ListObjects = Child(page.gameObject, "List");
+            page.ErrorObjects = Child(page.gameObject, "Error");
+            page.ErrorText = Text(page.ErrorObjects, "ErrorText");
+            page.Button = Button(page.gameObject, "Button", "Friends");
+            page.ButtonLabel = page.Button.GetComponentInChildren<TextMeshPro>();
+            page.Highlights = new GameObject[0];
+            page.AnimationRoot = Child(page.gameObject, "AnimationRoot");
+            return page;
+        }
+
+        private static MissionTableOfContentsPage ContentsPage()
+        {
+            MissionTableOfContentsPage page = Add<MissionTableOfContentsPage>(null, "ContentsPage");
+            page.gameObject.AddComponent<Selectable>();
+            page.EntryParent = Child(page.gameObject, "Entries");
+            page.BottomMargin = -100f;
+            page.ContinuedText = Child(page.gameObject, "Continued");
+            page.NextButton = Button(page.gameObject, "NextButton", "Next").gameObject;
+            page.PreviousButton = Button(page.gameObject, "PreviousButton", "Previous").gameObject;
+
+            MissionTableOfContentsHeaderEntry header = Add<MissionTableOfContentsHeaderEntry>(null, "HeaderEntry");
+            header.HeaderText = Text(header.gameObject, "Header");
+            header.BaseHeight = 1f;
+            page.HeaderEntryPrefab = header;
+
+            MissionTableOfContentsMissionEntry entry = Add<MissionTableOfContentsMissionEntry>(null, "MissionEntry");
+            Area(entry.gameObject.AddComponent<Selectable>());
+            entry.EntryText = Text(entry.gameObject, "Name");
+            entry.SubsectionText = Text(entry.gameObject, "Number");
+            entry.CheckStamp = Child(entry.gameObject, "CheckStamp");
+            entry.RedactedStrips = new RedactedStrip[0];
+            entry.HighlightScale = Child(entry.gameObject, "Highlight").transform;
+            entry.HighlightYScales = new float[] { 1f, 1f, 1f };
+            entry.BaseHeight = 1f;
+            page.MissionEntryPrefab = entry;
+
+            MissionTableOfContentsToCEntry tocEntry = Add<MissionTableOfContentsToCEntry>(null, "ToCEntry");
+            tocEntry.gameObject.AddComponent<Selectable>();
+            page.ToCEntryPrefab = tocEntry;
+            return page;
+        }
+
+        public static MainMenu Dossier()
+        {
+            return Prefab("Dossier", () =>
+            {
+                MainMenu menu = Holdable<MainMenu>("Dossier");
+                menu.TitleText = Typed(menu.gameObject, "Title");
+                menu.Cover = Child(menu.gameObject, "Cover");
+                menu.EntryAnchor = Child(menu.gameObject, "EntryAnchor").transform;
+                menu.FrontPageOccluder = Add<CrosshairOccluder>(menu.gameObject, "FrontPageOccluder");
+
+                MenuEntry entry = Add<MenuEntry>(null, "MenuEntry");
+                entry.EntryText = Text(entry.gameObject, "Text");
+                menu.MenuEntryPrefab = entry.gameObject;
+                menu.MenuEntryPlusMinusPrefab = PlusMinus(null, "MenuEntryPlusMinus").gameObject;
+
+                menu.SetupMenuPagePrefab = Add<SetupMenuPage>(null, "SetupMenuPage");
+                menu.GameplayMenuPagePrefab = Add<GameplayMenuPage>(null, "GameplayMenuPage");
+                menu.OptionsMenuPagePrefab = Add<OptionsMenuPage>(null, "OptionsMenuPage");
+                menu.DemoMenuPagePrefab = Add<DemoMenuPage>(null, "DemoMenuPage");
+                CreditsMenuPage credits = Add<CreditsMenuPage>(null, "CreditsMenuPage");
+                credits.BackEntry = Entry(credits.gameObject, "Back", "Back");
+                credits.ToggleEntry = Entry(credits.gameObject, "Toggle", "Licenses");
+                credits.TextScroller = Add<TextScroller>(credits.gameObject, "Scroller");
+                credits.CreditsText = Text(credits.TextScroller.gameObject, "Credits", "Credits");
+                credits.LicenseText = Text(credits.TextScroller.gameObject, "Licenses", "Licenses");
+                credits.TextScroller.Text = credits.CreditsText;
+                menu.CreditsMenuPagePrefab = credits;
+
+                SoundMenuPage sound = Add<SoundMenuPage>(null, "SoundMenuPage");
+                sound.MusicEntryLeft = Entry(sound.gameObject, "MusicDown", "-");
+                sound.MusicValue = Text(sound.gameObject, "MusicValue");
+                sound.MusicEntryRight = Entry(sound.gameObject, "MusicUp", "+");
+                sound.SfxEntryLeft = Entry(sound.gameObject, "SfxDown", "-");
+                sound.SfxValue = Text(sound.gameObject, "SfxValue");
+                sound.SfxEntryRight = Entry(sound.gameObject, "SfxUp", "+");
+                sound.BackEntryTransform = Child(sound.gameObject, "BackEntryPlace").transform;
+                menu.SoundMenuPagePrefab = sound;
+
+                menu.GraphicsMenuPagePrefab = Add<GraphicsMenuPage>(null, "GraphicsMenuPage");
+
+                AccessibilityMenuPage accessibility = Add<AccessibilityMenuPage>(null, "AccessibilityMenuPage");
+                for (int i = 0; i < accessibility.Vetos.Length; i++)
+                {
+                    accessibility.Vetos[i] = PlusMinus(accessibility.gameObject, "Veto" + i);
+                }
+                accessibility.BackEntryTransform = Child(accessibility.gameObject, "BackEntryPlace").transform;
+                menu.AccessibilityMenuPagePrefab = accessibility;
+                return menu;
+            });
+        }
+
+        private static MenuEntry Entry(GameObject parent, string name, string label)
+        {
+            MenuEntry entry = Add<MenuEntry>(parent, name);
+            entry.EntryText = Text(entry.gameObject, "Text", label);
+            return entry;
+        }
+
+        private static MenuEntryPlusMinus PlusMinus(GameObject parent, string name)
+        {
+            MenuEntryPlusMinus plusMinus = Add<MenuEntryPlusMinus>(parent, name);
+            plusMinus.MinusEntry = Entry(plusMinus.gameObject, "Minus", "-");
+            plusMinus.PlusEntry = Entry(plusMinus.gameObject, "Plus", "+");
+            plusMinus.LabelValue = Text(plusMinus.gameObject, "Label");
+            plusMinus.TextValue = Text(plusMinus.gameObject, "Value");
+            return plusMinus;
+        }
+
+        public static FreeplayDevice FreeplayDevice()
+        {
+            return Prefab("FreeplayDevice", () =>
+            {
+                FreeplayDevice device = Holdable<FreeplayDevice>("FreeplayDevice");
+                device.gameObject.AddComponent<Animator>();
+                GameObject root = device.gameObject;
+                device.TimeIncrement = Key(root, "TimeIncrement", "+");
+                device.TimeDecrement = Key(root, "TimeDecrement", "-");
+                device.TimeText = Text(root, "Time");
+                device.ModuleCountIncrement = Key(root, "ModuleCountIncrement", "+");
+                device.ModuleCountDecrement = Key(root, "ModuleCountDecrement", "-");
+                device.ModuleCountText = Text(root, "ModuleCount");
+                device.NeedyToggle = Add<ToggleSwitch>(root, "NeedyToggle");
+                Area(device.NeedyToggle.gameObject.AddComponent<Selectable>());
+                device.NeedyText = Text(root, "Needy");
+                device.HardcoreToggle = Add<ToggleSwitch>(root, "HardcoreToggle");
+                Area(device.HardcoreToggle.gameObject.AddComponent<Selectable>());
+                device.HardcoreText = Text(root, "Hardcore");
+                device.ModsOnly = Add<ToggleSwitch>(root, "ModsOnly");
+                Area(device.ModsOnly.gameObject.AddComponent<Selectable>());
+                device.ModsOnlyLabel = Child(root, "ModsOnlyLabel");
+                device.StartButton = Key(root, "StartButton", "Start");
+                device.DifficultyIndicator = Add<DifficultyIndicator>(root, "DifficultyIndicator");
+                device.DifficultyIndicator.Needle = Child(device.DifficultyIndicator.gameObject, "Needle");
+                device.DifficultyIndicator.RedLED = Add<AdjustableIntensityLED>(device.DifficultyIndicator.gameObject, "RedLED");
+                device.DifficultyIndicator.RedLED.LEDRenderer = device.DifficultyIndicator.RedLED.gameObject.AddComponent<MeshRenderer>();
+                device.DifficultyIndicator.RedLED.LightGlow = Child(device.DifficultyIndicator.RedLED.gameObject, "Glow");
+                device.Screen = Add<FreeplayScreen>(root, "Screen");
+                device.Screen.ScreenText = Text(device.Screen.gameObject, "ScreenText");
+                device.Screen.TimeLED = Led(device.Screen.gameObject, "TimeLED");
+                device.Screen.ModuleCountLED = Led(device.Screen.gameObject, "ModuleCountLED");
+                device.Screen.NeedyLED = Led(device.Screen.gameObject, "NeedyLED");
+                device.Screen.HardcoreLED = Led(device.Screen.gameObject, "HardcoreLED");
+                device.ObjectsToDisableOnLidClose = new System.Collections.Generic.List<GameObject>();
+                return device;
+            });
+        }
+
+        private static KeypadButton Key(GameObject parent, string name, string label)
+        {
+            KeypadButton button = Add<KeypadButton>(parent, name);
+            Area(button.gameObject.AddComponent<Selectable>());
+            button.Text = Text(button.gameObject, "Label", label);
+            return button;
+        }
+
+        private static LED Led(GameObject parent, string name)
+        {
+            LED led = Add<LED>(parent, name);
+            led.LEDOn = Child(led.gameObject, "On");
+            led.LEDOff = Child(led.gameObject, "Off");
+            return led;
+        }
+
+        public static TournamentWhiteboard TournamentWhiteboard()
+        {
+            return Prefab("TournamentWhiteboard", () =>
+            {
+                TournamentWhiteboard board = Add<TournamentWhiteboard>(null, "TournamentWhiteboard");
+                board.TitleText = Text(board.gameObject, "Title");
+                board.NextRoundText = Text(board.gameObject, "NextRound");
+                board.StartButton = Child(board.gameObject, "StartButtonHolder");
+                board.ScoreboardTable = Add<ScoreTable>(board.gameObject, "Scoreboard");
+                TournamentDetailPage page = Add<TournamentDetailPage>(board.gameObject, "TournamentDetailPage");
+                page.TextTitle = Identifier(page.gameObject);
+                page.TextDescription = Text(page.gameObject, "Description");
+                page.TextTime = Text(page.gameObject, "Time");
+                page.TextModuleCount = Text(page.gameObject, "ModuleCount");
+                page.TextStrikes = Text(page.gameObject, "Strikes");
+                page.StartButton = Button(page.gameObject, "StartButton", "Start");
+                board.TournamentDetailPage = page;
+                return board;
+            });
+        }
+
+        /// <summary>
+        /// The screens of the unlock room, on the room's menu manager.
+        /// </summary>
+        public static void UnlockScreens(MenuManager menu)
+        {
+            menu.StackTransparencySteps = new float[] { 1f, 0.5f, 0f };
+            menu.StackLocalPositionSteps = new Vector3[] { Vector3.zero, new Vector3(0f, 0f, 0.2f), new Vector3(0f, 0f, 0.4f) };
+            menu.StackRenderQueueOffsets = new int[] { 0, -10, -20 };
+            menu.VerificationScreenPrefab = Prefab("VerificationScreen", VerificationScreen);
+            menu.LearnMoreScreenNonVRPrefab = Prefab("LearnMoreScreen", LearnMoreScreen);
+            menu.ControlsScreenPrefab = Prefab("ControlsScreen", () => OneButtonScreen<ControlsScreen>("ControlsScreen", "Back",
+                "Use the left stick or d-pad to move, A to select, B to go back."));
+            menu.ControlsTutorialIntroPrefab = Prefab("ControlsTutorialIntro", () => OneButtonScreen<ControlsTutorialIntro>("ControlsTutorialIntro", "Start",
+                "Next, learn the controls on a practice bomb."));
+            menu.ControlsTutorialScreenPrefab = Prefab("ControlsTutorialScreen", BombPrefabs.ControlsTutorialScreen);
+            menu.ControlsTutorialCompletePrefab = Prefab("ControlsTutorialComplete", () => OneButtonScreen<ControlsTutorialComplete>("ControlsTutorialComplete", "Continue",
+                "Controls tutorial complete."));
+            menu.DossierTitleMenuScreenPrefab = Prefab("DossierTitleMenuScreen", DossierTitleMenuScreen);
+        }
+
+        private static T Screen<T>(string name) where T : MenuScreen
+        {
+            T screen = Add<T>(null, name);
+            screen.gameObject.AddComponent<Selectable>();
+            return screen;
+        }
+
+        private static T OneButtonScreen<T>(string name, string button, string text) where T : MenuScreen
+        {
+            T screen = Screen<T>(name);
+            Text(screen.gameObject, "Text", text);
+            screen.GetComponent<Selectable>().Children = new Selectable[] { Button(screen.gameObject, button + "Button", button) };
+            return screen;
+        }
+
+        /// <summary>
+        /// The game overview: panels stepped through with Next, Back on the first child.
+        /// </summary>
+        private static LearnMoreScreenNonVR LearnMoreScreen()
+        {
+            LearnMoreScreenNonVR screen = Screen<LearnMoreScreenNonVR>("LearnMoreScreen");
+            string[] panels =
+            {
+                "One player defuses the bomb; the others read the manual.",
+                "The defuser cannot see the manual; the experts cannot see the bomb.",
+                "Talk to each other to defuse every module before time runs out.",
+            };
+            screen.Panels = new AnimatedPanel[panels.Length];
+            for (int i = 0; i < panels.Length; i++)
+            {
+                screen.Panels[i] = Add<AnimatedPanel>(screen.gameObject, "Panel" + i);
+                screen.Panels[i].ObjectsToFade = new VertexColor[0];
+                Text(screen.Panels[i].gameObject, "Text", panels[i]);
+            }
+            Selectable previous = Button(screen.gameObject, "PreviousButton", "Back");
+            screen.PreviousButton = previous.gameObject.AddComponent<FadeOnOff>();
+            previous.gameObject.AddComponent<ChildTransparency>();
+            screen.PreviousButtonText = previous.GetComponentInChildren<TextMeshPro>();
+            Selectable next = Button(screen.gameObject, "NextButton", "Next");
+            screen.NextButtonText = next.GetComponentInChildren<TextMeshPro>();
+            Selectable selectable = screen.GetComponent<Selectable>();
+            selectable.Children = new Selectable[] { previous, next };
+            selectable.ChildRowLength = 2;
+            selectable.DefaultSelectableIndex = 1;
+            return screen;
+        }
+
+        /// <summary>
+        /// The code pad: digits 1 to 9 in rows of three, then 0 and delete, then learn more and
+        /// submit; slots 9 and 12 stay empty.
+        /// </summary>
+        private static VerificationScreen VerificationScreen()
+        {
+            VerificationScreen screen = Screen<VerificationScreen>("VerificationScreen");
+            screen.DescriptionText = Text(screen.gameObject, "Description");
+            screen.VeriCodeFieldLabelText = Text(screen.gameObject, "CodeLabel");
+            screen.Digits = new TextMeshPro[3];
+            screen.DigitBackings = new VerificationDigitBacking[3];
+            for (int i = 0; i < screen.Digits.Length; i++)
+            {
+                screen.DigitBackings[i] = Add<VerificationDigitBacking>(screen.gameObject, "DigitBacking" + i);
+                screen.DigitBackings[i].gameObject.AddComponent<VertexColor>();
+                screen.Digits[i] = Text(screen.DigitBackings[i].gameObject, "Digit" + i);
+            }
+            screen.IncorrectBacking = Add<FlashAndFadeVertAlpha>(screen.gameObject, "IncorrectBacking");
+            screen.IncorrectBacking.gameObject.AddComponent<VertexColor>();
+            screen.CorrectBacking = Add<VertexColor>(screen.gameObject, "CorrectBacking");
+
+            Selectable[] keys = new Selectable[15];
+            for (int i = 0; i < 9; i++)
+            {
+                keys[i] = Button(screen.gameObject, "Key" + (i + 1), (i + 1).ToString());
+            }
+            keys[10] = Button(screen.gameObject, "Key0", "0");
+            keys[11] = Button(screen.gameObject, "Delete", "Delete");
+            keys[13] = Button(screen.gameObject, "LearnMore", "Learn More");
+            keys[14] = Button(screen.gameObject, "Submit", "Submit");
+            Selectable selectable = screen.GetComponent<Selectable>();
+            selectable.Children = keys;
+            selectable.ChildRowLength = 3;
+            return screen;
+        }
+
+        private static DossierTitleMenuScreen DossierTitleMenuScreen()
+        {
+            DossierTitleMenuScreen screen = Screen<DossierTitleMenuScreen>("DossierTitleMenuScreen");
+            screen.DossierMenuPrefab = Dossier();
+            screen.DossierSpawn = RoomPrefabs.Spawn(screen.gameObject, "DossierSpawn", new Vector3(0f, 0.8f, 0.5f), 3);
+            screen.Light = Child(screen.gameObject, "Light");
+            screen.BaseTrans = Child(screen.gameObject, "Base").transform;
+            screen.ControlsScreenTransform = Child(screen.gameObject, "ControlsScreenPlace").transform;
+            return screen;
+        }
+    }
+}

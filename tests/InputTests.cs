@@ -1,0 +1,320 @@
+using System;
+using Assets.Scripts.Input;
+using Assets.Scripts.Platform;
+using Assets.Scripts.Settings;
+using InControl;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Issue 7's pointer and manual jobs: the mouse hovers, clicks and backs out through a ray from
+    /// the player's camera; the interactive manual goes from its grid to its page view and turns pages
+    /// from the keyboard; the binding display names the controls bound to the manual's actions.
+    /// </summary>
+    [Collection("Game")]
+    public class InputTests : IDisposable
+    {
+        public InputTests()
+        {
+            Game.NewInstall();
+            PlayerSettingsManager.Instance.Initialize();
+        }
+
+        public void Dispose()
+        {
+            // The control type outlives the input manager; later tests start from the gamepad.
+            if (KTInputManager.Instance != null)
+            {
+                KTInputManager.Instance.SetControlType(ControlType.Gamepad);
+            }
+            Game.Restart();
+        }
+
+        private static T Add<T>(GameObject parent, string name) where T : Component
+        {
+            GameObject child = new GameObject(name);
+            if (parent != null)
+            {
+                child.transform.parent = parent.transform;
+            }
+            return child.AddComponent<T>();
+        }
+
+        private static Material Mat(string name)
+        {
+            return new Material(Shader.Find("Standard")) { name = name };
+        }
+
+        private static void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                EngineLoop.Step(0.02f);
+            }
+        }
+
+        private static void Press(KeyCode key)
+        {
+            EngineLoop.SetKey(key, true);
+            Frames(1);
+            EngineLoop.SetKey(key, false);
+            Frames(1);
+        }
+
+        /// <summary>
+        /// The platform's player and camera rig (from the Host's prefabs), and the input manager with
+        /// mouse controls, switched to the mouse.
+        /// </summary>
+        private static KTInputManager StartMouse()
+        {
+            Host.InputPrefabs.RegisterResources();
+            AbstractPlatformUtil.Instance.Initialize();
+            GameObject managerPrefab;
+            GameObject mousePrefab;
+            using (EngineLoop.Prefabs())
+            {
+                managerPrefab = new GameObject("SelectableManager");
+                managerPrefab.AddComponent<SelectableManager>();
+                MouseControls mouse = new GameObject("MouseControls").AddComponent<MouseControls>();
+                mouse.RotateAmountModifier = 100f;
+                mouse.RotateSmoothingSpeed = 10f;
+                mouse.Cursor = Add<MouseCursor>(mouse.gameObject, "Cursor");
+                mouse.Cursor.gameObject.AddComponent<MeshRenderer>().sharedMaterial = Mat("Cursor");
+                mouse.NonVRHUDPrefab = Add<NonVRHUD>(null, "NonVRHUD");
+                mousePrefab = mouse.gameObject;
+            }
+            GameObject inputObject = new GameObject("InputManager");
+            inputObject.SetActive(false);
+            KTInputManager input = inputObject.AddComponent<KTInputManager>();
+            input.SelectableManagerPrefab = managerPrefab;
+            input.MouseControlsPrefab = mousePrefab;
+            inputObject.SetActive(true);
+            input.SetPlayerController(AbstractPlatformUtil.Instance.PlayerController);
+            input.SetControlType(ControlType.Mouse);
+            return input;
+        }
+
+        /// <summary>
+        /// A highlighted node with a box of the given height on the selectable layer, centred at height
+        /// y, a distance z in front of the camera.
+        /// </summary>
+        private static Selectable Node(string name, Selectable parent, float y, float z, float height)
+        {
+            Selectable node = new GameObject(name).AddComponent<Selectable>();
+            node.Parent = parent;
+            node.Highlight = node.gameObject.AddComponent<Highlightable>();
+            SelectableArea area = Add<SelectableArea>(node.gameObject, name + "Area");
+            area.gameObject.layer = 11;
+            area.transform.position = new Vector3(0, y, z);
+            area.gameObject.AddComponent<BoxCollider>().size = new Vector3(1, height, 0.1f);
+            area.Selectable = node;
+            return node;
+        }
+
+        /// <summary>
+        /// Puts the pointer on the screen's middle column where it sees height y at depth 2.
+        /// </summary>
+        private static void MouseAt(float y)
+        {
+            float tan = (float)Math.Tan(Math.PI / 6);
+            EngineLoop.MousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f * (1f + y / 2f / tan), 0);
+            Frames(1);
+        }
+
+        private static void Click(int button, int heldFrames = 1)
+        {
+            EngineLoop.SetMouseButton(button, true);
+            Frames(heldFrames);
+            EngineLoop.SetMouseButton(button, false);
+            Frames(1);
+        }
+
+        [Fact]
+        public void TheMouseHoversClicksAndRightClicksBack()
+        {
+            KTInputManager input = StartMouse();
+            Selectable room = new GameObject("Room").AddComponent<Selectable>();
+            Selectable bomb = Node("Bomb", room, 0, 2, 0.4f);
+            Selectable binder = Node("Binder", room, -0.6f, 2, 0.2f);
+            room.Children = new[] { bomb, binder };
+            room.Init();
+            Selectable wires = Node("Wires", bomb, 0.1f, 1.9f, 0.1f);
+            Selectable keypad = Node("Keypad", bomb, -0.1f, 1.9f, 0.1f);
+            bomb.Children = new[] { wires, keypad };
+            bomb.Init();
+            InteractiveObject keys = keypad.gameObject.AddComponent<InteractiveObject>();
+            string pressed = "";
+            keys.OnInteract += obj => pressed += "down ";
+            keys.OnInteractEnded += obj => pressed += "up";
+            input.RootSelectable = room;
+            input.SelectRootDefault();
+            Frames(1);
+
+            MouseAt(-0.6f);
+            Assert.True(binder.Highlight.IsOn());
+            MouseAt(0);
+            Assert.False(binder.Highlight.IsOn());
+            Assert.True(bomb.Highlight.IsOn());
+            // The bomb's modules take no hits until the bomb is entered.
+            MouseAt(-0.1f);
+            Assert.False(keypad.Highlight.IsOn());
+            Click(0);
+            Assert.Same(bomb, input.SelectableManager.GetCurrentParent());
+
+            MouseAt(-0.1f);
+            Assert.True(keypad.Highlight.IsOn());
+            Click(0);
+            Assert.Same(keypad, input.GetCurrentSelectable());
+            Assert.Equal("down up", pressed);
+
+            // A right press held too long rotates the held object instead of going back; a short one
+            // goes back.
+            Click(1, 20);
+            Assert.Same(keypad, input.GetCurrentSelectable());
+            Click(1);
+            Assert.Same(bomb, input.GetCurrentSelectable());
+            Assert.Same(room, input.SelectableManager.GetCurrentParent());
+        }
+
+        /// <summary>
+        /// The manual as its test bootstrap joins it to its own selectable manager and controls: a
+        /// grid of thumbnails and a page view, for pages named after the given names.
+        /// </summary>
+        private static InteractiveManual StartManual(params string[] pageNames)
+        {
+            ManualPageThumbnail thumbnailPrefab;
+            using (EngineLoop.Prefabs())
+            {
+                thumbnailPrefab = new GameObject("Thumbnail").AddComponent<ManualPageThumbnail>();
+                thumbnailPrefab.gameObject.AddComponent<MeshRenderer>();
+                thumbnailPrefab.gameObject.AddComponent<Selectable>();
+            }
+            new GameObject("LoadingOverlay").AddComponent<LoadingOverlay>();
+            GameObject root = new GameObject("InteractiveManualTest");
+            root.SetActive(false);
+            InteractiveManualTestBootstrap bootstrap = root.AddComponent<InteractiveManualTestBootstrap>();
+            bootstrap.SelectableManager = Add<SelectableManager>(root, "SelectableManager");
+            bootstrap.InteractiveManualControls = Add<InteractiveManualControls>(root, "Controls");
+            InteractiveManual manual = bootstrap.InteractiveManual = Add<InteractiveManual>(root, "Manual");
+            manual.HelpHUD = Add<InteractiveManualHelp>(manual.gameObject, "HelpHUD");
+            manual.HelpOverlay = Add<InteractiveManualHelp>(manual.gameObject, "HelpOverlay");
+
+            InteractiveManualGridView grid = manual.GridView = Add<InteractiveManualGridView>(manual.gameObject, "GridView");
+            grid.gameObject.AddComponent<Selectable>();
+            grid.ThumbnailPrefab = thumbnailPrefab;
+            grid.ThumbnailsParent = new GameObject("Thumbnails");
+            grid.ThumbnailsParent.transform.parent = grid.transform;
+            grid.PageNameLabel = Add<TextMeshPro>(grid.gameObject, "PageName");
+            grid.PageNames = new System.Collections.Generic.List<string>(pageNames);
+            grid.ThumbnailMaterialsPC = Array.ConvertAll(pageNames, name => Mat("Thumbnail " + name));
+            manual.ManualPageMaterials.AddRange(Array.ConvertAll(pageNames, name => Mat("Page " + name)));
+
+            InteractiveManualLargePageView pages = manual.LargePageView = Add<InteractiveManualLargePageView>(manual.gameObject, "LargePageView");
+            pages.ParentSelectable = Add<Selectable>(pages.gameObject, "Pages");
+            pages.Selectable = Add<Selectable>(pages.ParentSelectable.gameObject, "Page");
+            pages.ParentSelectable.Children = new[] { pages.Selectable };
+            pages.PageSingleScalePivot = new GameObject("SinglePivot");
+            pages.PageSingleScalePivot.transform.parent = pages.transform;
+            pages.PageSingle = Add<MeshRenderer>(pages.PageSingleScalePivot, "PageSingle");
+            pages.PageLeftPivot = new GameObject("LeftPivot");
+            pages.PageLeftPivot.transform.parent = pages.transform;
+            pages.PageLeft = Add<MeshRenderer>(pages.PageLeftPivot, "PageLeft");
+            pages.PageRightPivot = new GameObject("RightPivot");
+            pages.PageRightPivot.transform.parent = pages.transform;
+            pages.PageRight = Add<MeshRenderer>(pages.PageRightPivot, "PageRight");
+            root.SetActive(true);
+            Frames(1);
+            return manual;
+        }
+
+        private static string Shown(Renderer page)
+        {
+            return page.gameObject.activeInHierarchy && page.enabled ? page.sharedMaterial.name : null;
+        }
+
+        [Fact]
+        public void TheManualOpensAPageFromTheGridAndTurnsPagesFromTheKeyboard()
+        {
+            InteractiveManual manual = StartManual("Intro", "Wires", "Button", "Keypad");
+            SelectableManager manager = manual.SelectableManager;
+            // As the second screen does once a player claims it.
+            manager.Select(manual.GridView.GetComponent<Selectable>());
+            Frames(1);
+            Assert.Equal("Intro", manual.GridView.PageNameLabel.text);
+
+            Press(KeyCode.RightArrow);
+            Assert.Equal("Wires", manual.GridView.PageNameLabel.text);
+            Press(KeyCode.Space);
+            Assert.Equal(InteractiveManual.ViewEnum.LargePages, manual.CurrentView);
+            Assert.Equal("Page Wires", Shown(manual.LargePageView.PageSingle));
+
+            Press(KeyCode.RightArrow);
+            Assert.Equal("Page Button", Shown(manual.LargePageView.PageSingle));
+            Press(KeyCode.RightArrow);
+            Press(KeyCode.RightArrow);
+            Assert.Equal("Page Keypad", Shown(manual.LargePageView.PageSingle));
+
+            // Two pages side by side start on an even page and turn two at a time.
+            Press(KeyCode.T);
+            Assert.Equal("Page Button", Shown(manual.LargePageView.PageLeft));
+            Assert.Equal("Page Keypad", Shown(manual.LargePageView.PageRight));
+            Assert.Null(Shown(manual.LargePageView.PageSingle));
+            Press(KeyCode.LeftArrow);
+            Assert.Equal("Page Intro", Shown(manual.LargePageView.PageLeft));
+            Assert.Equal("Page Wires", Shown(manual.LargePageView.PageRight));
+
+            // Back to the grid on the page that was open.
+            Press(KeyCode.Backspace);
+            Assert.Equal(InteractiveManual.ViewEnum.GridView, manual.CurrentView);
+            Assert.Equal("Intro", manual.GridView.PageNameLabel.text);
+            Assert.Equal("Thumbnail (Intro)", manager.GetCurrentSelectable().name);
+        }
+
+        /// <summary>
+        /// The manual's controls, giving out the action set they make for a device.
+        /// </summary>
+        private class ManualControls : InteractiveManualControls
+        {
+            public InteractiveManualActions ActionsFor(InputDevice device)
+            {
+                return CreateActionsAndData(device).actions;
+            }
+        }
+
+        [Fact]
+        public void TheBindingDisplayNamesTheBoundPadControlsAndKeys()
+        {
+            ButtonCalloutManager icons = new GameObject("ButtonCalloutManager").AddComponent<ButtonCalloutManager>();
+            icons.IconButton_A = Mat("A");
+            icons.IconButton_B = Mat("B");
+            icons.Icon_DPad = Mat("DPad");
+            GameObject displayObject = new GameObject("BindingDisplay");
+            displayObject.SetActive(false);
+            BindingDisplay display = displayObject.AddComponent<BindingDisplay>();
+            display.ButtonCallout = Add<ButtonCallout>(displayObject, "ButtonCallout");
+            display.ButtonCallout.Icon = Add<MeshRenderer>(display.ButtonCallout.gameObject, "Icon");
+            display.ButtonCallout.FallbackText = Add<TextMeshPro>(display.ButtonCallout.gameObject, "Text");
+            display.PlayerActions = new[] { "Change Selection Left", "Change Selection Right", "Select", "Deselect" };
+            displayObject.SetActive(true);
+            ManualControls controls = new GameObject("Controls").AddComponent<ManualControls>();
+            Frames(1);
+
+            // A pad shows one icon per control, the d-pad once for both directions.
+            display.SetPlayerActionSet(controls.ActionsFor(new InputDevice("Gamepad")));
+            Frames(1);
+            ButtonCallout[] callouts = display.GetComponentsInChildren<ButtonCallout>();
+            Assert.Equal(new[] { "DPad", "A", "B" }, Array.ConvertAll(callouts, c => c.Icon.gameObject.activeSelf ? c.Icon.sharedMaterial.name : null));
+
+            // The keyboard (no device) names its keys.
+            display.SetPlayerActionSet(controls.ActionsFor(InputDevice.Null));
+            Frames(1);
+            callouts = display.GetComponentsInChildren<ButtonCallout>();
+            Assert.Single(callouts);
+            Assert.False(callouts[0].Icon.gameObject.activeSelf);
+            Assert.Equal("Left, Right, Space, Backspace", callouts[0].FallbackText.text);
+        }
+    }
+}

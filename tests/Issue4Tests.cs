@@ -1,0 +1,304 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Serialization;
+using Assets.Scripts;
+using Assets.Scripts.BombBinder;
+using Assets.Scripts.Manual;
+using Assets.Scripts.Missions;
+using Assets.Scripts.Progression;
+using Assets.Scripts.Records;
+using Assets.Scripts.Settings;
+using Assets.Scripts.Stats;
+using Assets.Scripts.Tournaments;
+using Assets.Scripts.Utility;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>
+    /// Issue 4's jobs that run without a scene: progression, records, stats, demo and tournament
+    /// settings, each through the game's own managers and the files they write.
+    /// </summary>
+    public class Issue4Tests
+    {
+        public Issue4Tests()
+        {
+            Game.NewInstall();
+        }
+
+        [Fact]
+        public void ProgressionIsSavedAndReadBack()
+        {
+            ProgressionManager.Instance.Initialize();
+            Assert.False(ProgressionManager.Instance.HasUnlockedCurrentBombClass());
+
+            ProgressionManager.Instance.RecordBeatMission("firsttime");
+            ProgressionManager.Instance.RecordUnlockedBombClass(ManualMetaData.BOMB_CLASSIFICATION);
+            ProgressionManager.Instance.RecordHasWatchedGameOverview();
+            ProgressionManager.Instance.RecordHasCompletedControlsTutorial();
+            ProgressionManager.Instance.RecordDisarmedComponent(ComponentTypeEnum.Wires);
+            ProgressionManager.Instance.RecordDisarmedComponent(ComponentTypeEnum.Wires);
+            ProgressionManager.Instance.WriteProgressionSaveData();
+            Assert.True(File.Exists(Game.SavedFile("progression.xml")));
+
+            Game.Restart();
+            ProgressionManager.Instance.Initialize();
+
+            Assert.True(ProgressionManager.Instance.HasBeatenMission("firsttime"));
+            Assert.False(ProgressionManager.Instance.HasBeatenMission("onestepup"));
+            Assert.True(ProgressionManager.Instance.HasUnlockedCurrentBombClass());
+            Assert.True(ProgressionManager.Instance.HasWatchedGameOverview());
+            Assert.True(ProgressionManager.Instance.HasCompletedControlsTutorial());
+            Assert.Equal(new[] { ComponentTypeEnum.Wires }, ProgressionManager.Instance.GetDisarmedComponentTypes());
+        }
+
+        [Fact]
+        public void SectionsUnlockWhenEnoughOfThePreviousSectionIsBeaten()
+        {
+            ProgressionManager.Instance.Initialize();
+            Missions.Ensure();
+            List<SectionMetaData> sections = MissionManager.Instance.MissionDB.TableOfContents.Sections;
+            SectionMetaData first = sections[0];
+            SectionMetaData second = sections[1];
+
+            foreach (string missionID in first.MissionIDs.Concat(second.MissionIDs))
+            {
+                Assert.False(ProgressionManager.Instance.HasBeatenMission(missionID));
+            }
+            MissionManager.Instance.Initialize();
+            Assert.True(first.IsUnlocked);
+            Assert.Equal(second.PreviousSectionCompletionCountRequiredBeforeUnlock == 0, second.IsUnlocked);
+
+            foreach (string missionID in first.MissionIDs)
+            {
+                ProgressionManager.Instance.RecordBeatMission(missionID);
+            }
+            MissionManager.Instance.Initialize();
+
+            Assert.True(second.IsUnlocked);
+        }
+
+        [Fact]
+        public void FinishedRoundsAreRecordedWithTheBestTimeKeptAndSaved()
+        {
+            ProgressionManager.Instance.Initialize();
+            StatsManager.Instance.Initialize();
+            RecordManager.Instance.Initialize();
+            Missions.Ensure();
+            Mission mission = MissionManager.Instance.GetMission("firsttime");
+            float timeLimit = mission.GeneratorSetting.TimeLimit;
+
+            GameRecord first = PlayRound(mission, GameResultEnum.Defused, timeLimit - 60f);
+            GameRecord slower = PlayRound(mission, GameResultEnum.Defused, timeLimit - 30f);
+            Assert.True(RecordManager.Instance.IsBestRecord(first));
+            Assert.False(RecordManager.Instance.IsBestRecord(slower));
+            GameRecord tie = PlayRound(mission, GameResultEnum.Defused, timeLimit - 60f);
+            Assert.False(RecordManager.Instance.IsBestRecord(tie));
+            PlayRound(mission, GameResultEnum.ExplodedDueToStrikes, 10f);
+            GameRecord faster = PlayRound(mission, GameResultEnum.Defused, timeLimit - 90f);
+            Assert.True(RecordManager.Instance.IsBestRecord(faster));
+
+            Assert.True(ProgressionManager.Instance.HasBeatenMission("firsttime"));
+            Assert.Equal(4, StatsManager.Instance.GetStatIntValue(StatsIDs.STAT_BOMBS_DEFUSED));
+            Assert.Equal(1, StatsManager.Instance.GetStatIntValue(StatsIDs.STAT_BOMBS_EXPLODED));
+            Assert.True(StatsManager.Instance.GetAchievementUnlocked(StatsIDs.ACHIEVEMENT_ID_FIRST_BOMB));
+
+            RecordManager.Instance.WriteRecordsSaveData();
+            Assert.True(File.Exists(Game.SavedFile("records.xml")));
+            Assert.True(File.Exists(Game.SavedFile("best_times.xml")));
+
+            SerializableDictionary<string, GameRecord> bestTimes;
+            using (StreamReader reader = new StreamReader(Game.SavedFile("best_times.xml")))
+            {
+                bestTimes = (SerializableDictionary<string, GameRecord>)new XmlSerializer(typeof(SerializableDictionary<string, GameRecord>)).Deserialize(reader);
+            }
+            Assert.Equal(faster.RecordID, bestTimes["firsttime"].RecordID);
+        }
+
+        [Fact]
+        public void RecentRecordsAreCappedToTheNewestHundred()
+        {
+            ProgressionManager.Instance.Initialize();
+            StatsManager.Instance.Initialize();
+            RecordManager.Instance.Initialize();
+            Missions.Ensure();
+            Mission mission = MissionManager.Instance.GetMission("firsttime");
+
+            List<int> ids = new List<int>();
+            for (int i = 0; i < 103; i++)
+            {
+                ids.Add(PlayRound(mission, GameResultEnum.ExplodedDueToTime, mission.GeneratorSetting.TimeLimit).RecordID);
+            }
+            RecordManager.Instance.WriteRecordsSaveData();
+
+            GameRecord[] saved;
+            using (StreamReader reader = new StreamReader(Game.SavedFile("records.xml")))
+            {
+                saved = (GameRecord[])new XmlSerializer(typeof(GameRecord[])).Deserialize(reader);
+            }
+            Assert.Equal(ids.Skip(3).OrderByDescending(id => id), saved.Select(record => record.RecordID));
+        }
+
+        [Fact]
+        public void StatsAndAchievementsAreRecordedAndSaved()
+        {
+            StatsManager.Instance.Initialize();
+            List<string> changed = new List<string>();
+            List<bool> firstTimes = new List<bool>();
+            int syncs = 0;
+            StatsManager.Instance.OnStatChanged += (id, data) => changed.Add(id + "=" + data.IntValue);
+            StatsManager.Instance.OnAchievementUnlocked += (id, firstTime) => firstTimes.Add(firstTime);
+            StatsManager.Instance.OnSyncWithServers += () => syncs++;
+
+            StatsManager.Instance.RecordStatChange(StatsIDs.STAT_STRIKES, 1);
+            StatsManager.Instance.RecordStatChange(StatsIDs.STAT_STRIKES, 2);
+            StatsManager.Instance.ReplaceStatValue(StatsIDs.STAT_THE_BASICS, 4);
+            StatsManager.Instance.RecordAchievementUnlock(StatsIDs.ACHIEVEMENT_ID_FIRST_BOMB);
+            StatsManager.Instance.RecordAchievementUnlock(StatsIDs.ACHIEVEMENT_ID_FIRST_BOMB);
+            StatsManager.Instance.WriteStatsSaveData();
+
+            Assert.Equal(new[] { StatsIDs.STAT_STRIKES + "=1", StatsIDs.STAT_STRIKES + "=3", StatsIDs.STAT_THE_BASICS + "=4" }, changed);
+            Assert.Equal(new[] { true, false }, firstTimes);
+            Assert.Equal(1, syncs);
+
+            Game.Restart();
+            StatsManager.Instance.Initialize();
+            Assert.Equal(3, StatsManager.Instance.GetStatIntValue(StatsIDs.STAT_STRIKES));
+            Assert.Equal(4, StatsManager.Instance.GetStatIntValue(StatsIDs.STAT_THE_BASICS));
+            Assert.True(StatsManager.Instance.GetAchievementUnlocked(StatsIDs.ACHIEVEMENT_ID_FIRST_BOMB));
+        }
+
+        [Theory]
+        [InlineData(DemoSettings.DemoModeEnum.Off)]
+        [InlineData(DemoSettings.DemoModeEnum.FromFile)]
+        [InlineData(DemoSettings.DemoModeEnum.Conference)]
+        public void DemoSettingsModesComeFromTheFile(DemoSettings.DemoModeEnum mode)
+        {
+            WriteXml("demoSettings.xml", new DemoSettings() { Mode = mode, SkipTournamentPostGame = true, HideFreeplayDevice = false });
+
+            DemoManager.Instance.Initialize();
+            DemoSettings settings = DemoManager.Instance.Settings;
+
+            Assert.True(DemoManager.Instance.Initialized);
+            Assert.Equal(mode != DemoSettings.DemoModeEnum.Off, settings.SkipTournamentPostGame);
+            Assert.Equal(mode == DemoSettings.DemoModeEnum.Conference, settings.HideFreeplayDevice);
+            Assert.Equal(mode == DemoSettings.DemoModeEnum.Conference, settings.SkipVerificationFlow);
+            Assert.Equal(mode == DemoSettings.DemoModeEnum.Conference ? "BOMBS" : string.Empty, settings.ConferenceToCSectionName);
+        }
+
+        [Fact]
+        public void DemoSettingsAreCreatedWhenMissing()
+        {
+            DemoManager.Instance.Initialize();
+
+            Assert.Equal(DemoSettings.DemoModeEnum.FromFile, DemoManager.Instance.Settings.Mode);
+            Assert.True(File.Exists(Game.SavedFile("demoSettings.xml")));
+        }
+
+        [Fact]
+        public void TournamentSettingsAreReadFromTheFile()
+        {
+            WriteXml("tournamentSettings.xml", new TournamentSettings()
+            {
+                Name = "Office Cup",
+                Teams = new[] { "Red", "Blue", "Green" },
+                MissionIDs = new[] { "firsttime" },
+                TieBreakerMissionID = "firsttime",
+                SeedStyle = TournamentSettings.SeedStyleEnum.UseFixed,
+                FixedSeed = 42
+            });
+
+            VisibleTournamentManager manager = VisibleTournamentManager.Install();
+            TournamentManager.Instance.Initialize();
+
+            TournamentSettings settings = manager.Settings;
+            Assert.True(TournamentManager.Instance.Initialized);
+            Assert.False(TournamentManager.Instance.IsRunningTournament());
+            Assert.Equal("Office Cup", settings.Name);
+            Assert.Equal(3, settings.Teams.Length);
+            Assert.Equal(42, settings.FixedSeed);
+        }
+
+        [Theory]
+        [InlineData("<TournamentSettings><Enabled>true</Enabled><Name></Name></TournamentSettings>")]
+        [InlineData("this is not xml")]
+        public void BadTournamentSettingsFallBackToDefaults(string fileText)
+        {
+            File.WriteAllText(Game.SavedFile("tournamentSettings.xml"), fileText);
+
+            VisibleTournamentManager manager = VisibleTournamentManager.Install();
+            TournamentManager.Instance.Initialize();
+
+            TournamentSettings settings = manager.Settings;
+            Assert.True(TournamentManager.Instance.Initialized);
+            Assert.False(TournamentManager.Instance.IsActive);
+            Assert.False(settings.Enabled);
+            Assert.Equal("Test Tournament", settings.Name);
+            Assert.Equal(new[] { "firsttime", "somethingoldsomethingnew", "onestepup" }, settings.MissionIDs);
+        }
+
+        private GameRecord PlayRound(Mission mission, GameResultEnum result, float timeElapsed)
+        {
+            Bomb bomb = new GameObject("Bomb").AddComponent<Bomb>();
+            bomb.Seed = 7;
+            RecordManager.Instance.StartNewRound(mission, bomb);
+            RecordManager.Instance.SetResult(result, timeElapsed, timeElapsed);
+            RecordManager.Instance.FinalizeRound();
+            return RecordManager.Instance.GetCurrentRecord();
+        }
+
+        /// <summary>
+        /// The manager keeps its settings to itself; a subclass installed in its protected instance
+        /// field shows them.
+        /// </summary>
+        private class VisibleTournamentManager : TournamentManager
+        {
+            public static VisibleTournamentManager Install()
+            {
+                VisibleTournamentManager manager = new VisibleTournamentManager();
+                instance = manager;
+                return manager;
+            }
+
+            public TournamentSettings Settings { get { return settings; } }
+        }
+
+        private void WriteXml<T>(string fileName, T obj)
+        {
+            using (StreamWriter writer = new StreamWriter(Game.SavedFile(fileName)))
+            {
+                new XmlSerializer(typeof(T)).Serialize(writer, obj);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The mission database loads once per MissionManager; on its first load it asks the input
+    /// manager whether motion controls are on, so one is made with a selectable manager.
+    /// </summary>
+    internal static class Missions
+    {
+        public static void Ensure()
+        {
+            if (MissionManager.Instance.MissionDB == null)
+            {
+                if (KTInputManager.Instance == null)
+                {
+                    GameObject selectableManagerPrefab;
+                    using (EngineLoop.Prefabs())
+                    {
+                        selectableManagerPrefab = new GameObject("SelectableManager");
+                        selectableManagerPrefab.AddComponent<SelectableManager>();
+                    }
+                    GameObject inputObject = new GameObject("KTInputManager");
+                    inputObject.SetActive(false);
+                    inputObject.AddComponent<KTInputManager>().SelectableManagerPrefab = selectableManagerPrefab;
+                    inputObject.SetActive(true);
+                }
+            }
+            MissionManager.Instance.Initialize();
+        }
+    }
+}
