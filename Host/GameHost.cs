@@ -26,6 +26,18 @@ namespace Host
             { "start", InputControlType.Start }, { "back", InputControlType.Back },
         };
 
+        /// <summary>
+        /// Stick pushes: held for StickFrames frames, as a thumb pushes a stick and lets it spring
+        /// back.
+        /// </summary>
+        private static readonly Dictionary<string, InputControlType> stickWords = new Dictionary<string, InputControlType>
+        {
+            { "rsleft", InputControlType.RightStickLeft }, { "rsright", InputControlType.RightStickRight },
+            { "rsup", InputControlType.RightStickUp }, { "rsdown", InputControlType.RightStickDown },
+        };
+
+        private const int StickFrames = 15;
+
         private static readonly Dictionary<string, KeyCode> keyWords = new Dictionary<string, KeyCode>
         {
             { "esc", KeyCode.Escape }, { "escape", KeyCode.Escape }, { "enter", KeyCode.Return },
@@ -34,7 +46,7 @@ namespace Host
         };
 
         private static readonly Dictionary<string, Object> prefabs = new Dictionary<string, Object>();
-        private static readonly List<InputControlType> held = new List<InputControlType>();
+        private static readonly Dictionary<InputControlType, int> held = new Dictionary<InputControlType, int>();
         private static bool hooked;
 
         /// <summary>
@@ -74,10 +86,10 @@ namespace Host
             word = word.Trim().ToLowerInvariant();
             InputControlType control;
             KeyCode key;
-            if (padWords.TryGetValue(word, out control))
+            if (padWords.TryGetValue(word, out control) || stickWords.TryGetValue(word, out control))
             {
                 Pad.SetControlValue(control, 1f);
-                held.Add(control);
+                held[control] = stickWords.ContainsKey(word) ? StickFrames : 1;
                 return true;
             }
             if (keyWords.TryGetValue(word, out key) || TryKey(word, out key))
@@ -108,11 +120,14 @@ namespace Host
 
         private static void Release()
         {
-            foreach (InputControlType control in held)
+            foreach (InputControlType control in held.Keys.ToList())
             {
-                Pad.SetControlValue(control, 0f);
+                if (--held[control] <= 0)
+                {
+                    Pad.SetControlValue(control, 0f);
+                    held.Remove(control);
+                }
             }
-            held.Clear();
         }
 
         /// <summary>
@@ -176,9 +191,30 @@ namespace Host
                 {
                     prefab = build();
                 }
+                BlankMaterials(prefab);
                 prefabs[key] = prefab;
             }
             return (T)prefab;
+        }
+
+        /// <summary>
+        /// The art is missing: each renderer without a material gets a blank one, as an imported
+        /// model would have its default material.
+        /// </summary>
+        internal static void BlankMaterials(Object prefab)
+        {
+            GameObject root = prefab is Component ? ((Component)prefab).gameObject : prefab as GameObject;
+            if (root == null)
+            {
+                return;
+            }
+            foreach (Renderer renderer in root.GetComponentsInChildren<Renderer>(true))
+            {
+                if (renderer.sharedMaterial == null)
+                {
+                    renderer.sharedMaterial = new Material(Shader.Find("Standard"));
+                }
+            }
         }
 
         /// <summary>

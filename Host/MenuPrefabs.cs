@@ -134,6 +134,10 @@ namespace Host
             page.TextDescription = Text(page.gameObject, "Description");
             page.StartButton = Button(page.gameObject, "StartButton", "Start");
             page.BackButton = Button(page.gameObject, "BackButton", "Back");
+            Selectable selectable = page.GetComponent<Selectable>();
+            selectable.Children = new Selectable[] { page.BackButton, page.StartButton };
+            selectable.ChildRowLength = 2;
+            selectable.DefaultSelectableIndex = 1;
             return page;
         }
 

@@ -576,13 +576,14 @@ namespace Host
         }
 
         /// <summary>
-        /// The module's children as its Selectable grid, rowLength columns; null pads a slot.
+        /// The module's children as its Selectable grid, rowLength columns; null pads a slot. A child
+        /// without a Selectable gets one.
         /// </summary>
         private static void Grid(Component module, int rowLength, params Component[] children)
         {
             Selectable selectable = module.GetComponent<Selectable>();
             selectable.ChildRowLength = rowLength;
-            selectable.Children = children.Select(child => child == null ? null : child.GetComponent<Selectable>()).ToArray();
+            selectable.Children = children.Select(child => child == null ? null : child.GetComponent<Selectable>() ?? child.gameObject.AddComponent<Selectable>()).ToArray();
             selectable.Init();
         }
 

@@ -86,12 +86,56 @@ namespace Host
 
         public static GameObject GameplayState()
         {
-            return null;
+            return Prefab("GameplayState", () =>
+            {
+                GameplayState state = Add<GameplayState>(null, "GameplayState");
+                state.GameplayRoomPool = Pool(FacilityRoom().gameObject);
+                return state.gameObject;
+            });
+        }
+
+        /// <summary>
+        /// The room's selectable: slot 0 the alarm clock, slot 1 the bomb, then the dossier.
+        /// </summary>
+        private static FacilityRoom FacilityRoom()
+        {
+            FacilityRoom room = Add<FacilityRoom>(null, "FacilityRoom");
+            room.gameObject.AddComponent<Selectable>().Children = new Selectable[3];
+            room.gameObject.AddComponent<LightmapRoom>().LightingConfigs = new Assets.Scripts.Lightmapping.LightConfiguration[0];
+            room.PlayerSpawnPosition = Child(room.gameObject, "PlayerSpawn").transform;
+            room.BombSpawnPosition = Spawn(room.gameObject, "BombSpawn", new Vector3(0f, 0.8f, 0.5f), 1);
+            room.CeilingLight = Add<Assets.Scripts.Props.CeilingLight>(room.gameObject, "CeilingLight");
+            room.DossierMenuPrefab = MenuPrefabs.Dossier();
+            room.DossierSpawn = Spawn(room.gameObject, "DossierSpawn", new Vector3(0.3f, 0.8f, 0.5f), 3);
+            room.AlarmClockPrefab = Prefab("AlarmClock", () =>
+            {
+                Assets.Scripts.Props.AlarmClock clock = Add<Assets.Scripts.Props.AlarmClock>(null, "AlarmClock");
+                MenuPrefabs.Area(clock.gameObject.AddComponent<Selectable>());
+                clock.gameObject.AddComponent<Rigidbody>();
+                clock.gameObject.AddComponent<FloatingHoldable>();
+                clock.RingingIndicator = Child(clock.gameObject, "Ringing");
+                return clock.gameObject;
+            });
+            room.AlarmClockSpawn = Spawn(room.gameObject, "AlarmClockSpawn", new Vector3(-0.3f, 0.8f, 0.5f), 4);
+            room.AlarmClockSpawnNonVR = room.AlarmClockSpawn.transform;
+            return room;
         }
 
         public static GameObject PostGameState()
         {
-            return null;
+            return Prefab("PostGameState", () =>
+            {
+                PostGameState state = Add<PostGameState>(null, "PostGameState");
+                PostGameRoom room = Add<PostGameRoom>(null, "PostGameRoom");
+                room.gameObject.AddComponent<LightmapRoom>().LightingConfigs = new Assets.Scripts.Lightmapping.LightConfiguration[0];
+                room.PlayerSpawnPosition = Child(room.gameObject, "PlayerSpawn").transform;
+                room.BombBinderPrefab = MenuPrefabs.BombBinder();
+                room.BombBinderSpawnPosition = Child(room.gameObject, "BombBinderSpawn").transform;
+                room.BombBinderDropPosition = Child(room.gameObject, "BombBinderDrop").transform;
+                room.FloorLight = Child(room.gameObject, "FloorLight");
+                state.RoomPrefab = room.gameObject;
+                return state.gameObject;
+            });
         }
     }
 }

@@ -61,6 +61,55 @@ namespace Tests
             Game.Restart();
         }
 
+        private static void Type(params string[] words)
+        {
+            foreach (string word in words)
+            {
+                Press(word);
+            }
+        }
+
+        [Fact]
+        public void AFirstStartGoesThroughTheOverviewVerificationAndControlsTutorialToSetup()
+        {
+            StartToMainScene();
+            Assert.Equal(SceneManager.State.Unlock, SceneManager.Instance.CurrentState);
+            Assert.Equal("[mainScene] selected: NextButton | Next", GameHost.Describe());
+
+            // The overview's three panels; the last button finishes it.
+            Type("a", "a");
+            Assert.Equal("[mainScene] selected: NextButton | Finish", GameHost.Describe());
+            Press("a", 1f);
+            Assert.True(ProgressionManager.Instance.HasWatchedGameOverview());
+            Assert.Equal("[mainScene] selected: Key1 | 1", GameHost.Describe());
+
+            // A wrong code is refused, the manual's code accepted.
+            Type("1", "2", "3", "enter");
+            Run(1f);
+            Assert.False(ProgressionManager.Instance.HasUnlockedCurrentBombClass());
+            foreach (char digit in ManualMetaData.LOCK_CODE)
+            {
+                Press(digit.ToString());
+            }
+            Press("enter", 3f);
+            Assert.True(ProgressionManager.Instance.HasUnlockedCurrentBombClass());
+            Assert.Equal("[mainScene] selected: StartButton | Start", GameHost.Describe());
+
+            // The controls tutorial: cut the third wire of the first bomb, put it down, press the
+            // second bomb's button, turn the bomb and put it down.
+            Press("a", 2f);
+            Assert.Equal("[mainScene] selected: Bomb1", GameHost.Describe());
+            Type("a", "a", "right", "right", "a", "b", "b", "right", "a", "right", "a", "a");
+            Type("rsright", "rsright", "rsright", "rsright", "rsright", "b", "b");
+            Run(1f);
+            Assert.Equal("[mainScene] selected: ContinueButton | Continue", GameHost.Describe());
+
+            Press("a", 3f);
+            Assert.True(ProgressionManager.Instance.HasCompletedControlsTutorial());
+            Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+            Assert.StartsWith("[mainScene] selected: BombBinder", GameHost.Describe());
+        }
+
         [Fact]
         public void ALaterStartGoesStraightToTheSetupRoom()
         {

@@ -44,10 +44,5 @@ namespace UnityEngine
         {
             return (byte)Math.Round(Mathf.Clamp01(f) * 255f);
         }
-
-        public override string ToString()
-        {
-            return string.Format(System.Globalization.CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-        }
     }
 }

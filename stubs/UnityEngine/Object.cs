@@ -104,11 +104,6 @@ namespace UnityEngine
             return EngineLoop.FindObjects(typeof(T), false).ConvertAll(o => (T)o).ToArray();
         }
 
-        public static Object Instantiate(Object original)
-        {
-            return Clone(original, null, false, Vector3.zero, Quaternion.identity);
-        }
-
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
         {
             return Clone(original, null, true, position, rotation);

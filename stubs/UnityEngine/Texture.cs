@@ -14,11 +14,5 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         public static RenderTexture active { get; set; }
-
-        public RenderTexture(int width, int height, int depth)
-        {
-            m_Width = width;
-            m_Height = height;
-        }
     }
 }

@@ -1,11 +1,8 @@
-// Stand-in for UnityEngine.Vector4: four floats (src only stores lightmap scale/offset values in it).
+// Stand-in for UnityEngine.Vector4: src only copies a lightmap scale/offset value of this type from
+// one field to a renderer's property, reading none of its parts.
 namespace UnityEngine
 {
     public struct Vector4
     {
-        public float x;
-        public float y;
-        public float z;
-        public float w;
     }
 }

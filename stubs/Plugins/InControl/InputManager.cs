@@ -74,24 +74,6 @@ namespace InControl
             }
         }
 
-        /// <summary>
-        /// For the host: removes a device and raises OnDeviceDetached.
-        /// </summary>
-        public static void DetachDevice(InputDevice device)
-        {
-            if (devices.Remove(device))
-            {
-                if (ActiveDevice == device)
-                {
-                    ActiveDevice = InputDevice.Null;
-                }
-                if (OnDeviceDetached != null)
-                {
-                    OnDeviceDetached(device);
-                }
-            }
-        }
-
         internal static void AddActionSet(PlayerActionSet actionSet)
         {
             actionSets.Add(actionSet);

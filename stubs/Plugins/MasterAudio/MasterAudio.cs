@@ -1,7 +1,8 @@
 // Stand-in for DarkTonic.MasterAudio.MasterAudio (the audio manager plug-in): a component whose
 // child objects are its sound groups (MasterAudioGroup, each with SoundGroupVariation children). The
 // static API works on the live instance. There is no sound device: a play marks a variation of the
-// group as playing and counts the play; volumes and muted buses are kept for reading back.
+// group as playing and counts the play; the master volume is kept for reading back, and muting a bus
+// has nothing to silence.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -12,7 +13,6 @@ namespace DarkTonic.MasterAudio
     {
         private static MasterAudio instance;
         private static float masterVolumeLevel = 1f;
-        private static readonly HashSet<string> mutedBuses = new HashSet<string>();
 
         static MasterAudio()
         {
@@ -20,7 +20,6 @@ namespace DarkTonic.MasterAudio
             {
                 instance = null;
                 masterVolumeLevel = 1f;
-                mutedBuses.Clear();
             };
         }
 
@@ -134,20 +133,10 @@ namespace DarkTonic.MasterAudio
 
         public static void MuteBus(string busName)
         {
-            mutedBuses.Add(busName);
         }
 
         public static void UnmuteEverything()
         {
-            mutedBuses.Clear();
-        }
-
-        /// <summary>
-        /// For the host and tests: whether MuteBus muted the bus since the last UnmuteEverything.
-        /// </summary>
-        public static bool IsBusMuted(string busName)
-        {
-            return mutedBuses.Contains(busName);
         }
 
         /// <summary>
