@@ -4,11 +4,14 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
+using Assets.Scripts.Manual;
 using Assets.Scripts.Missions;
+using Assets.Scripts.Progression;
 using Assets.Scripts.Records;
 using Assets.Scripts.Services;
 using Assets.Scripts.Settings;
 using Events;
+using Host;
 using InControl;
 using log4net;
 using log4net.Appender;
@@ -39,6 +42,8 @@ namespace Tests
         {
             Environment.SetEnvironmentVariable("STEAM_WORKSHOP_PATH", null);
             KTInputManager.CurrentDevice = InputDevice.Null;
+            GameplayState.MissionToLoad = null;
+            GameplayState.BombSeedToUse = -1;
             LogManager.GetRepository(typeof(Mod).Assembly).ResetConfiguration();
         }
 
@@ -76,6 +81,14 @@ namespace Tests
         private static bool IsLoaded(string assemblyName)
         {
             return AppDomain.CurrentDomain.GetAssemblies().Any(a => a.GetName().Name == assemblyName);
+        }
+
+        private static void Run(float seconds)
+        {
+            for (int i = 0; i < Mathf.RoundToInt(seconds / 0.02f); i++)
+            {
+                EngineLoop.Step(0.02f);
+            }
         }
 
         private bool Logged(string text)
@@ -264,10 +277,7 @@ namespace Tests
             Bomb bomb = BuildBomb(125f);
             RoundAccess.Play(bomb);
             bomb.GetTimer().StartTimer();
-            for (int i = 0; i < 75; i++)
-            {
-                EngineLoop.Step(0.02f);
-            }
+            Run(1.5f);
             bomb.OnStrike(null);
 
             Assert.True(info.IsBombPresentHandler());
@@ -323,9 +333,28 @@ namespace Tests
             Assert.Equal(10f, strike.Time);
         }
 
-        [Fact(Skip = "SceneManager.StartMission leaves the setup state for the gameplay scene; Host's RoomPrefabs builds no setup or gameplay state yet")]
+        [Fact]
         public void AModStartsAMissionWithASeed()
         {
+            // A player past the first launch, started to the setup room.
+            ProgressionManager.Instance.Initialize();
+            ProgressionManager.Instance.RecordHasWatchedGameOverview();
+            ProgressionManager.Instance.RecordUnlockedBombClass(ManualMetaData.BOMB_CLASSIFICATION);
+            ProgressionManager.Instance.RecordHasCompletedControlsTutorial();
+            ProgressionManager.Instance.WriteProgressionSaveData();
+            Game.Restart();
+            GameHost.Start();
+            Run(1f);
+            GameHost.Press("a");
+            Run(3f);
+            Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+
+            ModPart<KMGameCommands, ModGameCommands>().OnStartMission("firsttime", "42");
+            Run(15f);
+
+            Assert.Equal("gameplayScene", GameHost.SceneName);
+            Assert.Equal("firsttime", SceneManager.Instance.GameplayState.Mission.ID);
+            Assert.Equal(42, SceneManager.Instance.GameplayState.Bomb.Seed);
         }
 
         [Fact]
