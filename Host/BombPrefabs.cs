@@ -1,179 +1,18 @@
 using System.Collections.Generic;
-using Assets.Scripts.Missions;
 using UnityEngine;
 using static Host.GameHost;
 
 namespace Host
 {
     /// <summary>
-    /// The round's prefabs: the bomb generator with the bomb and module prefabs it builds from.
+    /// Bombs outside a round: the practice bombs of the controls tutorial. The round's bomb,
+    /// modules and generator are in ModulePrefabs.
     /// </summary>
     public static class BombPrefabs
     {
         public static void RegisterResources()
         {
             EngineLoop.RegisterResource("PC/ControlsDiagram", ControlsDiagramGraphics);
-        }
-
-        /// <summary>
-        /// The live holder of the round's prefabs (it keeps itself over scene loads).
-        /// </summary>
-        public static global::Prefabs RoundPrefabs()
-        {
-            global::Prefabs prefabs = Add<global::Prefabs>(null, "Prefabs");
-            prefabs.BombGenerator = Prefab("BombGenerator", BombGenerator);
-            return prefabs;
-        }
-
-        /// <summary>
-        /// The generator with the one bomb case, the timer, the blank module and the modules it
-        /// can build (the missions' and freeplay's base types that have a prefab here).
-        /// </summary>
-        private static BombGenerator BombGenerator()
-        {
-            BombGenerator generator = Add<BombGenerator>(null, "BombGenerator");
-            generator.BombPrefabPool = Add<ObjectPool>(null, "BombPool");
-            generator.BombPrefabPool.Default = Bomb().gameObject;
-            generator.BombPrefabPool.Objects = new List<GameObject>();
-            generator.timerComponentPrefab = Timer();
-            generator.emptyComponentPrefab = Add<BombComponent>(null, "Empty");
-            generator.emptyComponentPrefab.ComponentType = ComponentTypeEnum.Empty;
-            generator.emptyComponentPrefab.IsSolvable = false;
-            generator.componentPrefabs = new List<BombComponent> { WireSet(), BigButton(), Keypad() };
-            return generator;
-        }
-
-        /// <summary>
-        /// A case with a front and a rear face of six anchors each (two rows of three).
-        /// </summary>
-        private static Bomb Bomb()
-        {
-            Bomb bomb = Add<Bomb>(null, "Bomb");
-            MenuPrefabs.Area(bomb.gameObject.AddComponent<Selectable>());
-            bomb.gameObject.AddComponent<Rigidbody>();
-            bomb.gameObject.AddComponent<FloatingHoldable>();
-            bomb.visualTransform = Child(bomb.gameObject, "Visual").transform;
-            bomb.Faces = new List<BombFace> { Face(bomb, "Front", 0f), Face(bomb, "Rear", 180f) };
-            bomb.WidgetAreas = new List<GameObject> { Child(bomb.visualTransform.gameObject, "WidgetArea") };
-            return bomb;
-        }
-
-        private static BombFace Face(Bomb bomb, string name, float yaw)
-        {
-            BombFace face = Add<BombFace>(bomb.visualTransform.gameObject, name);
-            face.transform.localRotation = Quaternion.Euler(0f, yaw, 0f);
-            Selectable selectable = face.gameObject.AddComponent<Selectable>();
-            selectable.ChildRowLength = 3;
-            selectable.Parent = bomb.GetComponent<Selectable>();
-            face.Anchors = new List<Transform>();
-            face.TimerAnchors = new List<Transform>();
-            face.Backings = new List<BombComponentBacking>();
-            for (int i = 0; i < 6; i++)
-            {
-                Transform anchor = Child(face.gameObject, "Anchor" + i).transform;
-                anchor.localPosition = new Vector3(0.2f * (i % 3) - 0.2f, 0.1f - 0.2f * (i / 3), -0.1f);
-                face.Anchors.Add(anchor);
-            }
-            return face;
-        }
-
-        /// <summary>
-        /// A module of type T with its status light; selectable with the given number of child
-        /// slots.
-        /// </summary>
-        private static T Module<T>(string name, int slots) where T : BombComponent
-        {
-            T module = Add<T>(null, name);
-            Selectable selectable = module.gameObject.AddComponent<Selectable>();
-            selectable.Children = new Selectable[slots];
-            MenuPrefabs.Area(selectable);
-            module.StatusLightParent = Add<StatusLightParent>(module.gameObject, "StatusLightParent");
-            StatusLight light = Add<StatusLight>(module.StatusLightParent.gameObject, "StatusLight");
-            light.InactiveLight = Child(light.gameObject, "Inactive");
-            light.PassLight = Child(light.gameObject, "Pass");
-            light.StrikeLight = Child(light.gameObject, "Strike");
-            module.StatusLightParent.StatusLight = light;
-            return module;
-        }
-
-        private static Selectable Part(BombComponent module, string name, int index)
-        {
-            Selectable part = Add<Selectable>(module.gameObject, name);
-            MenuPrefabs.Area(part);
-            part.Parent = module.GetComponent<Selectable>();
-            module.GetComponent<Selectable>().Children[index] = part;
-            return part;
-        }
-
-        private static TimerComponent Timer()
-        {
-            TimerComponent timer = Add<TimerComponent>(null, "Timer");
-            timer.text = MenuPrefabs.Text(timer.gameObject, "Display");
-            timer.LightGlow = Add<Light>(timer.gameObject, "Glow");
-            StrikeIndicator strikes = Add<StrikeIndicator>(timer.gameObject, "StrikeIndicator");
-            strikes.WithStrikesMesh = Child(strikes.gameObject, "WithStrikes");
-            strikes.WithoutStrikesMesh = Child(strikes.gameObject, "WithoutStrikes");
-            strikes.InactiveStrikeIndicators = new GameObject[4];
-            strikes.ActiveStrikeIndicators = new VertexColor[4];
-            for (int i = 0; i < 4; i++)
-            {
-                strikes.InactiveStrikeIndicators[i] = Child(strikes.gameObject, "Inactive" + i);
-                strikes.ActiveStrikeIndicators[i] = Add<VertexColor>(strikes.gameObject, "Active" + i);
-            }
-            timer.StrikeIndicator = strikes;
-            return timer;
-        }
-
-        private static WireSetComponent WireSet()
-        {
-            WireSetComponent module = Module<WireSetComponent>("Wires", WireSetComponent.MAX_WIRES);
-            module.wires = Wires(module.GetComponent<Selectable>(), WireSetComponent.MAX_WIRES);
-            return module;
-        }
-
-        private static ButtonComponent BigButton()
-        {
-            ButtonComponent module = Module<ButtonComponent>("BigButton", 1);
-            module.button = Part(module, "Button", 0).gameObject.AddComponent<PressableButton>();
-            module.button.Text = MenuPrefabs.Text(module.button.gameObject, "Label");
-            module.button.ButtonRenderer = module.button.gameObject.AddComponent<MeshRenderer>();
-            module.button.ColorMaterials = new Material[System.Enum.GetNames(typeof(BombGame.ButtonColor)).Length];
-            for (int i = 0; i < module.button.ColorMaterials.Length; i++)
-            {
-                module.button.ColorMaterials[i] = new Material(Shader.Find("Standard"));
-                module.button.ColorMaterials[i].name = ((BombGame.ButtonColor)i).ToString();
-            }
-            module.LED_Off = Child(module.gameObject, "LED_Off");
-            module.LED_Red = Child(module.gameObject, "LED_Red");
-            module.LED_White = Child(module.gameObject, "LED_White");
-            module.LED_Blue = Child(module.gameObject, "LED_Blue");
-            module.LED_Yellow = Child(module.gameObject, "LED_Yellow");
-            module.LidAnimator = module.gameObject.AddComponent<Animator>();
-            return module;
-        }
-
-        private static KeypadComponent Keypad()
-        {
-            KeypadComponent module = Module<KeypadComponent>("Keypad", 4);
-            module.GetComponent<Selectable>().ChildRowLength = 2;
-            module.buttons = new KeypadButton[4];
-            for (int i = 0; i < 4; i++)
-            {
-                KeypadButton button = Part(module, "Key" + i, i).gameObject.AddComponent<KeypadButton>();
-                button.Text = MenuPrefabs.Text(button.gameObject, "Symbol");
-                button.SymbolImage = Add<MeshRenderer>(button.gameObject, "SymbolImage").gameObject;
-                button.ButtonVisual = Add<MeshRenderer>(button.gameObject, "Visual");
-                button.LED_Off = Child(button.gameObject, "LED_Off");
-                button.LED_Correct = Child(button.gameObject, "LED_Correct");
-                button.LED_Wrong = Child(button.gameObject, "LED_Wrong");
-                module.buttons[i] = button;
-            }
-            module.SymbolTextures = new Texture[SymbolPool.Symbols.Count];
-            for (int i = 0; i < module.SymbolTextures.Length; i++)
-            {
-                module.SymbolTextures[i] = new Texture2D(1, 1);
-            }
-            return module;
         }
 
         /// <summary>
@@ -209,7 +48,9 @@ namespace Host
 
             screen.Bomb1PlacementAnchor = Child(root, "Bomb1PlacementAnchor").transform;
             screen.Bomb1HoldableTarget = Add<HoldableTarget>(root, "Bomb1HoldableTarget");
+            // The in-world text is for headsets; this platform shows the other.
             screen.TutorialText = TutorialText(root, "TutorialText", screen);
+            screen.TutorialText.gameObject.SetActive(false);
             screen.TutorialTextNonVR = TutorialText(root, "TutorialTextNonVR", screen);
             screen.DiagramFront = Diagram(root, "DiagramFront", screen);
             screen.DiagramRotated = Diagram(root, "DiagramRotated", screen);
@@ -276,27 +117,31 @@ namespace Host
             text.VisualPing.gameObject.AddComponent<MeshRenderer>();
             text.VisualPing.gameObject.AddComponent<VertexColor>();
             text.SelectBombText = Line(text, "SelectBomb", "Select the bomb");
-            text.SelectBombYellowText = Line(text, "SelectBombYellow", "Select");
-            text.CutWireText = Line(text, "CutWire", "Cut the blue wire");
-            text.CutWireYellowText = Line(text, "CutWireYellow", "Cut");
-            text.CutWireBlueText = Line(text, "CutWireBlue", "blue");
+            text.SelectBombYellowText = Line(text, "SelectBombYellow", string.Empty);
+            text.CutWireText = Line(text, "CutWire", "Cut the third wire");
+            text.CutWireYellowText = Line(text, "CutWireYellow", string.Empty);
+            text.CutWireBlueText = Line(text, "CutWireBlue", string.Empty);
             text.SelectNewBombText = Line(text, "SelectNewBomb", "Put the bomb down and pick up the new one");
-            text.SelectNewBombYellowText = Line(text, "SelectNewBombYellow", "new");
+            text.SelectNewBombYellowText = Line(text, "SelectNewBombYellow", string.Empty);
             text.SelectNewBombAText = Line(text, "SelectNewBombA", "Put the bomb down");
             text.SelectNewBombBText = Line(text, "SelectNewBombB", "Pick up the new bomb");
             text.PressButtonText = Line(text, "PressButton", "Press the button");
-            text.PressButtonYellowText = Line(text, "PressButtonYellow", "Press");
+            text.PressButtonYellowText = Line(text, "PressButtonYellow", string.Empty);
             text.PressButtonDeselectWiresText = Line(text, "PressButtonDeselectWires", "Back out of the wires, then press the button");
-            text.PressButtonDeselectWiresYellowText = Line(text, "PressButtonDeselectWiresYellow", "Back");
+            text.PressButtonDeselectWiresYellowText = Line(text, "PressButtonDeselectWiresYellow", string.Empty);
             text.RotateText = Line(text, "Rotate", "Turn the bomb over");
-            text.RotateYellowText = Line(text, "RotateYellow", "Turn");
+            text.RotateYellowText = Line(text, "RotateYellow", string.Empty);
             text.InspectText = Line(text, "Inspect", "Look closer");
-            text.InspectYellowText = Line(text, "InspectYellow", "Look");
+            text.InspectYellowText = Line(text, "InspectYellow", string.Empty);
             text.DeselectAndFinishText = Line(text, "DeselectAndFinish", "Put the bomb down to finish");
-            text.DeselectAndFinishYellowText = Line(text, "DeselectAndFinishYellow", "Put");
+            text.DeselectAndFinishYellowText = Line(text, "DeselectAndFinishYellow", string.Empty);
             return text;
         }
 
+        /// <summary>
+        /// A line of instructions; the coloured overlays that pick out its key word carry no text
+        /// of their own.
+        /// </summary>
         private static TextMesh Line(ControlsTutorialText text, string name, string shown)
         {
             TextMesh line = Add<TextMesh>(text.gameObject, name);

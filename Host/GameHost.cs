@@ -48,6 +48,8 @@ namespace Host
         private static readonly Dictionary<string, Object> prefabs = new Dictionary<string, Object>();
         private static readonly Dictionary<InputControlType, int> held = new Dictionary<InputControlType, int>();
         private static bool hooked;
+        private static Selectable changesRoot;
+        private static readonly Dictionary<TextMeshPro, string> shownTexts = new Dictionary<TextMeshPro, string>();
 
         /// <summary>
         /// The one gamepad the player holds.
@@ -69,6 +71,8 @@ namespace Host
             }
             EngineLoop.Reset();
             held.Clear();
+            shownTexts.Clear();
+            changesRoot = null;
             SceneName = null;
             Scenes.Register();
             InputPrefabs.RegisterResources();
@@ -79,7 +83,8 @@ namespace Host
         }
 
         /// <summary>
-        /// A pad control or key word, down for the next frame and released after it.
+        /// A pad control, key or "click" (the left mouse button), down for the next frame and
+        /// released after it; false for a word that is none of them.
         /// </summary>
         public static bool Press(string word)
         {
@@ -90,6 +95,12 @@ namespace Host
             {
                 Pad.SetControlValue(control, 1f);
                 held[control] = stickWords.ContainsKey(word) ? StickFrames : 1;
+                return true;
+            }
+            if (word == "click")
+            {
+                EngineLoop.SetMouseButton(0, true);
+                EngineLoop.SetMouseButton(0, false);
                 return true;
             }
             if (keyWords.TryGetValue(word, out key) || TryKey(word, out key))
@@ -142,7 +153,17 @@ namespace Host
             if (selected != null)
             {
                 text.AppendFormat(" selected: {0}", selected.name);
+                SnippableWire wire = selected.GetComponent<SnippableWire>();
+                if (wire != null)
+                {
+                    text.AppendFormat(" ({0}{1})", wire.GetColor(), wire.Snipped ? ", cut" : string.Empty);
+                }
                 AppendTexts(text, selected.gameObject);
+                // Instructions shown beside the selection (the controls tutorial's lines).
+                foreach (TextMesh shown in Object.FindObjectsOfType<TextMesh>().Where(t => t.gameObject.activeInHierarchy && t.color.a > 0.5f && t.text.Length > 0))
+                {
+                    text.AppendFormat(" || {0}", shown.text);
+                }
             }
             else
             {
@@ -152,6 +173,53 @@ namespace Host
                 }
             }
             return text.ToString();
+        }
+
+        /// <summary>
+        /// Texts that changed since the last call on what the player works with (under the input
+        /// manager's root, outside the selection): digits typed in, the bomb's timer. A new root
+        /// is taken in without listing it.
+        /// </summary>
+        public static string Changes()
+        {
+            StringBuilder text = new StringBuilder();
+            Selectable root = KTInputManager.Instance == null ? null : KTInputManager.Instance.RootSelectable;
+            Selectable selected = CurrentSelectable();
+            bool newRoot = root != changesRoot;
+            changesRoot = root;
+            if (newRoot)
+            {
+                shownTexts.Clear();
+            }
+            if (root == null)
+            {
+                return string.Empty;
+            }
+            foreach (TextMeshPro shown in root.GetComponentsInChildren<TextMeshPro>())
+            {
+                string before;
+                if (!shownTexts.TryGetValue(shown, out before) || before != shown.text)
+                {
+                    shownTexts[shown] = shown.text;
+                    if (!newRoot && (selected == null || !Under(shown.transform, selected.transform)))
+                    {
+                        AppendText(text, shown.text);
+                    }
+                }
+            }
+            return text.ToString();
+        }
+
+        private static bool Under(Transform child, Transform ancestor)
+        {
+            for (Transform at = child; at != null; at = at.parent)
+            {
+                if (at == ancestor)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         public static Selectable CurrentSelectable()

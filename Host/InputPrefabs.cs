@@ -30,6 +30,7 @@ namespace Host
             rig.PitchControl = Child(rig.YawControl.gameObject, "Pitch").transform;
             rig.AnimationRotationControl = Child(rig.PitchControl.gameObject, "AnimationRotation").transform;
             rig.CenterCamera = Add<Camera>(rig.AnimationRotationControl.gameObject, "CenterCamera");
+            rig.CenterCamera.gameObject.tag = "MainCamera";
             rig.CenterCamera.gameObject.AddComponent<ScreenFader>();
             rig.NonVROrthoCameraPrefab = Add<Camera>(null, "NonVROrthoCamera");
             return rig.gameObject;

@@ -1,4 +1,7 @@
+using System.Collections.Generic;
+using System.Linq;
 using Assets.Scripts.DossierMenu;
+using Assets.Scripts.Missions;
 using TMPro;
 using UnityEngine;
 using static Host.GameHost;
@@ -21,9 +24,9 @@ namespace Host
             return shown;
         }
 
-        internal static TypewrittenText Typed(GameObject parent, string name)
+        internal static TypewrittenText Typed(GameObject parent, string name, string text = null)
         {
-            TextMeshPro shown = Text(parent, name);
+            TextMeshPro shown = Text(parent, name, text);
             return shown.gameObject.AddComponent<TypewrittenText>();
         }
 
@@ -72,6 +75,8 @@ namespace Host
             {
                 BombBinder binder = Holdable<BombBinder>("BombBinder");
                 binder.gameObject.AddComponent<Animator>();
+                // A result page's buttons sit side by side: continue, retry.
+                binder.GetComponent<Selectable>().ChildRowLength = 2;
                 GameObject root = binder.gameObject;
 
                 MissionTableOfContentsPageManager contents = Add<MissionTableOfContentsPageManager>(root, "TableOfContents");
@@ -90,20 +95,26 @@ namespace Host
 
                 binder.LeaderboardPage = Leaderboard(root);
                 binder.ResultDefusedPage = Result<ResultDefusedPage>(root, "ResultDefusedPage", binder);
-                binder.ResultDefusedPage.RemainingTimeTitle = Typed(binder.ResultDefusedPage.gameObject, "RemainingTimeTitle");
+                binder.ResultDefusedPage.RemainingTimeTitle = Typed(binder.ResultDefusedPage.gameObject, "RemainingTimeTitle", "Time Remaining");
                 binder.ResultDefusedPage.RemainingTime = Typed(binder.ResultDefusedPage.gameObject, "RemainingTime");
-                binder.ResultDefusedPage.NewBestTime = Typed(binder.ResultDefusedPage.gameObject, "NewBestTime");
+                binder.ResultDefusedPage.NewBestTime = Typed(binder.ResultDefusedPage.gameObject, "NewBestTime", "* New best time");
                 binder.ResultExplodedPage = Result<ResultExplodedPage>(root, "ResultExplodedPage", binder);
-                binder.ResultExplodedPage.RemainingTimeTitle = Typed(binder.ResultExplodedPage.gameObject, "RemainingTimeTitle");
+                binder.ResultExplodedPage.RemainingTimeTitle = Typed(binder.ResultExplodedPage.gameObject, "RemainingTimeTitle", "Time Remaining");
                 binder.ResultExplodedPage.RemainingTime = Typed(binder.ResultExplodedPage.gameObject, "RemainingTime");
-                binder.ResultExplodedPage.CauseOfExplosionTitle = Typed(binder.ResultExplodedPage.gameObject, "CauseOfExplosionTitle");
+                binder.ResultExplodedPage.CauseOfExplosionTitle = Typed(binder.ResultExplodedPage.gameObject, "CauseOfExplosionTitle", "Cause of Explosion");
                 binder.ResultExplodedPage.CauseOfExplosion = Typed(binder.ResultExplodedPage.gameObject, "CauseOfExplosion");
                 binder.ResultFreeplayDefusedPage = Result<ResultFreeplayDefusedPage>(root, "ResultFreeplayDefusedPage", binder);
+                binder.ResultFreeplayDefusedPage.RemainingTimeTitle = Typed(binder.ResultFreeplayDefusedPage.gameObject, "RemainingTimeTitle", "Time Remaining");
+                binder.ResultFreeplayDefusedPage.RemainingTime = Typed(binder.ResultFreeplayDefusedPage.gameObject, "RemainingTime");
                 binder.ResultFreeplayExplodedPage = Result<ResultFreeplayExplodedPage>(root, "ResultFreeplayExplodedPage", binder);
+                binder.ResultFreeplayExplodedPage.RemainingTimeTitle = Typed(binder.ResultFreeplayExplodedPage.gameObject, "RemainingTimeTitle", "Time Remaining");
+                binder.ResultFreeplayExplodedPage.RemainingTime = Typed(binder.ResultFreeplayExplodedPage.gameObject, "RemainingTime");
+                binder.ResultFreeplayExplodedPage.CauseOfExplosionTitle = Typed(binder.ResultFreeplayExplodedPage.gameObject, "CauseOfExplosionTitle", "Cause of Explosion");
+                binder.ResultFreeplayExplodedPage.CauseOfExplosion = Typed(binder.ResultFreeplayExplodedPage.gameObject, "CauseOfExplosion");
                 binder.ResultTournamentPage = Result<ResultTournamentPage>(root, "ResultTournamentPage", binder);
-                binder.ResultTournamentPage.RemainingTimeTitle = Typed(binder.ResultTournamentPage.gameObject, "RemainingTimeTitle");
+                binder.ResultTournamentPage.RemainingTimeTitle = Typed(binder.ResultTournamentPage.gameObject, "RemainingTimeTitle", "Time Remaining");
                 binder.ResultTournamentPage.RemainingTime = Typed(binder.ResultTournamentPage.gameObject, "RemainingTime");
-                binder.ResultTournamentPage.CauseOfExplosionTitle = Typed(binder.ResultTournamentPage.gameObject, "CauseOfExplosionTitle");
+                binder.ResultTournamentPage.CauseOfExplosionTitle = Typed(binder.ResultTournamentPage.gameObject, "CauseOfExplosionTitle", "Cause of Explosion");
                 binder.ResultTournamentPage.CauseOfExplosion = Typed(binder.ResultTournamentPage.gameObject, "CauseOfExplosion");
                 binder.ResultTournamentPage.DefusedStamp = Child(binder.ResultTournamentPage.gameObject, "DefusedStamp");
                 foreach (ResultFreeplayPage page in new ResultFreeplayPage[] { binder.ResultFreeplayDefusedPage, binder.ResultFreeplayExplodedPage })
@@ -151,6 +162,7 @@ namespace Host
             page.RestartDemoButton = Button(page.gameObject, "RestartDemoButton", "Restart Demo");
             page.MissionName = Identifier(page.gameObject);
             page.Stamp = Child(page.gameObject, "Stamp");
+            page.Leaderboard = owner.LeaderboardPage;
             return page;
         }
 
@@ -176,7 +188,8 @@ namespace Host
             MissionTableOfContentsPage page = Add<MissionTableOfContentsPage>(null, "ContentsPage");
             page.gameObject.AddComponent<Selectable>();
             page.EntryParent = Child(page.gameObject, "Entries");
-            page.BottomMargin = -100f;
+            // Rows are one unit high: eight rows to a page.
+            page.BottomMargin = -8.5f;
             page.ContinuedText = Child(page.gameObject, "Continued");
             page.NextButton = Button(page.gameObject, "NextButton", "Next").gameObject;
             page.PreviousButton = Button(page.gameObject, "PreviousButton", "Previous").gameObject;
@@ -191,7 +204,13 @@ namespace Host
             entry.EntryText = Text(entry.gameObject, "Name");
             entry.SubsectionText = Text(entry.gameObject, "Number");
             entry.CheckStamp = Child(entry.gameObject, "CheckStamp");
-            entry.RedactedStrips = new RedactedStrip[0];
+            // A strip over each line of a locked entry's name, in two looks.
+            entry.RedactedStrips = new RedactedStrip[2];
+            for (int i = 0; i < entry.RedactedStrips.Length; i++)
+            {
+                entry.RedactedStrips[i] = Add<RedactedStrip>(entry.gameObject, "Redacted" + i);
+                entry.RedactedStrips[i].Strips = new GameObject[] { Child(entry.RedactedStrips[i].gameObject, "StripA"), Child(entry.RedactedStrips[i].gameObject, "StripB") };
+            }
             entry.HighlightScale = Child(entry.gameObject, "Highlight").transform;
             entry.HighlightYScales = new float[] { 1f, 1f, 1f };
             entry.BaseHeight = 1f;
@@ -305,7 +324,18 @@ namespace Host
                 device.Screen.ModuleCountLED = Led(device.Screen.gameObject, "ModuleCountLED");
                 device.Screen.NeedyLED = Led(device.Screen.gameObject, "NeedyLED");
                 device.Screen.HardcoreLED = Led(device.Screen.gameObject, "HardcoreLED");
-                device.ObjectsToDisableOnLidClose = new System.Collections.Generic.List<GameObject>();
+                device.ObjectsToDisableOnLidClose = new List<GameObject>();
+                // Two columns: time down/up, modules down/up, the two switches, then start.
+                Selectable selectable = device.GetComponent<Selectable>();
+                selectable.ChildRowLength = 2;
+                selectable.Children = new Selectable[]
+                {
+                    device.TimeDecrement.GetComponent<Selectable>(), device.TimeIncrement.GetComponent<Selectable>(),
+                    device.ModuleCountDecrement.GetComponent<Selectable>(), device.ModuleCountIncrement.GetComponent<Selectable>(),
+                    device.NeedyToggle.GetComponent<Selectable>(), null,
+                    device.HardcoreToggle.GetComponent<Selectable>(), null,
+                    device.StartButton.GetComponent<Selectable>(), device.ModsOnly.GetComponent<Selectable>(),
+                };
                 return device;
             });
         }
@@ -335,6 +365,11 @@ namespace Host
                 board.NextRoundText = Text(board.gameObject, "NextRound");
                 board.StartButton = Child(board.gameObject, "StartButtonHolder");
                 board.ScoreboardTable = Add<ScoreTable>(board.gameObject, "Scoreboard");
+                // A row lays out a copy of its prefab text per column.
+                Assets.Scripts.UI.WorldSpaceScoreTableRow row = Add<Assets.Scripts.UI.WorldSpaceScoreTableRow>(null, "ScoreTableRow");
+                row.PrefabText = Text(row.gameObject, "Column");
+                row.PrefabText.gameObject.AddComponent<UnityEngine.UI.LayoutElement>();
+                board.ScoreboardTable.RowPrefab = row;
                 TournamentDetailPage page = Add<TournamentDetailPage>(board.gameObject, "TournamentDetailPage");
                 page.TextTitle = Identifier(page.gameObject);
                 page.TextDescription = Text(page.gameObject, "Description");
@@ -459,6 +494,87 @@ namespace Host
             screen.BaseTrans = Child(screen.gameObject, "Base").transform;
             screen.ControlsScreenTransform = Child(screen.gameObject, "ControlsScreenPlace").transform;
             return screen;
+        }
+
+        /// <summary>
+        /// The second screen: the interactive manual (blank pages without the art) and the
+        /// mirrored display's overlays.
+        /// </summary>
+        public static GameObject SecondScreenManager()
+        {
+            return Prefab("SecondScreenManager", () =>
+            {
+                SecondScreenManager manager = Add<SecondScreenManager>(null, "SecondScreenManager");
+                manager.SelectableManager = Add<SelectableManager>(manager.gameObject, "SelectableManager");
+                manager.SecondScreenControls = Add<InteractiveManualControls>(manager.gameObject, "Controls");
+                manager.SecondScreenControls.SelectableManager = manager.SelectableManager;
+
+                SecondScreenInteractiveManual screen = Add<SecondScreenInteractiveManual>(manager.gameObject, "InteractiveManual");
+                screen.InteractiveManualPrefab = InteractiveManual();
+                screen.Logo = Child(screen.gameObject, "Logo");
+                screen.WaitingForVRInstructions = Text(screen.gameObject, "WaitingForInput", "Press a button on the defuser's controller").gameObject;
+                screen.VRReadyInstructions = Text(screen.gameObject, "Ready", "Press a button on another controller, or space, to read the manual here").gameObject;
+                screen.BombManualText = Text(screen.gameObject, "BombManual");
+                screen.LoadingOverlayImage = Add<LoadingOverlayImage>(screen.gameObject, "LoadingImage");
+                screen.LoadingOverlayImage.gameObject.AddComponent<ChildTransparency>();
+                manager.SecondScreenInteractiveManual = screen;
+
+                MirroredDisplayOverlay mirror = Add<MirroredDisplayOverlay>(manager.gameObject, "MirroredDisplayOverlay");
+                MirrorOverlayScoreboard scoreboard = Add<MirrorOverlayScoreboard>(null, "Scoreboard");
+                scoreboard.MidRoundScoreboard = Add<MidRoundScoreboard>(scoreboard.gameObject, "MidRound");
+                scoreboard.BetweenRoundScoreboard = Add<BetweenRoundScoreboard>(scoreboard.gameObject, "BetweenRounds");
+                mirror.ScoreboardOverlayPrefab = scoreboard;
+                mirror.BombTimerOverlay = Add<MirrorOverlayBombTimer>(mirror.gameObject, "BombTimer");
+                mirror.BombTimerOverlay.Text = Text(mirror.BombTimerOverlay.gameObject, "Time");
+                mirror.BombTimerOverlay.ParentGO = mirror.BombTimerOverlay.gameObject;
+                mirror.SpectatorWarning = Add<PulseChildOpacity>(mirror.gameObject, "SpectatorWarning");
+                manager.MirroredDisplayOverlay = mirror;
+                return manager.gameObject;
+            });
+        }
+
+        private static InteractiveManual InteractiveManual()
+        {
+            // A page for the introduction and one per module the game names.
+            List<string> pages = new List<string> { "Introduction" };
+            pages.AddRange(MissionUtil.ModuleNameMapping.Where(module => module.Key != ComponentTypeEnum.Empty && module.Key != ComponentTypeEnum.Mod).Select(module => module.Value));
+            InteractiveManual manual = Add<InteractiveManual>(null, "InteractiveManual");
+            manual.ManualPageMaterials = new List<Material>();
+            foreach (string page in pages)
+            {
+                Material material = new Material(Shader.Find("Standard"));
+                material.name = page;
+                manual.ManualPageMaterials.Add(material);
+            }
+
+            InteractiveManualGridView grid = Add<InteractiveManualGridView>(manual.gameObject, "GridView");
+            grid.gameObject.AddComponent<Selectable>();
+            grid.PageNames = pages;
+            grid.ThumbnailMaterialsPC = manual.ManualPageMaterials.ToArray();
+            grid.PageNameLabel = Text(grid.gameObject, "PageName");
+            grid.ThumbnailsParent = Child(grid.gameObject, "Thumbnails");
+            ManualPageThumbnail thumbnail = Add<ManualPageThumbnail>(null, "Thumbnail");
+            thumbnail.gameObject.AddComponent<MeshRenderer>();
+            Area(thumbnail.gameObject.AddComponent<Selectable>());
+            grid.ThumbnailPrefab = thumbnail;
+            manual.GridView = grid;
+
+            InteractiveManualLargePageView large = Add<InteractiveManualLargePageView>(manual.gameObject, "LargePageView");
+            large.ParentSelectable = large.gameObject.AddComponent<Selectable>();
+            large.Selectable = Add<Selectable>(large.gameObject, "Page");
+            large.Selectable.Parent = large.ParentSelectable;
+            large.ParentSelectable.Children = new Selectable[] { large.Selectable };
+            large.PageLeftPivot = Child(large.gameObject, "LeftPivot");
+            large.PageLeft = Add<MeshRenderer>(large.PageLeftPivot, "Left");
+            large.PageRightPivot = Child(large.gameObject, "RightPivot");
+            large.PageRight = Add<MeshRenderer>(large.PageRightPivot, "Right");
+            large.PageSingleScalePivot = Child(large.gameObject, "SinglePivot");
+            large.PageSingle = Add<MeshRenderer>(large.PageSingleScalePivot, "Single");
+            manual.LargePageView = large;
+
+            manual.HelpHUD = Add<InteractiveManualHelp>(manual.gameObject, "HelpHUD");
+            manual.HelpOverlay = Add<InteractiveManualHelp>(manual.gameObject, "HelpOverlay");
+            return manual;
         }
     }
 }

@@ -23,6 +23,11 @@ namespace Host
         /// </summary>
         private const double ShowAfterSeconds = 0.25;
 
+        /// <summary>
+        /// Seconds the boot takes to bring up the title; input waits for them.
+        /// </summary>
+        private const double TitleAfterSeconds = 1.0;
+
         public static int Main(string[] args)
         {
             BlockingCollection<string> lines = new BlockingCollection<string>();
@@ -44,10 +49,17 @@ namespace Host
             double endAt = double.MaxValue;
             string pressed = null;
             double pressedAt = 0;
+            Selectable shown = null;
+            bool titleShown = false;
             while (!EngineLoop.QuitRequested && clock.Elapsed.TotalSeconds < endAt)
             {
                 string line;
-                if (pressed == null && lines.TryTake(out line))
+                if (!titleShown && clock.Elapsed.TotalSeconds >= TitleAfterSeconds)
+                {
+                    titleShown = true;
+                    Console.WriteLine("  " + GameHost.Describe());
+                }
+                if (titleShown && pressed == null && lines.TryTake(out line))
                 {
                     line = line.Trim();
                     if (line.Length > 0)
@@ -75,8 +87,16 @@ namespace Host
 
                 if (pressed != null && now - pressedAt >= ShowAfterSeconds)
                 {
-                    Console.WriteLine("> " + pressed + "  " + GameHost.Describe());
+                    string changes = GameHost.Changes();
+                    Console.WriteLine("> " + pressed + "  " + GameHost.Describe() + (changes.Length > 0 ? "  ~ changed" + changes : string.Empty));
                     pressed = null;
+                    shown = GameHost.CurrentSelectable();
+                }
+                else if (pressed == null && GameHost.CurrentSelectable() != shown)
+                {
+                    // The game moved the selection by itself (a screen came up, a round began).
+                    shown = GameHost.CurrentSelectable();
+                    Console.WriteLine("  " + GameHost.Describe());
                 }
             }
             return 0;

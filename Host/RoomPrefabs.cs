@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Assets.Scripts.Lightmapping;
 using UnityEngine;
 using static Host.GameHost;
 
@@ -41,13 +42,16 @@ namespace Host
         }
 
         /// <summary>
-        /// The room's selectable has a slot for each thing on the desk: freeplay case, binder and
-        /// dossier (or the whiteboard's start button and the dossier).
+        /// The room's selectable has a slot for each thing on the desk, left to right: freeplay
+        /// case, binder and dossier (or the whiteboard's start button and the dossier).
         /// </summary>
         private static SetupRoom SetupRoom()
         {
             SetupRoom room = Add<SetupRoom>(null, "SetupRoom");
-            room.gameObject.AddComponent<Selectable>().Children = new Selectable[3];
+            Selectable desk = room.gameObject.AddComponent<Selectable>();
+            desk.Children = new Selectable[3];
+            desk.ChildRowLength = 3;
+            Lighting(room.gameObject, global::SetupRoom.LIGHTS_NORMAL_NAME);
             room.PlayerSpawnPosition = Child(room.gameObject, "PlayerSpawn").transform;
             room.FreeplayDevicePrefab = MenuPrefabs.FreeplayDevice();
             room.FreeplayDeviceSpawn = Spawn(room.gameObject, "FreeplayDeviceSpawn", new Vector3(-0.3f, 0.8f, 0.5f), 1);
@@ -95,13 +99,17 @@ namespace Host
         }
 
         /// <summary>
-        /// The room's selectable: slot 0 the alarm clock, slot 1 the bomb, then the dossier.
+        /// The room's selectable, left to right: slot 0 the alarm clock, slot 1 the bomb, then the
+        /// dossier.
         /// </summary>
         private static FacilityRoom FacilityRoom()
         {
             FacilityRoom room = Add<FacilityRoom>(null, "FacilityRoom");
-            room.gameObject.AddComponent<Selectable>().Children = new Selectable[3];
-            room.gameObject.AddComponent<LightmapRoom>().LightingConfigs = new Assets.Scripts.Lightmapping.LightConfiguration[0];
+            Selectable desk = room.gameObject.AddComponent<Selectable>();
+            desk.Children = new Selectable[3];
+            desk.ChildRowLength = 3;
+            Lighting(room.gameObject, global::FacilityRoom.LIGHTS_NORMAL_NAME, global::FacilityRoom.LIGHTS_OFF_NAME,
+                global::FacilityRoom.LIGHTS_EMERGENCY_NAME, global::FacilityRoom.LIGHTS_BUZZ_NAME);
             room.PlayerSpawnPosition = Child(room.gameObject, "PlayerSpawn").transform;
             room.BombSpawnPosition = Spawn(room.gameObject, "BombSpawn", new Vector3(0f, 0.8f, 0.5f), 1);
             room.CeilingLight = Add<Assets.Scripts.Props.CeilingLight>(room.gameObject, "CeilingLight");
@@ -121,13 +129,38 @@ namespace Host
             return room;
         }
 
+        /// <summary>
+        /// The room's lighting configurations by name, without baked lightmaps; the room is lit
+        /// in those whose names do not say otherwise.
+        /// </summary>
+        private static LightmapRoom Lighting(GameObject room, params string[] names)
+        {
+            LightmapRoom lighting = room.AddComponent<LightmapRoom>();
+            lighting.LightingConfigs = new LightConfiguration[names.Length];
+            for (int i = 0; i < names.Length; i++)
+            {
+                LightConfiguration config = new LightConfiguration();
+                config.Name = names[i];
+                config.Lights = new Light[0];
+                config.LightmapInactiveGameObjects = new GameObject[0];
+                config.RealtimeInactiveGameObjects = new GameObject[0];
+                config.LightMapTextures = new Texture2D[0];
+                config.RendererInfoData = new RendererInfo[0];
+                config.RoomLightsOn = names[i] != global::FacilityRoom.LIGHTS_OFF_NAME && names[i] != global::FacilityRoom.LIGHTS_EMERGENCY_NAME;
+                config.Ambient = config.RoomLightsOn ? Color.white : Color.black;
+                config.AmbientIntensity = 1f;
+                lighting.LightingConfigs[i] = config;
+            }
+            return lighting;
+        }
+
         public static GameObject PostGameState()
         {
             return Prefab("PostGameState", () =>
             {
                 PostGameState state = Add<PostGameState>(null, "PostGameState");
                 PostGameRoom room = Add<PostGameRoom>(null, "PostGameRoom");
-                room.gameObject.AddComponent<LightmapRoom>().LightingConfigs = new Assets.Scripts.Lightmapping.LightConfiguration[0];
+                Lighting(room.gameObject, global::SetupRoom.LIGHTS_NORMAL_NAME);
                 room.PlayerSpawnPosition = Child(room.gameObject, "PlayerSpawn").transform;
                 room.BombBinderPrefab = MenuPrefabs.BombBinder();
                 room.BombBinderSpawnPosition = Child(room.gameObject, "BombBinderSpawn").transform;

@@ -30,7 +30,6 @@ namespace Host
 
         private static void LoadingScene()
         {
-            Add<Camera>(null, "TitleCamera");
             TitleScreen title = Add<TitleScreen>(null, "TitleScreen");
             title.ManualVersionText = Add<TextMeshPro>(title.gameObject, "ManualVersion");
             title.ContinuePromptText = Add<TextMeshPro>(title.gameObject, "ContinuePrompt");
@@ -38,6 +37,7 @@ namespace Host
             Bootstrap boot = Add<Bootstrap>(null, "Bootstrap");
             boot.TitleScreen = title;
             boot.GlobalPrefabsPrefab = Prefab("GlobalPrefabs", () => Add<GlobalPrefabs>(null, "GlobalPrefabs"));
+            boot.SecondScreenManagerPrefab = MenuPrefabs.SecondScreenManager();
             boot.LoadingOverlayPrefab = Prefab("LoadingOverlay", () => Add<LoadingOverlay>(null, "LoadingOverlay").gameObject);
             boot.ModManagerPrefab = Prefab("ModManager", () => Add<ModManager>(null, "ModManager"));
             boot.InputManagerPrefab = InputPrefabs.InputManager();
@@ -60,12 +60,11 @@ namespace Host
 
         private static void GameplayScene()
         {
+            // The holder of the round's prefabs keeps itself over scene loads; it wakes before the
+            // scene manager, whose load may build the states at once.
+            global::Prefabs prefabs = global::Prefabs.Instance == null ? Object.Instantiate(ModulePrefabs.GamePrefabs()) : global::Prefabs.Instance;
             SceneManager sceneManager = Add<SceneManager>(null, "SceneManager");
-            if (global::Prefabs.Instance == null)
-            {
-                BombPrefabs.RoundPrefabs();
-            }
-            sceneManager.Prefabs = global::Prefabs.Instance;
+            sceneManager.Prefabs = prefabs;
             sceneManager.GameplayStatePrefab = RoomPrefabs.GameplayState();
             sceneManager.PostGameStatePrefab = RoomPrefabs.PostGameState();
         }

@@ -6,6 +6,11 @@ using Assets.Scripts.DossierMenu;
 using Assets.Scripts.Missions;
 using Assets.Scripts.Platform;
 using Assets.Scripts.Settings;
+using Assets.Scripts.Manual;
+using Assets.Scripts.Progression;
+using System.Linq;
+using System.Reflection;
+using Host;
 using TMPro;
 using UnityEngine;
 using Xunit;
@@ -275,6 +280,269 @@ namespace Tests
             DemoManager.Instance.Initialize();
             Assert.Equal(DemoSettings.DemoModeEnum.Conference, DemoManager.Instance.Settings.Mode);
             Assert.True(DemoManager.Instance.Settings.ShowRestartDemoLabels);
+        }
+    }
+
+    /// <summary>
+    /// Issue 8's jobs played from the setup room the Host builds: the binder, the freeplay case,
+    /// the dossier, the result and leaderboard pages and the tournament whiteboard.
+    /// </summary>
+    [Collection("Game")]
+    public class RoomMenuTests : IDisposable
+    {
+        public RoomMenuTests()
+        {
+            Game.NewInstall();
+            // A static that an earlier test's round may have set.
+            GameplayState.MissionToLoad = null;
+        }
+
+        public void Dispose()
+        {
+            Game.Restart();
+        }
+
+        private static void Run(float seconds)
+        {
+            for (float t = 0f; t < seconds; t += 0.02f)
+            {
+                EngineLoop.Step(0.02f);
+            }
+        }
+
+        private static void Type(params string[] words)
+        {
+            foreach (string word in words)
+            {
+                Assert.True(GameHost.Press(word), word);
+                Run(0.5f);
+            }
+        }
+
+        /// <summary>
+        /// A player past the first launch, with the given missions beaten, starts the game into
+        /// the setup room.
+        /// </summary>
+        private static void StartInSetupRoom(params string[] beaten)
+        {
+            ProgressionManager.Instance.Initialize();
+            ProgressionManager.Instance.RecordHasWatchedGameOverview();
+            ProgressionManager.Instance.RecordUnlockedBombClass(ManualMetaData.BOMB_CLASSIFICATION);
+            ProgressionManager.Instance.RecordHasCompletedControlsTutorial();
+            foreach (string mission in beaten)
+            {
+                ProgressionManager.Instance.RecordBeatMission(mission);
+                ProgressionManager.Instance.RecordStartedAGame();
+            }
+            ProgressionManager.Instance.WriteProgressionSaveData();
+            Game.Restart();
+            GameHost.Start();
+            Run(1f);
+            Type("a");
+            Run(2.5f);
+            Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+        }
+
+        private static string Selected()
+        {
+            return GameHost.Describe().Replace("[mainScene] selected: ", "");
+        }
+
+        private static MissionTableOfContentsPage ShownPage()
+        {
+            return UnityEngine.Object.FindObjectOfType<MissionTableOfContentsPage>();
+        }
+
+        private static string Lines(MissionTableOfContentsPage page)
+        {
+            return string.Join(" / ", page.EntryParent.GetComponentsInChildren<TextMeshPro>().Select(t => t.text));
+        }
+
+        private static MissionTableOfContentsMissionEntry Entry(string missionID)
+        {
+            return UnityEngine.Object.FindObjectOfType<BombBinder>().MissionTableOfContentsPageManager.GetMissionEntry(missionID);
+        }
+
+        [Fact]
+        public void TheBinderListsStampsAndRedactsMissionsPagesAndItsDetailPageRefusesAMissionItCannotStart()
+        {
+            StartInSetupRoom("firsttime");
+            // The second mission now needs a mod that is not installed.
+            MissionManager.Instance.GetMission("somethingoldsomethingnew").GeneratorSetting.ComponentPools[0].ModTypes.Add("NotInstalledModule");
+            Type("a");
+            Assert.Equal("MissionEntry(Clone) | Game Overview | 0.1", Selected());
+            Assert.Equal("Section 0: Introduction / Game Overview / 0.1 / Controls Tutorial / 0.2 / Section 1: The Basics / The First Bomb / 1.1 / Section 2: Moderate / Something Old, Something New / 2.1", Lines(ShownPage()));
+            Assert.True(Entry("firsttime").CheckStamp.activeSelf);
+            Assert.False(Entry("somethingoldsomethingnew").CheckStamp.activeSelf);
+
+            // Next page: the locked section's mission is redacted and cannot be selected.
+            Type("down", "down", "down", "down");
+            Assert.Equal("NextButton | Next", Selected());
+            Type("a");
+            Assert.Equal("PreviousButton | Previous", Selected());
+            MissionTableOfContentsMissionEntry locked = Entry("onestepup");
+            Assert.Equal("Section 3: Needy", ShownPage().GetComponentInChildren<MissionTableOfContentsHeaderEntry>().HeaderText.text);
+            Assert.False(locked.EntryText.gameObject.activeSelf);
+            Assert.True(locked.RedactedStrips[0].gameObject.activeSelf);
+            Assert.False(locked.IsSelectable());
+            Type("a");
+            Assert.Equal("NextButton | Next", Selected());
+
+            // The detail page shows the mission and refuses to start it, saying why.
+            Type("up", "a");
+            Assert.Equal("StartButton | Start", Selected());
+            MissionDetailPage detail = UnityEngine.Object.FindObjectOfType<MissionDetailPage>();
+            Assert.Equal("5:00 / 4 Modules / 3 Strikes", detail.TextTime.text + " / " + detail.TextModuleCount.text + " / " + detail.TextStrikes.text);
+            Assert.Equal("Missing mods:\nNotInstalledModule", detail.TextDescription.text);
+            Type("a");
+            Run(3f);
+            Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+            Assert.Null(GameplayState.MissionToLoad);
+
+            Type("b");
+            Assert.Equal("MissionEntry(Clone) | Something Old, Something New | 2.1", Selected());
+        }
+
+        private static void TypeTimes(int times, string word)
+        {
+            for (int i = 0; i < times; i++)
+            {
+                Type(word);
+            }
+        }
+
+        private static string Shown(FreeplayDevice device)
+        {
+            return string.Join(" ", device.TimeText.text, device.ModuleCountText.text, device.NeedyText.text, device.HardcoreText.text);
+        }
+
+        [Fact]
+        public void TheFreeplayCaseSetsItsRoundWithinItsLimitsStartsItAndKeepsTheSettingsForTheSession()
+        {
+            StartInSetupRoom("firsttime");
+            Type("left", "a");
+            Assert.Equal("TimeDecrement | -", Selected());
+            FreeplayDevice device = UnityEngine.Object.FindObjectOfType<FreeplayDevice>();
+            Assert.Equal("5:00 3 OFF OFF", Shown(device));
+
+            Type("right");
+            TypeTimes(11, "a");
+            Assert.Equal("10:00", device.TimeText.text);
+            Type("left");
+            TypeTimes(20, "a");
+            Assert.Equal("0:30", device.TimeText.text);
+            Type("down");
+            TypeTimes(2, "a");
+            Assert.Equal("3", device.ModuleCountText.text);
+            Type("right");
+            TypeTimes(9, "a");
+            Assert.Equal("11", device.ModuleCountText.text);
+            Type("left");
+            TypeTimes(7, "a");
+            // Needy on and off again: the Host's round has no needy modules yet.
+            Type("down", "a");
+            Assert.Equal("ON", device.NeedyText.text);
+            Type("a", "down", "a");
+            Assert.Equal("0:30 4 OFF ON", Shown(device));
+
+            Type("down");
+            Assert.Equal("StartButton | Start", Selected());
+            Type("a");
+            Run(12f);
+            Assert.Equal(SceneManager.State.Gameplay, SceneManager.Instance.CurrentState);
+            Bomb bomb = SceneManager.Instance.GameplayState.Bomb;
+            Assert.Equal(30f, bomb.TotalTime);
+            Assert.Equal(4, bomb.GetSolvableComponentCount());
+            Assert.Equal(1, bomb.NumStrikesToLose);
+
+            Run(50f);
+            Assert.Equal(SceneManager.State.PostGame, SceneManager.Instance.CurrentState);
+            ResultFreeplayExplodedPage result = UnityEngine.Object.FindObjectOfType<ResultFreeplayExplodedPage>();
+            Assert.Equal("0:30 4 Modules Needy: OFF Hardcore: ON", string.Join(" ", result.FreeplayTime.text, result.FreeplayModules.text, result.FreeplayNeedy.text, result.FreeplayHardcore.text));
+            Assert.Equal("Time Remaining 0:00.00 Cause of Explosion Time Ran Out", string.Join(" ", new[] { result.RemainingTimeTitle, result.RemainingTime, result.CauseOfExplosionTitle, result.CauseOfExplosion }.Select(t => t.GetComponent<TextMeshPro>().text)));
+
+            // Back in the setup room the case shows the last round's settings.
+            Type("left");
+            Assert.Equal("[gameplayScene] selected: ContinueButton | Continue", GameHost.Describe());
+            Type("a");
+            Run(5f);
+            Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+            Type("left", "a");
+            Assert.Equal("0:30 4 OFF ON", Shown(UnityEngine.Object.FindObjectOfType<FreeplayDevice>()));
+        }
+
+        private static string Texts<T>() where T : Component
+        {
+            return string.Join(" ", UnityEngine.Object.FindObjectOfType<T>().GetComponentsInChildren<TextMeshPro>().Select(t => t.text));
+        }
+
+        [Fact]
+        public void TheDossiersSoundOptionsAccessibilityAndCreditsPagesChangeAndSaveWhatTheyShow()
+        {
+            StartInSetupRoom();
+            Type("right", "a");
+            Assert.Equal("Options | Options", Selected());
+
+            // Sound: music down two steps; effects down, up twice (stopping at full) and down.
+            Type("a", "a");
+            Assert.Equal("MusicDown | -", Selected());
+            Type("a", "a", "down", "a", "right", "a", "a");
+            Assert.Equal("- 80% + - 100% + Back", Texts<SoundMenuPage>());
+            Type("left", "a");
+            Type("b", "down", "down", "a");
+            Assert.Equal("Vibration | Vibration: No", Selected());
+
+            // Accessibility: the first veto takes the first module by name.
+            Type("down", "down", "down", "a", "right", "a");
+            AccessibilityMenuPage accessibility = UnityEngine.Object.FindObjectOfType<AccessibilityMenuPage>();
+            Assert.Equal("Complicated Wires None", accessibility.Vetos[0].TextValue.text + " " + accessibility.Vetos[1].TextValue.text);
+
+            // Credits: the toggle switches to the licences.
+            Type("b", "down", "a", "right", "a");
+            Assert.Equal("Back Credits Licenses", Texts<CreditsMenuPage>());
+
+            Type("b", "b");
+            Assert.Equal("Options | Options", Selected());
+
+            Game.Restart();
+            PlayerSettingsManager.Instance.Initialize();
+            PlayerSettings settings = PlayerSettingsManager.Instance.PlayerSettings;
+            Assert.Equal("80 90 False Venn", string.Join(" ", settings.MusicVolume, settings.SFXVolume, settings.RumbleEnabled, settings.AccessibilitySettings.AccessibilityVeto[0]));
+        }
+
+        [Fact]
+        public void ADefusedMissionShowsTheTimeLeftAndTheLeaderboardRanksFromTheService()
+        {
+            StartInSetupRoom();
+            Type("a", "down", "down", "a", "a");
+            Run(20f);
+            Bomb bomb = SceneManager.Instance.GameplayState.Bomb;
+            MethodInfo handlePass = typeof(BombComponent).GetMethod("HandlePass", BindingFlags.Instance | BindingFlags.NonPublic);
+            foreach (BombComponent component in bomb.BombComponents.Where(c => c.IsSolvable).ToList())
+            {
+                handlePass.Invoke(component, null);
+            }
+            Run(15f);
+            Assert.Equal(SceneManager.State.PostGame, SceneManager.Instance.CurrentState);
+            BombBinder binder = SceneManager.Instance.PostGameState.Room.BombBinder;
+            ResultDefusedPage result = binder.ResultDefusedPage;
+            string timeLeft = result.RemainingTime.GetComponent<TextMeshPro>().text;
+            Assert.Matches(@"^4:5\d\.\d\d\*$", timeLeft);
+            Assert.Equal("* New best time", result.NewBestTime.GetComponent<TextMeshPro>().text);
+
+            // The back of the page: the player's own score, ranked by the service.
+            LeaderboardPage leaderboard = binder.LeaderboardPage;
+            Assert.True(leaderboard.gameObject.activeInHierarchy);
+            Assert.Equal("(All Players)", leaderboard.Subtitle.text);
+            Assert.Equal("Top 1%", leaderboard.RankText.text.Trim());
+            Assert.Equal(Steamworks.SteamFriends.GetPersonaName(), leaderboard.NameText.text.Trim());
+            Assert.Equal(timeLeft.TrimEnd('*'), leaderboard.TimeText.text.Trim());
+            Type("left", "left");
+            Assert.Equal("[gameplayScene] selected: Button | VIEW FRIENDS", GameHost.Describe());
+            Type("a");
+            Run(1f);
+            Assert.Equal("[gameplayScene] selected: Button | VIEW ALL", GameHost.Describe());
+            Assert.Equal("(Friends Only) Top 1%", leaderboard.Subtitle.text + " " + leaderboard.RankText.text.Trim());
         }
     }
 }

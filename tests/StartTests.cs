@@ -1,6 +1,13 @@
+using System.Collections.Generic;
+using System.Linq;
 using Assets.Scripts.Manual;
+using Assets.Scripts.Missions;
 using Assets.Scripts.Progression;
+using Assets.Scripts.Records;
+using Assets.Scripts.Rules;
+using Assets.Scripts.Settings;
 using Host;
+using InControl;
 using UnityEngine;
 using Xunit;
 
@@ -98,7 +105,7 @@ namespace Tests
             // The controls tutorial: cut the third wire of the first bomb, put it down, press the
             // second bomb's button, turn the bomb and put it down.
             Press("a", 2f);
-            Assert.Equal("[mainScene] selected: Bomb1", GameHost.Describe());
+            Assert.Equal("[mainScene] selected: Bomb1 || Select the bomb", GameHost.Describe());
             Type("a", "a", "right", "right", "a", "b", "b", "right", "a", "right", "a", "a");
             Type("rsright", "rsright", "rsright", "rsright", "rsright", "b", "b");
             Run(1f);
@@ -118,8 +125,223 @@ namespace Tests
             Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
             Assert.StartsWith("[mainScene] selected: BombBinder", GameHost.Describe());
 
-            Press("down");
+            Press("right");
             Assert.StartsWith("[mainScene] selected: Dossier", GameHost.Describe());
+        }
+
+        /// <summary>
+        /// From the setup room: pick up the binder, go down to the first mission and start it.
+        /// </summary>
+        private static void StartFirstMission()
+        {
+            FinishFirstLaunch();
+            StartToMainScene();
+            Type("a", "down", "down");
+            Assert.Equal("[mainScene] selected: MissionEntry(Clone) | The First Bomb | 1.1", GameHost.Describe());
+            Type("a", "a");
+        }
+
+        [Fact]
+        public void ABinderMissionLoadsThroughTheLoadingScreenIntoARoundWithItsBomb()
+        {
+            StartFirstMission();
+            Run(2.5f);
+            Assert.Equal("gameplayLoadingScene", GameHost.SceneName);
+            Run(8f);
+            Assert.Equal("gameplayScene", GameHost.SceneName);
+            Assert.Equal(SceneManager.State.Gameplay, SceneManager.Instance.CurrentState);
+            Bomb bomb = SceneManager.Instance.GameplayState.Bomb;
+            Assert.Equal(300f, bomb.TotalTime);
+            Assert.Equal(3, bomb.GetSolvableComponentCount());
+            Assert.StartsWith("[gameplayScene] selected: Bomb", GameHost.Describe());
+        }
+
+        [Fact]
+        public void LettingTheBombExplodeShowsTheExplodedResultsAndContinueReturnsToSetup()
+        {
+            StartFirstMission();
+            Run(20f);
+            Assert.Equal(SceneManager.State.Gameplay, SceneManager.Instance.CurrentState);
+            Run(300f);
+            Assert.True(SceneManager.Instance.GameplayState.Bomb.HasDetonated);
+            Run(10f);
+            Assert.Equal(SceneManager.State.PostGame, SceneManager.Instance.CurrentState);
+            Assert.True(SceneManager.Instance.PostGameState.Room.BombBinder.ResultExplodedPage.gameObject.activeInHierarchy);
+            Assert.Equal("[gameplayScene] selected: RetryButton | Retry", GameHost.Describe());
+
+            Press("left");
+            Assert.Equal("[gameplayScene] selected: ContinueButton | Continue", GameHost.Describe());
+            Press("a", 3f);
+            Assert.Equal("mainScene", GameHost.SceneName);
+            Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+        }
+
+        /// <summary>
+        /// Moves the selection across its parent's grid to the target with the pad's d-pad.
+        /// </summary>
+        private static void Walk(Component target)
+        {
+            Selectable goal = target.GetComponent<Selectable>();
+            Selectable[] grid = goal.Parent.Children;
+            int row = goal.Parent.ChildRowLength;
+            int to = System.Array.IndexOf(grid, goal);
+            for (int i = 0; i < 12 && GameHost.CurrentSelectable() != goal; i++)
+            {
+                int from = System.Array.IndexOf(grid, GameHost.CurrentSelectable());
+                string across = to % row > from % row ? "right" : to % row < from % row ? "left" : null;
+                string along = to / row > from / row ? "down" : to / row < from / row ? "up" : null;
+                // Row by row first (a move lands on the nearest filled slot); where none is left
+                // that way, across.
+                Press(along ?? across, 0.1f);
+                if (System.Array.IndexOf(grid, GameHost.CurrentSelectable()) == from && across != null)
+                {
+                    Press(across, 0.1f);
+                }
+            }
+            Assert.Same(goal, GameHost.CurrentSelectable());
+        }
+
+        /// <summary>
+        /// Defuses the first mission's bomb with the pad as its expert would say: the wire the
+        /// rules name, the keypad's symbols in their column's order, the button tapped or held
+        /// until the timer shows the digit for its light.
+        /// </summary>
+        private static void Defuse()
+        {
+            Bomb bomb = SceneManager.Instance.GameplayState.Bomb;
+            Press("a");
+
+            WireSetComponent wires = bomb.BombComponents.OfType<WireSetComponent>().Single();
+            Walk(wires);
+            Press("a");
+            Walk(wires.GetComponent<Selectable>().Children[RuleManager.Instance.WireRuleSet.GetSolutionIndex(wires)]);
+            Press("a");
+            Press("b");
+
+            KeypadComponent keypad = bomb.BombComponents.OfType<KeypadComponent>().Single();
+            List<string> column = RuleManager.Instance.KeypadRuleSet.PrecedenceLists.First(list => keypad.buttons.All(button => list.Contains(button.GetText())));
+            Walk(keypad);
+            Press("a");
+            foreach (KeypadButton button in keypad.buttons.OrderBy(button => column.IndexOf(button.GetText())))
+            {
+                Walk(button);
+                Press("a");
+            }
+            Press("b");
+
+            ButtonComponent bigButton = bomb.BombComponents.OfType<ButtonComponent>().Single();
+            ButtonRuleSet rules = RuleManager.Instance.ButtonRuleSet;
+            Walk(bigButton);
+            Press("a");
+            if (rules.RuleList.First(rule => rule.IsMet(bigButton)).GetSolution(bigButton) == ButtonRuleSet.TAP)
+            {
+                Press("a");
+            }
+            else
+            {
+                GameHost.Pad.SetControlValue(InputControlType.Action1, 1f);
+                Run(1f);
+                string digit = rules.ReleaseDigits[bigButton.IndicatorColor].ToString();
+                for (int i = 0; i < 1000 && !TimerComponent.GetFormattedTime(bomb.GetTimer().TimeRemaining, false).Contains(digit); i++)
+                {
+                    EngineLoop.Step(0.02f);
+                }
+                GameHost.Pad.SetControlValue(InputControlType.Action1, 0f);
+                Run(0.1f);
+            }
+            Assert.Equal(0, bomb.NumStrikes);
+            Assert.True(bomb.IsSolved());
+        }
+
+        [Fact]
+        public void DefusingTheBombShowsTheDefusedResultsAndMarksTheMissionBeaten()
+        {
+            StartFirstMission();
+            Run(20f);
+            Defuse();
+            Run(15f);
+            Assert.Equal(SceneManager.State.PostGame, SceneManager.Instance.CurrentState);
+            Assert.True(SceneManager.Instance.PostGameState.Room.BombBinder.ResultDefusedPage.gameObject.activeInHierarchy);
+            Assert.True(ProgressionManager.Instance.HasBeatenMission("firsttime"));
+            Assert.Equal("[gameplayScene] selected: RetryButton | Retry", GameHost.Describe());
+        }
+
+        [Fact]
+        public void RetryReplaysTheMission()
+        {
+            StartFirstMission();
+            Run(20f);
+            Defuse();
+            Run(15f);
+
+            Press("a", 5f);
+            Assert.Equal("gameplayScene", GameHost.SceneName);
+            Assert.Equal(SceneManager.State.Gameplay, SceneManager.Instance.CurrentState);
+            Assert.Equal("firsttime", SceneManager.Instance.GameplayState.Mission.ID);
+            Assert.False(SceneManager.Instance.GameplayState.Bomb.IsSolved());
+        }
+
+        [Fact]
+        public void ProgressionAndRecordsSurviveARestart()
+        {
+            StartFirstMission();
+            Run(20f);
+            Defuse();
+            Run(15f);
+            Type("left", "a");
+            Run(3f);
+            Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+
+            Game.Restart();
+            StartToMainScene();
+            Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+            Assert.True(ProgressionManager.Instance.HasBeatenMission("firsttime"));
+            Assert.True(ProgressionManager.Instance.CanPlayFreeplay());
+            Assert.NotNull(RecordManager.Instance.GetBestRecordForMission("firsttime"));
+        }
+
+        [Fact]
+        public void SettingsChangedInTheDossierSurviveARestart()
+        {
+            FinishFirstLaunch();
+            StartToMainScene();
+            Type("right", "a", "a", "down", "a", "down");
+            Assert.Equal("[mainScene] selected: VSync | VSync: On", GameHost.Describe());
+            Type("a", "b");
+            Assert.Equal(0, PlayerSettingsManager.Instance.PlayerSettings.VSync);
+
+            Game.Restart();
+            StartToMainScene();
+            Assert.Equal(0, PlayerSettingsManager.Instance.PlayerSettings.VSync);
+        }
+
+        [Fact]
+        public void AFreeplayRoundLoadsWithTheCaseSettings()
+        {
+            FinishFirstLaunch();
+            ProgressionManager.Instance.Initialize();
+            ProgressionManager.Instance.RecordStartedAGame();
+            ProgressionManager.Instance.WriteProgressionSaveData();
+            Game.Restart();
+            StartToMainScene();
+            Press("left");
+            Assert.StartsWith("[mainScene] selected: FreeplayDevice", GameHost.Describe());
+            Type("a", "down", "down", "down", "down");
+            Assert.Equal("[mainScene] selected: StartButton | Start", GameHost.Describe());
+            Press("a", 20f);
+            Assert.Equal(SceneManager.State.Gameplay, SceneManager.Instance.CurrentState);
+            Assert.Equal(FreeplayMissionGenerator.FREEPLAY_MISSION_ID, SceneManager.Instance.GameplayState.Mission.ID);
+            Assert.Equal(3, SceneManager.Instance.GameplayState.Bomb.GetSolvableComponentCount());
+        }
+
+        [Fact]
+        public void QuitFromTheDossierEndsTheGame()
+        {
+            FinishFirstLaunch();
+            StartToMainScene();
+            Type("right", "a", "down", "a");
+            Run(1f);
+            Assert.True(EngineLoop.QuitRequested);
         }
 
         [Fact]
@@ -133,6 +355,15 @@ namespace Tests
             Press("a", 2f);
             Assert.Equal("mainScene", GameHost.SceneName);
             Assert.NotNull(SceneManager.Instance);
+        }
+
+        [Fact]
+        public void AClickOnTheTitleAlsoContinues()
+        {
+            GameHost.Start();
+            Run(1f);
+            Press("click", 2f);
+            Assert.Equal("mainScene", GameHost.SceneName);
         }
     }
 }

@@ -22,10 +22,6 @@ namespace Assets.Scripts.Init
         protected static readonly ILog logger = LogManager.GetLogger(typeof(Bootstrap));
 
         public GlobalPrefabs GlobalPrefabsPrefab;
-        /// <summary>
-        /// The second screen is the desktop monitor's manual beside a headset; without a prefab
-        /// SecondScreenManager.Instance stays null, which its users allow.
-        /// </summary>
         public GameObject SecondScreenManagerPrefab;
         public GameObject LoadingOverlayPrefab;
         public ModManager ModManagerPrefab;
@@ -63,10 +59,7 @@ namespace Assets.Scripts.Init
                 yield return 0;
             }
 
-            if (SecondScreenManagerPrefab != null)
-            {
-                Instantiate(SecondScreenManagerPrefab, Vector3.zero, Quaternion.identity);
-            }
+            Instantiate(SecondScreenManagerPrefab, Vector3.zero, Quaternion.identity);
             Instantiate(LoadingOverlayPrefab, Vector3.zero, Quaternion.identity);
 
             TournamentManager.Instance.Initialize();
