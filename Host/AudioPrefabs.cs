@@ -6,14 +6,23 @@ using static Host.GameHost;
 namespace Host
 {
     /// <summary>
-    /// MasterAudio with the sound groups the code plays by name, and the music manager with the
-    /// playlists the music controllers name. No clips: the stand-in keeps state only.
+    /// MasterAudio with the sound groups the code plays by name (and those ModSoundMap names for
+    /// the mods' sound overrides), and the music manager with the playlists the music controllers
+    /// name. No clips: the stand-in keeps state only. The buses the code mutes (Distraction,
+    /// Normal) have no holder in the stand-in.
     /// </summary>
     public static class AudioPrefabs
     {
         public static readonly string[] SoundGroups =
         {
-            "GameOver_Fanfare", "elevatorstart", "elevatording",
+            "GameOver_Fanfare", "elevatorstart", "elevatording", "CorrectDigitalChime", "SlideProjector",
+            "Stamp", "TypewriterKey", "alarmclock", "briefcase_latch_close", "briefcase_latch_open",
+            "capacitorpop", "dossieroptionpressed", "emergencyalarm", "lightswitch", "lightbuzz",
+            "lightbuzzshort", "menubuttonpressed", "needy_activated", "needy_warning", "pageturnbinder",
+            "press-in", "press-release", "snip", "strike", "switch", "titlemenupressed", "wiresequence",
+            "bb-press-in", "bb-press-release", "alarm_clock_beep", "alarm_clock_snooze", "bomb_defused",
+            "bomb_explode", "doublebeep", "doublebeep_1.25", "singlebeep", "light_buzz", "light_buzz_short",
+            "selectiontick", "putdownfpd", "putdownbomb", "putdownmenu", "putdownbinder",
         };
 
         public static MasterAudio MasterAudio()

@@ -43,7 +43,26 @@ namespace Host
                 KTInputManager manager = Add<KTInputManager>(null, "KTInputManager");
                 manager.SelectableManagerPrefab = Add<SelectableManager>(null, "SelectableManager").gameObject;
                 manager.GamepadControlsPrefab = Add<GamepadControls>(null, "GamepadControls").gameObject;
+                manager.MouseControlsPrefab = MouseControls().gameObject;
                 return manager;
+            });
+        }
+
+        /// <summary>
+        /// The mouse: its cursor (a renderer, for the software cursor's material) and the HUD of
+        /// screen-edge arrows it makes for itself.
+        /// </summary>
+        private static MouseControls MouseControls()
+        {
+            return Prefab("MouseControls", () =>
+            {
+                MouseControls mouse = Add<MouseControls>(null, "MouseControls");
+                mouse.RotateAmountModifier = 100f;
+                mouse.RotateSmoothingSpeed = 10f;
+                mouse.Cursor = Add<MouseCursor>(mouse.gameObject, "Cursor");
+                mouse.Cursor.gameObject.AddComponent<MeshRenderer>();
+                mouse.NonVRHUDPrefab = Add<NonVRHUD>(null, "NonVRHUD");
+                return mouse;
             });
         }
     }

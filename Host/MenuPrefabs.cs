@@ -42,13 +42,15 @@ namespace Host
         }
 
         /// <summary>
-        /// The collider through which pointers hit the selectable.
+        /// The collider through which pointers hit the selectable: a box of the given size (a unit
+        /// cube without one) on the selectable layer.
         /// </summary>
-        internal static SelectableArea Area(Selectable selectable)
+        internal static SelectableArea Area(Selectable selectable, Vector3? size = null)
         {
             SelectableArea area = Add<SelectableArea>(selectable.gameObject, "SelectableArea");
             area.Selectable = selectable;
-            area.gameObject.AddComponent<BoxCollider>();
+            area.gameObject.layer = 11;
+            area.gameObject.AddComponent<BoxCollider>().size = size ?? Vector3.one;
             return area;
         }
 
@@ -63,7 +65,8 @@ namespace Host
         private static T Holdable<T>(string name) where T : Component
         {
             GameObject root = new GameObject(name);
-            Area(root.AddComponent<Selectable>());
+            // As big as a binder lying on the desk.
+            Area(root.AddComponent<Selectable>(), new Vector3(0.25f, 0.05f, 0.3f));
             root.AddComponent<Rigidbody>();
             root.AddComponent<FloatingHoldable>();
             return root.AddComponent<T>();
@@ -80,6 +83,7 @@ namespace Host
                 GameObject root = binder.gameObject;
 
                 MissionTableOfContentsPageManager contents = Add<MissionTableOfContentsPageManager>(root, "TableOfContents");
+                Paper(contents.gameObject);
                 contents.BombBinder = binder;
                 binder.MissionTableOfContentsPageManager = contents;
                 contents.MissionListPagePrefab = ContentsPage();
@@ -124,7 +128,7 @@ namespace Host
                     page.FreeplayNeedy = Text(page.gameObject, "Needy");
                     page.FreeplayHardcore = Text(page.gameObject, "Hardcore");
                 }
-                foreach (ResultMissionPage page in new ResultMissionPage[] { binder.ResultDefusedPage, binder.ResultExplodedPage })
+                foreach (ResultMissionPage page in new ResultMissionPage[] { binder.ResultDefusedPage, binder.ResultExplodedPage, binder.ResultTournamentPage })
                 {
                     page.InitialTime = Text(page.gameObject, "InitialTime");
                     page.NumModules = Text(page.gameObject, "NumModules");
@@ -145,11 +149,27 @@ namespace Host
             page.TextDescription = Text(page.gameObject, "Description");
             page.StartButton = Button(page.gameObject, "StartButton", "Start");
             page.BackButton = Button(page.gameObject, "BackButton", "Back");
+            Paper(page.gameObject, page.BackButton, page.StartButton);
             Selectable selectable = page.GetComponent<Selectable>();
             selectable.Children = new Selectable[] { page.BackButton, page.StartButton };
             selectable.ChildRowLength = 2;
             selectable.DefaultSelectableIndex = 1;
             return page;
+        }
+
+        /// <summary>
+        /// A page of the binder in units of two centimetres (the contents' rows are one unit high),
+        /// lying on the binder's face (its y) with its top away from the reader, and its buttons in
+        /// a row at the foot.
+        /// </summary>
+        private static void Paper(GameObject page, params Selectable[] buttons)
+        {
+            page.transform.localScale = Vector3.one * 0.02f;
+            page.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
+            for (int i = 0; i < buttons.Length; i++)
+            {
+                buttons[i].transform.localPosition = new Vector3(3f * (2 * i - 1), -9.5f, 0f);
+            }
         }
 
         private static T Result<T>(GameObject binder, string name, BombBinder owner) where T : ResultPage
@@ -160,6 +180,7 @@ namespace Host
             page.ContinueButton = Button(page.gameObject, "ContinueButton", "Continue");
             page.RetryButton = Button(page.gameObject, "RetryButton", "Retry");
             page.RestartDemoButton = Button(page.gameObject, "RestartDemoButton", "Restart Demo");
+            Paper(page.gameObject, page.ContinueButton, page.RetryButton, page.RestartDemoButton);
             page.MissionName = Identifier(page.gameObject);
             page.Stamp = Child(page.gameObject, "Stamp");
             page.Leaderboard = owner.LeaderboardPage;
@@ -192,7 +213,9 @@ namespace Host
             page.BottomMargin = -8.5f;
             page.ContinuedText = Child(page.gameObject, "Continued");
             page.NextButton = Button(page.gameObject, "NextButton", "Next").gameObject;
+            page.NextButton.transform.localPosition = new Vector3(3f, -9.5f, 0f);
             page.PreviousButton = Button(page.gameObject, "PreviousButton", "Previous").gameObject;
+            page.PreviousButton.transform.localPosition = new Vector3(-3f, -9.5f, 0f);
 
             MissionTableOfContentsHeaderEntry header = Add<MissionTableOfContentsHeaderEntry>(null, "HeaderEntry");
             header.HeaderText = Text(header.gameObject, "Header");
@@ -200,7 +223,7 @@ namespace Host
             page.HeaderEntryPrefab = header;
 
             MissionTableOfContentsMissionEntry entry = Add<MissionTableOfContentsMissionEntry>(null, "MissionEntry");
-            Area(entry.gameObject.AddComponent<Selectable>());
+            Area(entry.gameObject.AddComponent<Selectable>(), new Vector3(10f, 0.9f, 0.1f));
             entry.EntryText = Text(entry.gameObject, "Name");
             entry.SubsectionText = Text(entry.gameObject, "Number");
             entry.CheckStamp = Child(entry.gameObject, "CheckStamp");
@@ -230,11 +253,11 @@ namespace Host
                 menu.TitleText = Typed(menu.gameObject, "Title");
                 menu.Cover = Child(menu.gameObject, "Cover");
                 menu.EntryAnchor = Child(menu.gameObject, "EntryAnchor").transform;
+                // The entries lie on the dossier's face (its y), stacked from its top (its z).
+                menu.EntryAnchor.localRotation = Quaternion.Euler(90f, 0f, 0f);
                 menu.FrontPageOccluder = Add<CrosshairOccluder>(menu.gameObject, "FrontPageOccluder");
 
-                MenuEntry entry = Add<MenuEntry>(null, "MenuEntry");
-                entry.EntryText = Text(entry.gameObject, "Text");
-                menu.MenuEntryPrefab = entry.gameObject;
+                menu.MenuEntryPrefab = Entry(null, "MenuEntry", null).gameObject;
                 menu.MenuEntryPlusMinusPrefab = PlusMinus(null, "MenuEntryPlusMinus").gameObject;
 
                 menu.SetupMenuPagePrefab = Add<SetupMenuPage>(null, "SetupMenuPage");
@@ -277,6 +300,8 @@ namespace Host
         {
             MenuEntry entry = Add<MenuEntry>(parent, name);
             entry.EntryText = Text(entry.gameObject, "Text", label);
+            // A line of the dossier's menu: the pages stack them 2.5 cm apart.
+            Area(entry, new Vector3(0.1f, 0.02f, 0.005f));
             return entry;
         }
 
@@ -285,6 +310,8 @@ namespace Host
             MenuEntryPlusMinus plusMinus = Add<MenuEntryPlusMinus>(parent, name);
             plusMinus.MinusEntry = Entry(plusMinus.gameObject, "Minus", "-");
             plusMinus.PlusEntry = Entry(plusMinus.gameObject, "Plus", "+");
+            plusMinus.MinusEntry.transform.localPosition = new Vector3(-0.06f, 0f, 0f);
+            plusMinus.PlusEntry.transform.localPosition = new Vector3(0.06f, 0f, 0f);
             plusMinus.LabelValue = Text(plusMinus.gameObject, "Label");
             plusMinus.TextValue = Text(plusMinus.gameObject, "Value");
             return plusMinus;
@@ -522,7 +549,21 @@ namespace Host
                 MirroredDisplayOverlay mirror = Add<MirroredDisplayOverlay>(manager.gameObject, "MirroredDisplayOverlay");
                 MirrorOverlayScoreboard scoreboard = Add<MirrorOverlayScoreboard>(null, "Scoreboard");
                 scoreboard.MidRoundScoreboard = Add<MidRoundScoreboard>(scoreboard.gameObject, "MidRound");
+                // The mid-round board hides and shows its canvas, so the texts sit under it.
+                MidRoundScoreboard mid = scoreboard.MidRoundScoreboard;
+                mid.Canvas = Add<Canvas>(mid.gameObject, "Canvas");
+                mid.RoundText = Add<UnityEngine.UI.Text>(mid.Canvas.gameObject, "Round");
+                mid.TeamText = Add<UnityEngine.UI.Text>(mid.Canvas.gameObject, "Team");
+                mid.ScoreText = Add<UnityEngine.UI.Text>(mid.Canvas.gameObject, "Score");
                 scoreboard.BetweenRoundScoreboard = Add<BetweenRoundScoreboard>(scoreboard.gameObject, "BetweenRounds");
+                BetweenRoundScoreboard between = scoreboard.BetweenRoundScoreboard;
+                between.Canvas = Add<Canvas>(between.gameObject, "Canvas");
+                between.ScoreTable = Add<ScoreTable>(between.Canvas.gameObject, "ScoreTable");
+                Assets.Scripts.UI.ScreenSpaceScoreTableRow row = Add<Assets.Scripts.UI.ScreenSpaceScoreTableRow>(null, "ScoreTableRow");
+                row.TextPrefab = Add<UnityEngine.UI.Text>(row.gameObject, "Column");
+                row.TextPrefab.gameObject.AddComponent<UnityEngine.UI.LayoutElement>();
+                between.ScoreTable.RowPrefab = row;
+                between.SingleScoreText = Add<UnityEngine.UI.Text>(between.Canvas.gameObject, "SingleScore");
                 mirror.ScoreboardOverlayPrefab = scoreboard;
                 mirror.BombTimerOverlay = Add<MirrorOverlayBombTimer>(mirror.gameObject, "BombTimer");
                 mirror.BombTimerOverlay.Text = Text(mirror.BombTimerOverlay.gameObject, "Time");

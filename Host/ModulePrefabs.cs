@@ -76,13 +76,15 @@ namespace Host
             return Prefab("Bomb", () =>
             {
                 Bomb bomb = Add<Bomb>(null, "Bomb");
-                bomb.gameObject.AddComponent<Selectable>();
+                MenuPrefabs.Area(bomb.gameObject.AddComponent<Selectable>(), new Vector3(0.7f, 0.2f, 0.5f));
                 bomb.gameObject.AddComponent<Rigidbody>();
                 FloatingHoldable holdable = bomb.gameObject.AddComponent<FloatingHoldable>();
                 holdable.DistanceCollider = bomb.gameObject.AddComponent<BoxCollider>();
-                holdable.DistanceCollider.size = new Vector3(0.7f, 0.5f, 0.2f);
+                holdable.DistanceCollider.size = new Vector3(0.7f, 0.2f, 0.5f);
                 holdable.Faces = new FaceSelectable[2];
                 bomb.visualTransform = Child(bomb.gameObject, "Visual").transform;
+                // The faces look up and down, as a held bomb is tilted to show its front face.
+                bomb.visualTransform.localRotation = Quaternion.Euler(90f, 0f, 0f);
                 bomb.Faces = new List<BombFace>();
                 for (int f = 0; f < 2; f++)
                 {
@@ -95,6 +97,8 @@ namespace Host
                     {
                         Transform anchor = Child(face.gameObject, "Anchor" + a).transform;
                         anchor.localPosition = new Vector3(0.22f * (a % 3 - 1), a < 3 ? 0.11f : -0.11f, -0.09f);
+                        // A module's top (its y) out of the face.
+                        anchor.localRotation = Quaternion.Euler(-90f, 0f, 0f);
                         BombComponentBacking backing = Add<BombComponentBacking>(anchor.gameObject, "Backing");
                         backing.BackingNormal = Child(backing.gameObject, "Normal");
                         backing.BackingDeep = Child(backing.gameObject, "Deep");
@@ -557,7 +561,8 @@ namespace Host
             {
                 module.ComponentType = type.Value;
             }
-            module.gameObject.AddComponent<Selectable>();
+            // A box as wide as the anchors are apart, whichever way the module faces.
+            MenuPrefabs.Area(module.gameObject.AddComponent<Selectable>(), Vector3.one * 0.2f);
             if (statusLight)
             {
                 module.StatusLightParent = Add<StatusLightParent>(module.gameObject, "StatusLightParent");

@@ -52,7 +52,7 @@ namespace Host
             desk.Children = new Selectable[3];
             desk.ChildRowLength = 3;
             Lighting(room.gameObject, global::SetupRoom.LIGHTS_NORMAL_NAME);
-            room.PlayerSpawnPosition = Child(room.gameObject, "PlayerSpawn").transform;
+            room.PlayerSpawnPosition = PlayerAtDesk(room.gameObject);
             room.FreeplayDevicePrefab = MenuPrefabs.FreeplayDevice();
             room.FreeplayDeviceSpawn = Spawn(room.gameObject, "FreeplayDeviceSpawn", new Vector3(-0.3f, 0.8f, 0.5f), 1);
             room.BombBinderPrefab = MenuPrefabs.BombBinder();
@@ -73,6 +73,17 @@ namespace Host
             elevatorSwitch.LEDOn = Child(elevatorSwitch.gameObject, "LEDOn");
             elevatorSwitch.LEDOff = Child(elevatorSwitch.gameObject, "LEDOff");
             return elevatorSwitch;
+        }
+
+        /// <summary>
+        /// Where the player stands: eye high, half a metre back from the desk, the things on it in
+        /// sight.
+        /// </summary>
+        private static Transform PlayerAtDesk(GameObject room)
+        {
+            Transform spawn = Child(room, "PlayerSpawn").transform;
+            spawn.localPosition = new Vector3(0f, 1.1f, -0.5f);
+            return spawn;
         }
 
         /// <summary>
@@ -110,7 +121,7 @@ namespace Host
             desk.ChildRowLength = 3;
             Lighting(room.gameObject, global::FacilityRoom.LIGHTS_NORMAL_NAME, global::FacilityRoom.LIGHTS_OFF_NAME,
                 global::FacilityRoom.LIGHTS_EMERGENCY_NAME, global::FacilityRoom.LIGHTS_BUZZ_NAME);
-            room.PlayerSpawnPosition = Child(room.gameObject, "PlayerSpawn").transform;
+            room.PlayerSpawnPosition = PlayerAtDesk(room.gameObject);
             room.BombSpawnPosition = Spawn(room.gameObject, "BombSpawn", new Vector3(0f, 0.8f, 0.5f), 1);
             room.CeilingLight = Add<Assets.Scripts.Props.CeilingLight>(room.gameObject, "CeilingLight");
             room.DossierMenuPrefab = MenuPrefabs.Dossier();
@@ -118,7 +129,7 @@ namespace Host
             room.AlarmClockPrefab = Prefab("AlarmClock", () =>
             {
                 Assets.Scripts.Props.AlarmClock clock = Add<Assets.Scripts.Props.AlarmClock>(null, "AlarmClock");
-                MenuPrefabs.Area(clock.gameObject.AddComponent<Selectable>());
+                MenuPrefabs.Area(clock.gameObject.AddComponent<Selectable>(), new Vector3(0.15f, 0.1f, 0.1f));
                 clock.gameObject.AddComponent<Rigidbody>();
                 clock.gameObject.AddComponent<FloatingHoldable>();
                 clock.RingingIndicator = Child(clock.gameObject, "Ringing");

@@ -30,6 +30,8 @@ namespace Tests
         public static void Restart()
         {
             EngineLoop.Reset();
+            // The control type in use outlives the input manager, but not the program.
+            typeof(KTInputManager).GetField("currentControlType", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, Assets.Scripts.Input.ControlType.Gaze);
             foreach (Type type in typeof(Assets.Scripts.Settings.PlayerSettings).Assembly.GetTypes())
             {
                 if (type.ContainsGenericParameters)

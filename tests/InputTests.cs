@@ -1,6 +1,9 @@
 using System;
+using System.Linq;
 using Assets.Scripts.Input;
+using Assets.Scripts.Manual;
 using Assets.Scripts.Platform;
+using Assets.Scripts.Progression;
 using Assets.Scripts.Settings;
 using InControl;
 using TMPro;
@@ -11,8 +14,9 @@ namespace Tests
 {
     /// <summary>
     /// Issue 7's pointer and manual jobs: the mouse hovers, clicks and backs out through a ray from
-    /// the player's camera; the interactive manual goes from its grid to its page view and turns pages
-    /// from the keyboard; the binding display names the controls bound to the manual's actions.
+    /// the player's camera, and in the Host's setup room picks up the binder and starts a mission;
+    /// the interactive manual goes from its grid to its page view and turns pages from the
+    /// keyboard; the binding display names the controls bound to the manual's actions.
     /// </summary>
     [Collection("Game")]
     public class InputTests : IDisposable
@@ -25,11 +29,6 @@ namespace Tests
 
         public void Dispose()
         {
-            // The control type outlives the input manager; later tests start from the gamepad.
-            if (KTInputManager.Instance != null)
-            {
-                KTInputManager.Instance.SetControlType(ControlType.Gamepad);
-            }
             Game.Restart();
         }
 
@@ -65,33 +64,14 @@ namespace Tests
         }
 
         /// <summary>
-        /// The platform's player and camera rig (from the Host's prefabs), and the input manager with
-        /// mouse controls, switched to the mouse.
+        /// The platform's player and camera rig and the input manager (from the Host's prefabs),
+        /// switched to the mouse.
         /// </summary>
         private static KTInputManager StartMouse()
         {
             Host.InputPrefabs.RegisterResources();
             AbstractPlatformUtil.Instance.Initialize();
-            GameObject managerPrefab;
-            GameObject mousePrefab;
-            using (EngineLoop.Prefabs())
-            {
-                managerPrefab = new GameObject("SelectableManager");
-                managerPrefab.AddComponent<SelectableManager>();
-                MouseControls mouse = new GameObject("MouseControls").AddComponent<MouseControls>();
-                mouse.RotateAmountModifier = 100f;
-                mouse.RotateSmoothingSpeed = 10f;
-                mouse.Cursor = Add<MouseCursor>(mouse.gameObject, "Cursor");
-                mouse.Cursor.gameObject.AddComponent<MeshRenderer>().sharedMaterial = Mat("Cursor");
-                mouse.NonVRHUDPrefab = Add<NonVRHUD>(null, "NonVRHUD");
-                mousePrefab = mouse.gameObject;
-            }
-            GameObject inputObject = new GameObject("InputManager");
-            inputObject.SetActive(false);
-            KTInputManager input = inputObject.AddComponent<KTInputManager>();
-            input.SelectableManagerPrefab = managerPrefab;
-            input.MouseControlsPrefab = mousePrefab;
-            inputObject.SetActive(true);
+            KTInputManager input = UnityEngine.Object.Instantiate(Host.InputPrefabs.InputManager());
             input.SetPlayerController(AbstractPlatformUtil.Instance.PlayerController);
             input.SetControlType(ControlType.Mouse);
             return input;
@@ -177,6 +157,127 @@ namespace Tests
             Click(1);
             Assert.Same(bomb, input.GetCurrentSelectable());
             Assert.Same(room, input.SelectableManager.GetCurrentParent());
+        }
+
+        /// <summary>
+        /// Where the player's camera shows the point.
+        /// </summary>
+        private static Vector3 OnScreen(Vector3 point)
+        {
+            Camera camera = AbstractPlatformUtil.Instance.PlayerController.GetMainCamera();
+            Vector3 local = Quaternion.Inverse(camera.transform.rotation) * (point - camera.transform.position);
+            float tan = (float)Math.Tan(camera.fieldOfView * Math.PI / 360.0);
+            float aspect = (float)Screen.width / Screen.height;
+            return new Vector3((local.x / local.z / tan / aspect + 1f) / 2f * Screen.width, (local.y / local.z / tan + 1f) / 2f * Screen.height, 0f);
+        }
+
+        [Fact]
+        public void WithTheMouseTheBinderInTheSetupRoomIsPickedUpAndAMissionStarted()
+        {
+            ProgressionManager.Instance.Initialize();
+            ProgressionManager.Instance.RecordHasWatchedGameOverview();
+            ProgressionManager.Instance.RecordUnlockedBombClass(ManualMetaData.BOMB_CLASSIFICATION);
+            ProgressionManager.Instance.RecordHasCompletedControlsTutorial();
+            ProgressionManager.Instance.WriteProgressionSaveData();
+            Game.Restart();
+            Host.GameHost.Start();
+            Frames(50);
+            Host.GameHost.Press("a");
+            Frames(150);
+            Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+            KTInputManager input = KTInputManager.Instance;
+            Assert.Equal(ControlType.Gamepad, input.CurrentControlType);
+
+            // A click hands the controls to the mouse.
+            Click(0);
+            Assert.Equal(ControlType.Mouse, input.CurrentControlType);
+            BombBinder binder = UnityEngine.Object.FindObjectOfType<BombBinder>();
+            Selectable binderSelectable = binder.GetComponent<Selectable>();
+            int hovers = 0;
+            binderSelectable.OnSelect += () => hovers++;
+            EngineLoop.MousePosition = OnScreen(binder.transform.position);
+            Frames(2);
+            Assert.Equal(1, hovers);
+            Assert.Null(input.SelectableManager.GetCurrentFloatingHoldable());
+
+            Click(0);
+            Frames(50);
+            Assert.Same(binder.GetComponent<FloatingHoldable>(), input.SelectableManager.GetCurrentFloatingHoldable());
+            // Picked up and opened on its contents.
+            Assert.Same(binder, input.SelectableManager.GetCurrentParent().GetComponentInParent<BombBinder>());
+
+            // The first mission's entry, then its start button.
+            MissionTableOfContentsMissionEntry entry = binder.GetComponentsInChildren<MissionTableOfContentsMissionEntry>().First(e => e.MissionID == "firsttime");
+            EngineLoop.MousePosition = OnScreen(entry.transform.position);
+            Click(0);
+            Frames(50);
+            Assert.True(binder.MissionDetailPage.gameObject.activeInHierarchy);
+            EngineLoop.MousePosition = OnScreen(binder.MissionDetailPage.StartButton.transform.position);
+            Click(0);
+            Frames(150);
+            Assert.Equal("gameplayLoadingScene", Host.GameHost.SceneName);
+            TmpExplore(input);
+        }
+
+        [Fact]
+        public void TmpDossier()
+        {
+            ProgressionManager.Instance.Initialize();
+            ProgressionManager.Instance.RecordHasWatchedGameOverview();
+            ProgressionManager.Instance.RecordUnlockedBombClass(ManualMetaData.BOMB_CLASSIFICATION);
+            ProgressionManager.Instance.RecordHasCompletedControlsTutorial();
+            ProgressionManager.Instance.WriteProgressionSaveData();
+            Game.Restart();
+            Host.GameHost.Start();
+            Frames(50);
+            Host.GameHost.Press("a");
+            Frames(150);
+            KTInputManager input = KTInputManager.Instance;
+            Click(0);
+            MainMenu dossier = UnityEngine.Object.FindObjectOfType<MainMenu>();
+            EngineLoop.MousePosition = OnScreen(dossier.transform.position);
+            Click(0);
+            Frames(60);
+            Console.WriteLine("TMP held {0} parent {1} at {2}", input.SelectableManager.GetCurrentFloatingHoldable(), input.SelectableManager.GetCurrentParent(), dossier.transform.position);
+            foreach (Selectable child in input.SelectableManager.GetCurrentParent().Children)
+            {
+                Console.WriteLine("TMP child {0} at {1} area {2}", child, child == null ? Vector3.zero : child.transform.position, child == null || child.SelectableArea == null ? "none" : child.SelectableArea.GetComponent<BoxCollider>().enabled.ToString());
+            }
+            Selectable last = input.SelectableManager.GetCurrentParent().Children.Last(c => c != null);
+            EngineLoop.MousePosition = OnScreen(last.transform.position);
+            Click(0);
+            Frames(60);
+            Console.WriteLine("TMP after click parent {0} selected {1} quit {2}", input.SelectableManager.GetCurrentParent(), input.GetCurrentSelectable(), EngineLoop.QuitRequested);
+            foreach (Selectable child in input.SelectableManager.GetCurrentParent().Children)
+            {
+                Console.WriteLine("TMP child {0} at {1}", child, child == null ? Vector3.zero : child.transform.position);
+            }
+        }
+
+        private static void TmpExplore(KTInputManager input)
+        {
+            Frames(600);
+            Assert.Equal("gameplayScene", Host.GameHost.SceneName);
+            Bomb bomb = SceneManager.Instance.GameplayState.Bomb;
+            Console.WriteLine("TMP ctl {0} bomb at {1} cam {2} parent {3}", input.CurrentControlType, bomb.transform.position, AbstractPlatformUtil.Instance.PlayerController.GetMainCamera().transform.position, input.SelectableManager.GetCurrentParent());
+            EngineLoop.MousePosition = OnScreen(bomb.transform.position);
+            Click(0);
+            Frames(60);
+            Console.WriteLine("TMP held {0} parent {1} bomb at {2}", input.SelectableManager.GetCurrentFloatingHoldable(), input.SelectableManager.GetCurrentParent(), bomb.transform.position);
+            foreach (BombComponent module in bomb.BombComponents)
+            {
+                Console.WriteLine("TMP module {0} at {1} rot {2} parent {3}", module.name, module.transform.position, module.transform.rotation.eulerAngles, module.GetComponent<Selectable>() == null ? null : module.GetComponent<Selectable>().Parent);
+            }
+            foreach (BombComponent m in bomb.BombComponents.Where(m => m.GetComponent<Selectable>() != null && m.GetComponent<Selectable>().Parent != null))
+            {
+                EngineLoop.MousePosition = OnScreen(m.transform.position);
+                Click(0);
+                Frames(30);
+                Console.WriteLine("TMP {0} at {1} screen {2}: after click parent {3} selected {4}", m.name, m.transform.position, OnScreen(m.transform.position), input.SelectableManager.GetCurrentParent(), input.GetCurrentSelectable());
+                Click(1);
+                Frames(30);
+                Console.WriteLine("TMP after right click parent {0} selected {1}", input.SelectableManager.GetCurrentParent(), input.GetCurrentSelectable());
+            }
         }
 
         /// <summary>

@@ -4,10 +4,11 @@ using System.Linq;
 using System.Reflection;
 using Assets.Prototype.GasVent;
 using Assets.Scripts.Components;
+using Assets.Scripts.Manual;
 using Assets.Scripts.Missions;
 using Assets.Scripts.Progression;
 using Assets.Scripts.Rules;
-using Assets.Scripts.Stats;
+using Assets.Scripts.Settings;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -16,9 +17,9 @@ using Object = UnityEngine.Object;
 namespace Tests
 {
     /// <summary>
-    /// Issue 6's module jobs: a bomb the game's BombGenerator builds from Host's prefabs, and each
-    /// module solved and struck through the SelectableManager as the gamepad's select button works
-    /// it, with the answer read from the rule sets as the manual gives it.
+    /// Issue 6's module jobs in the round the Host's gameplay scene runs: the bomb its BombGenerator
+    /// built, and each module solved and struck through the SelectableManager as the gamepad's select
+    /// button works it, with the answer read from the rule sets as the manual gives it.
     /// </summary>
     [Collection("Game")]
     public class ModuleTests : IDisposable
@@ -26,22 +27,28 @@ namespace Tests
         private Bomb bomb;
         private readonly List<BombComponent> passes = new List<BombComponent>();
 
+        /// <summary>
+        /// A player past the first launch, started to the setup room.
+        /// </summary>
         public ModuleTests()
         {
             Game.NewInstall();
-            RuleManager.Instance.Initialize(RuleManager.DEFAULT_SEED);
             ProgressionManager.Instance.Initialize();
-            StatsManager.Instance.Initialize();
-            new GameObject("ModManager").AddComponent<ModManager>();
-            Object.Instantiate(ModulePrefabs.GamePrefabs());
-            Missions.Ensure();
-            Scene.Open();
+            ProgressionManager.Instance.RecordHasWatchedGameOverview();
+            ProgressionManager.Instance.RecordUnlockedBombClass(ManualMetaData.BOMB_CLASSIFICATION);
+            ProgressionManager.Instance.RecordHasCompletedControlsTutorial();
+            GameHost.Start();
+            Run(1f);
+            GameHost.Press("a");
+            Run(3f);
             Events.BombComponentEvents.OnComponentPass += OnPass;
         }
 
         public void Dispose()
         {
             Events.BombComponentEvents.OnComponentPass -= OnPass;
+            GameplayState.MissionToLoad = null;
+            GameplayState.FreeplaySettings = null;
             Game.Restart();
         }
 
@@ -51,67 +58,52 @@ namespace Tests
         }
 
         /// <summary>
-        /// The scene manager and gameplay state the modules reach through SceneManager.Instance; the
-        /// room, the player and the round around them belong to the gameplay scene.
+        /// The round started from the setup room as the binder or the freeplay case starts it, past
+        /// the loading scene and the intro, with the timer running.
         /// </summary>
-        private class Scene : SceneManager
+        private void Play(string missionId, FreeplaySettings freeplay = null)
         {
-            public static void Open()
+            GameplayState.MissionToLoad = missionId;
+            GameplayState.FreeplaySettings = freeplay;
+            SceneManager.Instance.EnterGameplayState(false);
+            for (int i = 0; i < 2000 && (GameHost.SceneName != "gameplayScene" || SceneManager.Instance.CurrentState != SceneManager.State.Gameplay); i++)
             {
-                GameObject holder = new GameObject("Scene");
-                holder.SetActive(false);
-                Scene scene = holder.AddComponent<Scene>();
-                Instance = scene;
-                scene.AnalyticsManager = new AnalyticsManager();
-                scene.PlayerController = holder.AddComponent<PlayerController>();
-                scene.PlayerController.FloatingHoldableTargetTransform = holder.AddComponent<HoldableTarget>();
-                scene.GameplayState = holder.AddComponent<Round>();
+                EngineLoop.Step(0.02f);
             }
-        }
-
-        private class Round : GameplayState
-        {
-            public void Hold(Bomb bomb)
-            {
-                Bomb = bomb;
-            }
+            Run(8.1f);
+            bomb = SceneManager.Instance.GameplayState.Bomb;
         }
 
         /// <summary>
-        /// The bomb from the settings, past its first frame, with widgets and modules activated and the
-        /// timer running, as the round's start does.
+        /// A round of a mission with one pool per type, found in the mission database by its id.
         /// </summary>
-        private void Generate(GeneratorSetting setting)
+        private void Play(int strikes, params ComponentTypeEnum[] types)
         {
-            BombGenerator generator = Object.Instantiate(Prefabs.Instance.BombGenerator);
-            HoldableSpawnPoint spawn = new GameObject("Spawn").AddComponent<HoldableSpawnPoint>();
-            spawn.HoldableTarget = new GameObject("HoldableTarget").AddComponent<HoldableTarget>();
-            bomb = generator.CreateBomb(setting, spawn, 1, BombTypeEnum.Default);
-            ((Round)SceneManager.Instance.GameplayState).Hold(bomb);
-            EngineLoop.Step(0.02f);
-            bomb.WidgetManager.ActivateAllWidgets();
-            bomb.ActivateComponents();
-            bomb.GetTimer().StartTimer();
-        }
-
-        /// <summary>
-        /// A bomb of one pool per type, lenient on strikes; the first module of type T.
-        /// </summary>
-        private T Module<T>(params ComponentTypeEnum[] types) where T : BombComponent
-        {
-            Generate(new GeneratorSetting
+            Mission mission = ScriptableObject.CreateInstance<Mission>();
+            mission.name = "moduletest";
+            mission.GeneratorSetting = new GeneratorSetting
             {
-                NumStrikes = 9,
+                NumStrikes = strikes,
                 TimeLimit = 600f,
                 TimeBeforeNeedyActivation = 1,
                 ComponentPools = types.Select(type => new ComponentPool { ComponentTypes = new List<ComponentTypeEnum> { type } }).ToList()
-            });
+            };
+            MissionManager.Instance.MissionDB.AddMission(mission);
+            Play(mission.ID);
+        }
+
+        /// <summary>
+        /// A round lenient on strikes; the first module of type T.
+        /// </summary>
+        private T Module<T>(params ComponentTypeEnum[] types) where T : BombComponent
+        {
+            Play(9, types);
             return bomb.BombComponents.OfType<T>().First();
         }
 
         /// <summary>
-        /// A prototype module, which no mission names, put on a bomb (of a wire module, on the first
-        /// call) as the generator would place it.
+        /// A prototype module, which no mission names, put on the bomb (of a wire module, on the
+        /// first call) as the generator would place it.
         /// </summary>
         private T Attach<T>(T prefab) where T : BombComponent
         {
@@ -172,32 +164,18 @@ namespace Tests
         }
 
         [Fact]
-        public void AMissionsSettingsGiveTheBombItsModulesTimerWidgetsAndStrikeIndicators()
+        public void AFreeplayRoundWithANeedyHasTheAskedModulesTheTimerWidgetsAndStrikeIndicators()
         {
-            GeneratorSetting setting = MissionManager.Instance.GetMission("firsttime").GeneratorSetting;
-            Generate(setting);
+            Play(FreeplayMissionGenerator.FREEPLAY_MISSION_ID, new FreeplaySettings { ModuleCount = 5, Time = 300f, HasNeedy = true });
 
-            Assert.Equal(new[] { ComponentTypeEnum.BigButton, ComponentTypeEnum.Wires, ComponentTypeEnum.Keypad },
-                bomb.BombComponents.Where(c => c.IsSolvable).Select(c => c.ComponentType).OrderBy(t => t));
-            // Every anchor is filled: the timer, the modules and empty components.
+            Assert.Equal(4, bomb.GetSolvableComponentCount());
+            Assert.Contains(bomb.BombComponents.Single(c => c is NeedyComponent).ComponentType, new[] { ComponentTypeEnum.NeedyKnob, ComponentTypeEnum.NeedyCapacitor });
+            // Every anchor is filled: the timer, the modules and empty components; each module
+            // takes its slot in its face's grid.
             Assert.Equal(12, bomb.BombComponents.Count);
             Assert.Equal(1, bomb.BombComponents.Count(c => c is TimerComponent));
-            // Front face only: the back holds nothing to select.
-            Selectable front = bomb.Faces[0].GetComponent<Selectable>();
-            Assert.Equal(setting.GetComponentCount(), front.Children.Count(child => child != null));
-            Assert.Equal(new[] { front }, bomb.GetComponent<Selectable>().Children);
-            Assert.Equal("05:00", bomb.GetTimer().text.text);
-
-            // Picked up from the room, the bomb shows its front face's modules.
-            Selectable room = new GameObject("Room").AddComponent<Selectable>();
-            room.Children = new[] { bomb.GetComponent<Selectable>() };
-            room.Init();
-            KTInputManager.Instance.RootSelectable = room;
-            KTInputManager.Instance.SelectableManager.SelectRootDefault();
-            Hold(bomb);
-            Assert.Equal(FloatingHoldable.HoldStateEnum.Held, bomb.GetComponent<FloatingHoldable>().HoldState);
-            Assert.Same(front, KTInputManager.Instance.SelectableManager.GetCurrentParent());
-            Assert.Contains(KTInputManager.Instance.SelectableManager.GetCurrentSelectable().GetComponent<BombComponent>(), bomb.BombComponents.Where(c => c.IsSolvable));
+            Assert.Equal(5, bomb.Faces.Sum(face => face.GetComponent<Selectable>().Children.Count(child => child != null)));
+            Assert.InRange(bomb.GetTimer().TimeRemaining, 299f, 300f);
 
             List<Widget> widgets = bomb.WidgetManager.GetWidgets();
             Assert.Equal(6, widgets.Count);
@@ -210,20 +188,24 @@ namespace Tests
         }
 
         [Fact]
-        public void WiresPassOnTheWireTheRulesNameAndStrikeOnAnother()
+        public void WiresPassOnTheWireTheRulesNameAndStrikeOnAnotherAndCuttingBothDefuses()
         {
-            WireSetComponent wires = Module<WireSetComponent>(ComponentTypeEnum.Wires, ComponentTypeEnum.Wires);
-            int solution = RuleManager.Instance.WireRuleSet.GetSolutionIndex(wires);
-            Selectable[] slots = wires.GetComponent<Selectable>().Children;
-            Assert.Equal(wires.WireCount, slots.Count(slot => slot != null));
+            Play(3, ComponentTypeEnum.Wires, ComponentTypeEnum.Wires);
+            foreach (WireSetComponent wires in bomb.BombComponents.OfType<WireSetComponent>())
+            {
+                int solution = RuleManager.Instance.WireRuleSet.GetSolutionIndex(wires);
+                Selectable[] slots = wires.GetComponent<Selectable>().Children;
+                Assert.Equal(wires.WireCount, slots.Count(slot => slot != null));
 
-            Press(slots[(solution + 1) % wires.WireCount]);
-            Assert.Equal(1, bomb.NumStrikes);
-            Assert.False(wires.IsSolved);
-
-            Press(slots[solution]);
-            Assert.True(wires.IsSolved);
-            Assert.True(wires.StatusLightParent.StatusLight.PassLight.activeSelf);
+                Press(slots[(solution + 1) % wires.WireCount]);
+                Assert.False(wires.IsSolved);
+                Press(slots[solution]);
+                Assert.True(wires.IsSolved);
+                Assert.True(wires.StatusLightParent.StatusLight.PassLight.activeSelf);
+            }
+            Assert.Equal(2, bomb.NumStrikes);
+            Assert.True(bomb.IsSolved());
+            Assert.False(bomb.HasDetonated);
         }
 
         [Fact]
@@ -258,23 +240,36 @@ namespace Tests
         }
 
         [Fact]
-        public void KeypadSymbolsArePressedInTheOrderOfTheirColumn()
+        public void KeypadSymbolsArePressedInTheOrderOfTheirColumnAndTheLastStrikeExplodes()
         {
-            KeypadComponent keypad = Module<KeypadComponent>(ComponentTypeEnum.Keypad, ComponentTypeEnum.Keypad);
-            List<string> column = RuleManager.Instance.KeypadRuleSet.PrecedenceLists.First(list => keypad.buttons.All(button => list.Contains(button.GetText())));
-            KeypadButton[] inOrder = keypad.buttons.OrderBy(button => column.IndexOf(button.GetText())).ToArray();
+            Play(3, ComponentTypeEnum.Keypad, ComponentTypeEnum.Keypad);
+            KeypadButton[][] inOrder = bomb.BombComponents.OfType<KeypadComponent>().Select(keypad =>
+            {
+                List<string> column = RuleManager.Instance.KeypadRuleSet.PrecedenceLists.First(list => keypad.buttons.All(button => list.Contains(button.GetText())));
+                return keypad.buttons.OrderBy(button => column.IndexOf(button.GetText())).ToArray();
+            }).ToArray();
 
-            Press(inOrder[1]);
+            // A strike lights an indicator and speeds the timer up.
+            Press(inOrder[0][1]);
             Assert.Equal(1, bomb.NumStrikes);
-            Assert.False(inOrder[1].IsStayingDown);
+            Assert.False(inOrder[0][1].IsStayingDown);
+            Assert.True(bomb.StrikeIndicator.ActiveStrikeIndicators[0].GetComponent<Renderer>().enabled);
+            float remaining = bomb.GetTimer().TimeRemaining;
+            Run(1f);
+            Assert.Equal(1.25f, remaining - bomb.GetTimer().TimeRemaining, 2);
 
-            foreach (KeypadButton button in inOrder)
+            foreach (KeypadButton button in inOrder[0])
             {
                 Press(button);
                 Assert.True(button.IsStayingDown);
             }
-            Assert.True(keypad.IsSolved);
-            Assert.Equal(1, bomb.NumStrikes);
+            Assert.True(inOrder[0][0].GetComponentInParent<KeypadComponent>().IsSolved);
+
+            Press(inOrder[1][1]);
+            Assert.False(bomb.HasDetonated);
+            Press(inOrder[1][1]);
+            Assert.Equal(3, bomb.NumStrikes);
+            Assert.True(bomb.HasDetonated);
         }
 
         [Fact]
@@ -434,33 +429,41 @@ namespace Tests
                 int x = cell.X + moves[arrow][0], y = cell.Y + moves[arrow][1];
                 return x < 0 || y < 0 || x > 5 || y > 5 ? null : maze.GetCell(x, y);
             };
-            MazeCell start = maze.GetCell((int)player.x, (int)player.y);
-            int blocked = Enumerable.Range(0, 4).First(arrow => step(start, arrow) != null && MazeCell.WallBetween(start, step(start, arrow), false));
-            Press(module.Buttons[blocked]);
-            Assert.Equal(1, bomb.NumStrikes);
+            MazeCell start = maze.GetCell((int)player.x, (int)player.y), end = maze.GetCell((int)goal.x, (int)goal.y);
+            Func<MazeCell, int> wall = cell => Enumerable.Range(0, 4).FirstOrDefault(arrow => step(cell, arrow) != null && MazeCell.WallBetween(cell, step(cell, arrow), false), -1);
 
-            // The way out, found backwards from the goal.
-            Dictionary<MazeCell, int> arrowInto = new Dictionary<MazeCell, int> { { start, -1 } };
-            Queue<MazeCell> open = new Queue<MazeCell>(new[] { start });
-            while (open.Count > 0)
+            // The way from one cell to another, not through the goal, found backwards; null if none.
+            List<int> Route(MazeCell from, MazeCell to)
             {
-                MazeCell cell = open.Dequeue();
-                for (int arrow = 0; arrow < 4; arrow++)
+                Dictionary<MazeCell, int> arrowInto = new Dictionary<MazeCell, int> { { from, -1 } };
+                Queue<MazeCell> open = new Queue<MazeCell>(new[] { from });
+                while (open.Count > 0)
                 {
-                    MazeCell next = step(cell, arrow);
-                    if (next != null && !arrowInto.ContainsKey(next) && !MazeCell.WallBetween(cell, next, false))
+                    MazeCell cell = open.Dequeue();
+                    for (int arrow = 0; arrow < 4 && cell != end; arrow++)
                     {
-                        arrowInto[next] = arrow;
-                        open.Enqueue(next);
+                        MazeCell next = step(cell, arrow);
+                        if (next != null && !arrowInto.ContainsKey(next) && !MazeCell.WallBetween(cell, next, false))
+                        {
+                            arrowInto[next] = arrow;
+                            open.Enqueue(next);
+                        }
                     }
                 }
+                List<int> path = arrowInto.ContainsKey(to) ? new List<int>() : null;
+                for (MazeCell cell = to; path != null && cell != from; cell = step(cell, 3 - arrowInto[cell]))
+                {
+                    path.Insert(0, arrowInto[cell]);
+                }
+                return path;
             }
-            List<int> path = new List<int>();
-            for (MazeCell cell = maze.GetCell((int)goal.x, (int)goal.y); cell != start; cell = step(cell, 3 - arrowInto[cell]))
-            {
-                path.Insert(0, arrowInto[cell]);
-            }
-            foreach (int arrow in path)
+
+            // To the first cell with a wall beside it, into the wall, then on to the goal.
+            MazeCell bump = Enumerable.Range(0, 36).Select(i => maze.GetCell(i % 6, i / 6)).First(cell => cell != end && wall(cell) >= 0 && Route(start, cell) != null);
+            Route(start, bump).ForEach(arrow => Press(module.Buttons[arrow]));
+            Press(module.Buttons[wall(bump)]);
+            Assert.Equal(1, bomb.NumStrikes);
+            foreach (int arrow in Route(bump, end))
             {
                 Assert.False(module.IsSolved);
                 Press(module.Buttons[arrow]);
