@@ -48,6 +48,8 @@ namespace Host
         internal static SelectableArea Area(Selectable selectable, Vector3? size = null)
         {
             SelectableArea area = Add<SelectableArea>(selectable.gameObject, "SelectableArea");
+            // On the selectable, wherever that has been put already.
+            area.transform.localPosition = Vector3.zero;
             area.Selectable = selectable;
             area.gameObject.layer = 11;
             area.gameObject.AddComponent<BoxCollider>().size = size ?? Vector3.one;
@@ -363,6 +365,15 @@ namespace Host
                     device.HardcoreToggle.GetComponent<Selectable>(), null,
                     device.StartButton.GetComponent<Selectable>(), device.ModsOnly.GetComponent<Selectable>(),
                 };
+                // On the case's face (its y), in the same rows from its top (its z).
+                for (int i = 0; i < selectable.Children.Length; i++)
+                {
+                    if (selectable.Children[i] != null)
+                    {
+                        selectable.Children[i].transform.localPosition = new Vector3(0.1f * (i % 2) - 0.05f, 0.03f, 0.1f - 0.05f * (i / 2));
+                        selectable.Children[i].SelectableArea.GetComponent<BoxCollider>().size = new Vector3(0.08f, 0.02f, 0.04f);
+                    }
+                }
                 return device;
             });
         }

@@ -212,6 +212,7 @@ namespace Host
                 for (int i = 0; i < WireSetComponent.MAX_WIRES; i++)
                 {
                     module.wires.Add(Wire(module.gameObject, "Wire" + i));
+                    Slot(module.wires[i], i, 1, WireSetComponent.MAX_WIRES);
                 }
                 // Start fills the slots with the wires it keeps.
                 Grid(module, 1, new Component[WireSetComponent.MAX_WIRES]);
@@ -590,6 +591,31 @@ namespace Host
             selectable.ChildRowLength = rowLength;
             selectable.Children = children.Select(child => child == null ? null : child.GetComponent<Selectable>() ?? child.gameObject.AddComponent<Selectable>()).ToArray();
             selectable.Init();
+            for (int i = 0; i < children.Length; i++)
+            {
+                if (children[i] != null)
+                {
+                    Slot(children[i], i, rowLength, children.Length);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Puts a part not placed yet on its cell of the module's face (the module's x and z, its
+        /// top at +z) and gives it a pointer box the size of the cell.
+        /// </summary>
+        private static void Slot(Component part, int index, int rowLength, int count)
+        {
+            int rows = (count + rowLength - 1) / rowLength;
+            Vector3 cell = new Vector3(0.16f / rowLength, 0.02f, 0.16f / rows);
+            if (part.GetComponentInChildren<SelectableArea>() == null)
+            {
+                MenuPrefabs.Area(part.GetComponent<Selectable>(), new Vector3(cell.x * 0.9f, cell.y, cell.z * 0.9f));
+            }
+            if (part.transform.localPosition == Vector3.zero)
+            {
+                part.transform.localPosition = new Vector3(cell.x * (index % rowLength + 0.5f) - 0.08f, 0.01f, 0.08f - cell.z * (index / rowLength + 0.5f));
+            }
         }
 
         private static T[] Buttons<T>(Component module, int count) where T : KeypadButton

@@ -216,16 +216,16 @@ namespace Tests
             Click(0);
             Frames(150);
             Assert.Equal("gameplayLoadingScene", Host.GameHost.SceneName);
-            TmpExplore(input);
         }
 
         [Fact]
-        public void TmpDossier()
+        public void TmpFreeplay()
         {
             ProgressionManager.Instance.Initialize();
             ProgressionManager.Instance.RecordHasWatchedGameOverview();
             ProgressionManager.Instance.RecordUnlockedBombClass(ManualMetaData.BOMB_CLASSIFICATION);
             ProgressionManager.Instance.RecordHasCompletedControlsTutorial();
+            ProgressionManager.Instance.RecordStartedAGame();
             ProgressionManager.Instance.WriteProgressionSaveData();
             Game.Restart();
             Host.GameHost.Start();
@@ -234,50 +234,30 @@ namespace Tests
             Frames(150);
             KTInputManager input = KTInputManager.Instance;
             Click(0);
-            MainMenu dossier = UnityEngine.Object.FindObjectOfType<MainMenu>();
-            EngineLoop.MousePosition = OnScreen(dossier.transform.position);
+            FreeplayDevice device = UnityEngine.Object.FindObjectOfType<FreeplayDevice>();
+            EngineLoop.MousePosition = OnScreen(device.transform.position);
             Click(0);
             Frames(60);
-            Console.WriteLine("TMP held {0} parent {1} at {2}", input.SelectableManager.GetCurrentFloatingHoldable(), input.SelectableManager.GetCurrentParent(), dossier.transform.position);
-            foreach (Selectable child in input.SelectableManager.GetCurrentParent().Children)
+            Console.WriteLine("TMP held {0} parent {1}", input.SelectableManager.GetCurrentFloatingHoldable(), input.SelectableManager.GetCurrentParent());
+            foreach (Selectable part in device.GetComponent<Selectable>().Children.Where(c => c != null && c.gameObject.activeInHierarchy))
             {
-                Console.WriteLine("TMP child {0} at {1} area {2}", child, child == null ? Vector3.zero : child.transform.position, child == null || child.SelectableArea == null ? "none" : child.SelectableArea.GetComponent<BoxCollider>().enabled.ToString());
+                int hits = 0;
+                part.OnSelect += () => hits++;
+                EngineLoop.MousePosition = OnScreen(part.transform.position);
+                Frames(2);
+                RaycastHit hit;
+                bool any = Physics.Raycast(AbstractPlatformUtil.Instance.PlayerController.GetMainCamera().ScreenPointToRay(EngineLoop.MousePosition), out hit, 1000, 1 << 11);
+                Func<Vector3, string> f = v => string.Format("({0:F3},{1:F3},{2:F3})", v.x, v.y, v.z);
+                Console.WriteLine("TMP   chain {0} > {1} > {2} root {3}", part.Parent, part.Parent == null ? null : part.Parent.Parent, part.Parent == null || part.Parent.Parent == null ? null : part.Parent.Parent.Parent, input.RootSelectable);
+                Console.WriteLine("TMP   part {0} at {1} screen {2} hovered {3} hit {4} {5} area {6} {7} size {8}", part.name, f(part.transform.position), OnScreen(part.transform.position), hits, any ? hit.collider.transform.parent.name : "-", part.SelectableArea == null ? "" : f(part.SelectableArea.transform.position), part.SelectableArea == null ? "none" : part.SelectableArea.GetComponent<BoxCollider>().enabled.ToString(), part.SelectableArea == null ? "" : part.SelectableArea.gameObject.activeInHierarchy.ToString(), part.SelectableArea == null ? "" : f(part.SelectableArea.GetComponent<BoxCollider>().size));
+                EngineLoop.MousePosition = new Vector3(960, 840, 0);
+                Frames(2);
             }
-            Selectable last = input.SelectableManager.GetCurrentParent().Children.Last(c => c != null);
-            EngineLoop.MousePosition = OnScreen(last.transform.position);
+            Console.WriteLine("TMP time {0}", device.TimeText.text);
+            EngineLoop.MousePosition = OnScreen(device.TimeIncrement.transform.position);
             Click(0);
-            Frames(60);
-            Console.WriteLine("TMP after click parent {0} selected {1} quit {2}", input.SelectableManager.GetCurrentParent(), input.GetCurrentSelectable(), EngineLoop.QuitRequested);
-            foreach (Selectable child in input.SelectableManager.GetCurrentParent().Children)
-            {
-                Console.WriteLine("TMP child {0} at {1}", child, child == null ? Vector3.zero : child.transform.position);
-            }
-        }
-
-        private static void TmpExplore(KTInputManager input)
-        {
-            Frames(600);
-            Assert.Equal("gameplayScene", Host.GameHost.SceneName);
-            Bomb bomb = SceneManager.Instance.GameplayState.Bomb;
-            Console.WriteLine("TMP ctl {0} bomb at {1} cam {2} parent {3}", input.CurrentControlType, bomb.transform.position, AbstractPlatformUtil.Instance.PlayerController.GetMainCamera().transform.position, input.SelectableManager.GetCurrentParent());
-            EngineLoop.MousePosition = OnScreen(bomb.transform.position);
-            Click(0);
-            Frames(60);
-            Console.WriteLine("TMP held {0} parent {1} bomb at {2}", input.SelectableManager.GetCurrentFloatingHoldable(), input.SelectableManager.GetCurrentParent(), bomb.transform.position);
-            foreach (BombComponent module in bomb.BombComponents)
-            {
-                Console.WriteLine("TMP module {0} at {1} rot {2} parent {3}", module.name, module.transform.position, module.transform.rotation.eulerAngles, module.GetComponent<Selectable>() == null ? null : module.GetComponent<Selectable>().Parent);
-            }
-            foreach (BombComponent m in bomb.BombComponents.Where(m => m.GetComponent<Selectable>() != null && m.GetComponent<Selectable>().Parent != null))
-            {
-                EngineLoop.MousePosition = OnScreen(m.transform.position);
-                Click(0);
-                Frames(30);
-                Console.WriteLine("TMP {0} at {1} screen {2}: after click parent {3} selected {4}", m.name, m.transform.position, OnScreen(m.transform.position), input.SelectableManager.GetCurrentParent(), input.GetCurrentSelectable());
-                Click(1);
-                Frames(30);
-                Console.WriteLine("TMP after right click parent {0} selected {1}", input.SelectableManager.GetCurrentParent(), input.GetCurrentSelectable());
-            }
+            Frames(10);
+            Console.WriteLine("TMP time {0}", device.TimeText.text);
         }
 
         /// <summary>

@@ -66,10 +66,7 @@ namespace Tests
             GameplayState.MissionToLoad = missionId;
             GameplayState.FreeplaySettings = freeplay;
             SceneManager.Instance.EnterGameplayState(false);
-            for (int i = 0; i < 2000 && (GameHost.SceneName != "gameplayScene" || SceneManager.Instance.CurrentState != SceneManager.State.Gameplay); i++)
-            {
-                EngineLoop.Step(0.02f);
-            }
+            Run(40f, () => GameHost.SceneName == "gameplayScene" && SceneManager.Instance.CurrentState == SceneManager.State.Gameplay);
             Run(8.1f);
             bomb = SceneManager.Instance.GameplayState.Bomb;
         }
@@ -142,9 +139,12 @@ namespace Tests
             EngineLoop.Step(0.02f);
         }
 
-        private static void Run(float seconds)
+        /// <summary>
+        /// Frames for the given time, or until done says so.
+        /// </summary>
+        private static void Run(float seconds, Func<bool> done = null)
         {
-            for (int i = 0; i < Mathf.RoundToInt(seconds / 0.02f); i++)
+            for (int i = 0; i < Mathf.RoundToInt(seconds / 0.02f) && (done == null || !done()); i++)
             {
                 EngineLoop.Step(0.02f);
             }
@@ -229,10 +229,7 @@ namespace Tests
                 Run(0.6f);
                 Assert.True(module.IsHolding);
                 string digit = rules.ReleaseDigits[module.IndicatorColor].ToString();
-                for (int i = 0; i < 1000 && !TimerComponent.GetFormattedTime(bomb.GetTimer().TimeRemaining, false).Contains(digit); i++)
-                {
-                    EngineLoop.Step(0.02f);
-                }
+                Run(20f, () => TimerComponent.GetFormattedTime(bomb.GetTimer().TimeRemaining, false).Contains(digit));
             }
             button.OnInteractEnded();
             Assert.True(module.IsSolved);
@@ -489,10 +486,7 @@ namespace Tests
             Assert.Null(knob.LEDConfiguration);
 
             // After the cooldown it asks again.
-            for (int i = 0; i < 2500 && knob.LEDConfiguration == null; i++)
-            {
-                EngineLoop.Step(0.02f);
-            }
+            Run(50f, () => knob.LEDConfiguration != null);
             BombGame.Direction solution = RuleManager.Instance.NeedyKnobRuleSet.GetSolution(knob);
             while (knob.PointingKnob.CurrentRotation != solution)
             {

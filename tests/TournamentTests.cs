@@ -166,7 +166,6 @@ namespace Tests
             }
             Assert.True(bomb.HasDetonated);
             Run(10f);
-            Assert.Equal(SceneManager.State.PostGame, SceneManager.Instance.CurrentState);
         }
 
         private static void Continue()
@@ -181,6 +180,7 @@ namespace Tests
         {
             StartTournament("<string>Solo</string>", "<string>firsttime</string>");
             StrikeOut();
+            Assert.Equal(SceneManager.State.PostGame, SceneManager.Instance.CurrentState);
             ResultTournamentPage result = SceneManager.Instance.PostGameState.Room.BombBinder.ResultTournamentPage;
             Assert.True(result.Stamp.activeSelf);
             Assert.False(result.DefusedStamp.activeSelf);
@@ -211,6 +211,19 @@ namespace Tests
             Run(20f);
             Assert.Equal("firsttime", SceneManager.Instance.GameplayState.Mission.ID);
             Assert.Equal("Tie-breaker Round Reds", Shown(Overlay().MidRoundScoreboard.RoundText) + " " + Shown(Overlay().MidRoundScoreboard.TeamText));
+        }
+
+        [Fact]
+        public void WithThePostGameSkippedATurnGoesStraightBackToTheWhiteboardWithTheNextTeamUp()
+        {
+            File.WriteAllText(Game.SavedFile("demoSettings.xml"),
+                "<DemoSettings><Mode>FromFile</Mode><SkipTournamentPostGame>true</SkipTournamentPostGame></DemoSettings>");
+            StartTournament("<string>Reds</string><string>Blues</string>", "<string>firsttime</string>");
+            StrikeOut();
+            Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+            TournamentWhiteboard board = Object.FindObjectOfType<TournamentWhiteboard>();
+            Assert.Equal("Next up:\nBlues", board.NextRoundText.text);
+            Assert.Equal("Team Round 1 Total / Reds X 0 / Blues - 0", Rows(board.ScoreboardTable));
         }
     }
 }
