@@ -26,27 +26,35 @@ namespace Host
             Selectable selectable = screen.gameObject.AddComponent<Selectable>();
             GameObject root = screen.gameObject;
 
+            // The bombs lie below the screen's text, side by side, their faces up (their y).
             screen.Bomb1 = PracticeBomb(root, "Bomb1");
+            screen.Bomb1.transform.localPosition = new Vector3(-0.15f, -0.2f, 0f);
             Selectable wires1 = Module<TutorialWireSetComponent>(screen.Bomb1, "Wires");
             wires1.GetComponent<TutorialWireSetComponent>().wires = Wires(wires1, 3);
             screen.Bomb1.Children = new Selectable[] { wires1 };
             selectable.Children = new Selectable[] { screen.Bomb1 };
             selectable.ChildRowLength = 2;
+            selectable.Init();
 
             screen.Bomb2 = PracticeBomb(root, "Bomb2");
+            screen.Bomb2.transform.localPosition = new Vector3(0.15f, -0.2f, 0f);
             screen.Bomb2WireModule = Module<TutorialWireSetComponent>(screen.Bomb2, "Wires");
             screen.Bomb2WireModule.GetComponent<TutorialWireSetComponent>().wires = Wires(screen.Bomb2WireModule, 3);
             Selectable buttonModule = Module<TutorialButtonComponent>(screen.Bomb2, "Button");
             PressableButton button = Add<PressableButton>(buttonModule.gameObject, "PressableButton");
-            MenuPrefabs.Area(button.gameObject.AddComponent<Selectable>());
+            MenuPrefabs.Area(button.gameObject.AddComponent<Selectable>(), new Vector3(0.1f, 0.02f, 0.1f));
             button.Text = MenuPrefabs.Text(button.gameObject, "Label", "PRESS");
             buttonModule.Children = new Selectable[] { button.GetComponent<Selectable>() };
+            buttonModule.Init();
             buttonModule.GetComponent<TutorialButtonComponent>().button = button;
             screen.Bomb2.Children = new Selectable[] { screen.Bomb2WireModule, buttonModule };
+            screen.Bomb2WireModule.transform.localPosition = new Vector3(-0.11f, 0.05f, 0f);
+            buttonModule.transform.localPosition = new Vector3(0.11f, 0.05f, 0f);
             screen.Bomb2.ChildRowLength = 2;
             screen.Bomb2.gameObject.SetActive(false);
 
             screen.Bomb1PlacementAnchor = Child(root, "Bomb1PlacementAnchor").transform;
+            screen.Bomb1PlacementAnchor.localPosition = new Vector3(-0.45f, -0.2f, 0f);
             screen.Bomb1HoldableTarget = Add<HoldableTarget>(root, "Bomb1HoldableTarget");
             // The in-world text is for headsets; this platform shows the other.
             screen.TutorialText = TutorialText(root, "TutorialText", screen);
@@ -60,7 +68,7 @@ namespace Host
         private static Selectable PracticeBomb(GameObject parent, string name)
         {
             Selectable bomb = Add<Selectable>(parent, name);
-            MenuPrefabs.Area(bomb);
+            MenuPrefabs.Area(bomb, new Vector3(0.25f, 0.1f, 0.2f));
             bomb.gameObject.AddComponent<Rigidbody>();
             bomb.gameObject.AddComponent<FloatingHoldable>();
             return bomb;
@@ -69,7 +77,8 @@ namespace Host
         private static Selectable Module<T>(Selectable bomb, string name) where T : BombComponent
         {
             Selectable module = Add<Selectable>(bomb.gameObject, name);
-            MenuPrefabs.Area(module);
+            module.transform.localPosition = new Vector3(0f, 0.05f, 0f);
+            MenuPrefabs.Area(module, Vector3.one * 0.2f);
             module.Parent = bomb;
             module.gameObject.AddComponent<T>();
             return module;
@@ -86,7 +95,9 @@ namespace Host
             {
                 SnippableWire wire = Add<SnippableWire>(module.gameObject, "Wire" + i);
                 children[i] = wire.gameObject.AddComponent<Selectable>();
-                MenuPrefabs.Area(children[i]);
+                // Rows down the module's face (its x and z, its top at +z).
+                MenuPrefabs.Area(children[i], new Vector3(0.14f, 0.02f, 0.04f));
+                wire.transform.localPosition = new Vector3(0f, 0.01f, 0.05f - 0.05f * i);
                 children[i].Parent = module;
                 wire.WireBlack = WireModel(wire.gameObject, "Black", out wire.WireSnippedBlack);
                 wire.WireBlue = WireModel(wire.gameObject, "Blue", out wire.WireSnippedBlue);

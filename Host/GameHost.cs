@@ -298,7 +298,9 @@ namespace Host
             GameObject go = new GameObject(name);
             if (parent != null)
             {
+                // At the parent's origin, wherever the parent has been put already.
                 go.transform.parent = parent.transform;
+                go.transform.localPosition = Vector3.zero;
             }
             return go;
         }

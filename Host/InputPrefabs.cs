@@ -61,6 +61,9 @@ namespace Host
                 mouse.RotateSmoothingSpeed = 10f;
                 mouse.Cursor = Add<MouseCursor>(mouse.gameObject, "Cursor");
                 mouse.Cursor.gameObject.AddComponent<MeshRenderer>();
+                // An arrow for each eighth of a turn, shown while the view turns from an edge.
+                mouse.Cursor.ArrowTextures = new Texture2D[8];
+                mouse.Cursor.ArrowTextureHotspots = new Vector2[8];
                 mouse.NonVRHUDPrefab = Add<NonVRHUD>(null, "NonVRHUD");
                 return mouse;
             });

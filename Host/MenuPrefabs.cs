@@ -48,8 +48,6 @@ namespace Host
         internal static SelectableArea Area(Selectable selectable, Vector3? size = null)
         {
             SelectableArea area = Add<SelectableArea>(selectable.gameObject, "SelectableArea");
-            // On the selectable, wherever that has been put already.
-            area.transform.localPosition = Vector3.zero;
             area.Selectable = selectable;
             area.gameObject.layer = 11;
             area.gameObject.AddComponent<BoxCollider>().size = size ?? Vector3.one;
@@ -365,6 +363,7 @@ namespace Host
                     device.HardcoreToggle.GetComponent<Selectable>(), null,
                     device.StartButton.GetComponent<Selectable>(), device.ModsOnly.GetComponent<Selectable>(),
                 };
+                selectable.Init();
                 // On the case's face (its y), in the same rows from its top (its z).
                 for (int i = 0; i < selectable.Children.Length; i++)
                 {
@@ -452,6 +451,7 @@ namespace Host
             T screen = Screen<T>(name);
             Text(screen.gameObject, "Text", text);
             screen.GetComponent<Selectable>().Children = new Selectable[] { Button(screen.gameObject, button + "Button", button) };
+            Board(screen.GetComponent<Selectable>());
             return screen;
         }
 
@@ -484,6 +484,7 @@ namespace Host
             selectable.Children = new Selectable[] { previous, next };
             selectable.ChildRowLength = 2;
             selectable.DefaultSelectableIndex = 1;
+            Board(selectable);
             return screen;
         }
 
@@ -520,7 +521,26 @@ namespace Host
             Selectable selectable = screen.GetComponent<Selectable>();
             selectable.Children = keys;
             selectable.ChildRowLength = 3;
+            Board(selectable);
             return screen;
+        }
+
+        /// <summary>
+        /// A screen's buttons in its grid, on the screen's face toward the player (its x and y),
+        /// each with a pointer box of its own.
+        /// </summary>
+        private static void Board(Selectable screen)
+        {
+            int rowLength = Mathf.Max(1, screen.ChildRowLength);
+            for (int i = 0; i < screen.Children.Length; i++)
+            {
+                if (screen.Children[i] != null)
+                {
+                    screen.Children[i].transform.localPosition = new Vector3(0.1f * (i % rowLength - (rowLength - 1) / 2f), -0.06f * (i / rowLength), 0f);
+                    screen.Children[i].SelectableArea.GetComponent<BoxCollider>().size = new Vector3(0.09f, 0.05f, 0.01f);
+                }
+            }
+            screen.Init();
         }
 
         private static DossierTitleMenuScreen DossierTitleMenuScreen()

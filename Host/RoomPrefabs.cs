@@ -17,6 +17,8 @@ namespace Host
                 UnlockState state = Add<UnlockState>(null, "UnlockState");
                 UnlockRoom room = Add<UnlockRoom>(null, "UnlockRoom");
                 room.PlayerSpawnPosition = Child(room.gameObject, "PlayerSpawn").transform;
+                // Before the screens, which stand at the room's middle.
+                room.PlayerSpawnPosition.localPosition = new Vector3(0f, 0f, -0.6f);
                 MenuPrefabs.UnlockScreens(Add<MenuManager>(room.gameObject, "MenuManager"));
                 state.RoomPrefab = room.gameObject;
                 return state.gameObject;

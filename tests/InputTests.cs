@@ -218,48 +218,6 @@ namespace Tests
             Assert.Equal("gameplayLoadingScene", Host.GameHost.SceneName);
         }
 
-        [Fact]
-        public void TmpFreeplay()
-        {
-            ProgressionManager.Instance.Initialize();
-            ProgressionManager.Instance.RecordHasWatchedGameOverview();
-            ProgressionManager.Instance.RecordUnlockedBombClass(ManualMetaData.BOMB_CLASSIFICATION);
-            ProgressionManager.Instance.RecordHasCompletedControlsTutorial();
-            ProgressionManager.Instance.RecordStartedAGame();
-            ProgressionManager.Instance.WriteProgressionSaveData();
-            Game.Restart();
-            Host.GameHost.Start();
-            Frames(50);
-            Host.GameHost.Press("a");
-            Frames(150);
-            KTInputManager input = KTInputManager.Instance;
-            Click(0);
-            FreeplayDevice device = UnityEngine.Object.FindObjectOfType<FreeplayDevice>();
-            EngineLoop.MousePosition = OnScreen(device.transform.position);
-            Click(0);
-            Frames(60);
-            Console.WriteLine("TMP held {0} parent {1}", input.SelectableManager.GetCurrentFloatingHoldable(), input.SelectableManager.GetCurrentParent());
-            foreach (Selectable part in device.GetComponent<Selectable>().Children.Where(c => c != null && c.gameObject.activeInHierarchy))
-            {
-                int hits = 0;
-                part.OnSelect += () => hits++;
-                EngineLoop.MousePosition = OnScreen(part.transform.position);
-                Frames(2);
-                RaycastHit hit;
-                bool any = Physics.Raycast(AbstractPlatformUtil.Instance.PlayerController.GetMainCamera().ScreenPointToRay(EngineLoop.MousePosition), out hit, 1000, 1 << 11);
-                Func<Vector3, string> f = v => string.Format("({0:F3},{1:F3},{2:F3})", v.x, v.y, v.z);
-                Console.WriteLine("TMP   chain {0} > {1} > {2} root {3}", part.Parent, part.Parent == null ? null : part.Parent.Parent, part.Parent == null || part.Parent.Parent == null ? null : part.Parent.Parent.Parent, input.RootSelectable);
-                Console.WriteLine("TMP   part {0} at {1} screen {2} hovered {3} hit {4} {5} area {6} {7} size {8}", part.name, f(part.transform.position), OnScreen(part.transform.position), hits, any ? hit.collider.transform.parent.name : "-", part.SelectableArea == null ? "" : f(part.SelectableArea.transform.position), part.SelectableArea == null ? "none" : part.SelectableArea.GetComponent<BoxCollider>().enabled.ToString(), part.SelectableArea == null ? "" : part.SelectableArea.gameObject.activeInHierarchy.ToString(), part.SelectableArea == null ? "" : f(part.SelectableArea.GetComponent<BoxCollider>().size));
-                EngineLoop.MousePosition = new Vector3(960, 840, 0);
-                Frames(2);
-            }
-            Console.WriteLine("TMP time {0}", device.TimeText.text);
-            EngineLoop.MousePosition = OnScreen(device.TimeIncrement.transform.position);
-            Click(0);
-            Frames(10);
-            Console.WriteLine("TMP time {0}", device.TimeText.text);
-        }
-
         /// <summary>
         /// The manual as its test bootstrap joins it to its own selectable manager and controls: a
         /// grid of thumbnails and a page view, for pages named after the given names.
