@@ -13,7 +13,7 @@ namespace Host
     /// </summary>
     public static class AudioPrefabs
     {
-        public static readonly string[] SoundGroups =
+        private static readonly string[] SoundGroups =
         {
             "GameOver_Fanfare", "elevatorstart", "elevatording", "CorrectDigitalChime", "SlideProjector",
             "Stamp", "TypewriterKey", "alarmclock", "briefcase_latch_close", "briefcase_latch_open",

@@ -42,7 +42,7 @@ namespace Host
             screen.Bomb2WireModule.GetComponent<TutorialWireSetComponent>().wires = Wires(screen.Bomb2WireModule, 3);
             Selectable buttonModule = Module<TutorialButtonComponent>(screen.Bomb2, "Button");
             PressableButton button = Add<PressableButton>(buttonModule.gameObject, "PressableButton");
-            MenuPrefabs.Area(button.gameObject.AddComponent<Selectable>(), new Vector3(0.1f, 0.02f, 0.1f));
+            Area(button.gameObject.AddComponent<Selectable>(), new Vector3(0.1f, 0.02f, 0.1f));
             button.Text = MenuPrefabs.Text(button.gameObject, "Label", "PRESS");
             buttonModule.Children = new Selectable[] { button.GetComponent<Selectable>() };
             buttonModule.Init();
@@ -67,25 +67,23 @@ namespace Host
 
         private static Selectable PracticeBomb(GameObject parent, string name)
         {
-            Selectable bomb = Add<Selectable>(parent, name);
-            MenuPrefabs.Area(bomb, new Vector3(0.25f, 0.1f, 0.2f));
-            bomb.gameObject.AddComponent<Rigidbody>();
-            bomb.gameObject.AddComponent<FloatingHoldable>();
-            return bomb;
+            GameObject bomb = Child(parent, name);
+            Holdable(bomb, new Vector3(0.25f, 0.1f, 0.2f));
+            return bomb.GetComponent<Selectable>();
         }
 
         private static Selectable Module<T>(Selectable bomb, string name) where T : BombComponent
         {
             Selectable module = Add<Selectable>(bomb.gameObject, name);
             module.transform.localPosition = new Vector3(0f, 0.05f, 0f);
-            MenuPrefabs.Area(module, Vector3.one * 0.2f);
+            Area(module, Vector3.one * 0.2f);
             module.Parent = bomb;
             module.gameObject.AddComponent<T>();
             return module;
         }
 
         /// <summary>
-        /// Wires side by side, each with its whole and snipped model per colour.
+        /// Wires side by side.
         /// </summary>
         private static List<SnippableWire> Wires(Selectable module, int count)
         {
@@ -93,31 +91,18 @@ namespace Host
             Selectable[] children = new Selectable[count];
             for (int i = 0; i < count; i++)
             {
-                SnippableWire wire = Add<SnippableWire>(module.gameObject, "Wire" + i);
-                children[i] = wire.gameObject.AddComponent<Selectable>();
+                SnippableWire wire = ModulePrefabs.Wire(module.gameObject, "Wire" + i);
+                children[i] = wire.GetComponent<Selectable>();
                 // Rows down the module's face (its x and z, its top at +z).
-                MenuPrefabs.Area(children[i], new Vector3(0.14f, 0.02f, 0.04f));
+                Area(children[i], new Vector3(0.14f, 0.02f, 0.04f));
                 wire.transform.localPosition = new Vector3(0f, 0.01f, 0.05f - 0.05f * i);
                 children[i].Parent = module;
-                wire.WireBlack = WireModel(wire.gameObject, "Black", out wire.WireSnippedBlack);
-                wire.WireBlue = WireModel(wire.gameObject, "Blue", out wire.WireSnippedBlue);
-                wire.WireRed = WireModel(wire.gameObject, "Red", out wire.WireSnippedRed);
-                wire.WireWhite = WireModel(wire.gameObject, "White", out wire.WireSnippedWhite);
-                wire.WireYellow = WireModel(wire.gameObject, "Yellow", out wire.WireSnippedYellow);
                 children[i].Highlight = wire.WireBlack.GetComponent<Highlightable>();
                 wires.Add(wire);
             }
             module.Children = children;
             module.ChildRowLength = count;
             return wires;
-        }
-
-        private static GameObject WireModel(GameObject wire, string colour, out GameObject snipped)
-        {
-            GameObject models = Child(wire, colour);
-            snipped = Add<Highlightable>(models, colour + "Snipped").gameObject;
-            snipped.SetActive(false);
-            return Add<Highlightable>(models, colour + "Whole").gameObject;
         }
 
         private static ControlsTutorialText TutorialText(GameObject parent, string name, ControlsTutorialScreen screen)

@@ -40,9 +40,12 @@ namespace Host
 
         private static readonly Dictionary<string, KeyCode> keyWords = new Dictionary<string, KeyCode>
         {
-            { "esc", KeyCode.Escape }, { "escape", KeyCode.Escape }, { "enter", KeyCode.Return },
-            { "return", KeyCode.Return }, { "space", KeyCode.Space }, { "backspace", KeyCode.Backspace },
-            { "tab", KeyCode.Tab },
+            { "esc", KeyCode.Escape }, { "enter", KeyCode.Return }, { "space", KeyCode.Space },
+            { "backspace", KeyCode.Backspace },
+            // The keys of the interactive manual on the second screen.
+            { "uparrow", KeyCode.UpArrow }, { "downarrow", KeyCode.DownArrow },
+            { "leftarrow", KeyCode.LeftArrow }, { "rightarrow", KeyCode.RightArrow },
+            { "t", KeyCode.T }, { "f1", KeyCode.F1 }, { "minus", KeyCode.Minus }, { "equals", KeyCode.Equals },
         };
 
         private static readonly Dictionary<string, Object> prefabs = new Dictionary<string, Object>();
@@ -119,11 +122,6 @@ namespace Host
             if (word.Length == 1 && char.IsDigit(word[0]))
             {
                 key = KeyCode.Alpha0 + (word[0] - '0');
-                return true;
-            }
-            if (word.Length == 1 && word[0] >= 'a' && word[0] <= 'z')
-            {
-                key = KeyCode.A + (word[0] - 'a');
                 return true;
             }
             return false;
@@ -269,7 +267,7 @@ namespace Host
         /// The art is missing: each renderer without a material gets a blank one, as an imported
         /// model would have its default material.
         /// </summary>
-        internal static void BlankMaterials(Object prefab)
+        private static void BlankMaterials(Object prefab)
         {
             GameObject root = prefab is Component ? ((Component)prefab).gameObject : prefab as GameObject;
             if (root == null)
@@ -303,6 +301,29 @@ namespace Host
                 go.transform.localPosition = Vector3.zero;
             }
             return go;
+        }
+
+        /// <summary>
+        /// The collider through which pointers hit the selectable: a box of the given size (a unit
+        /// cube without one) on the selectable layer.
+        /// </summary>
+        internal static void Area(Selectable selectable, Vector3? size = null)
+        {
+            SelectableArea area = Add<SelectableArea>(selectable.gameObject, "SelectableArea");
+            area.Selectable = selectable;
+            area.gameObject.layer = 11;
+            area.gameObject.AddComponent<BoxCollider>().size = size ?? Vector3.one;
+        }
+
+        /// <summary>
+        /// A thing the player picks up: its selectable with a pointer box of the given size, a body
+        /// and the holdable.
+        /// </summary>
+        internal static FloatingHoldable Holdable(GameObject go, Vector3 size)
+        {
+            Area(go.AddComponent<Selectable>(), size);
+            go.AddComponent<Rigidbody>();
+            return go.AddComponent<FloatingHoldable>();
         }
     }
 }

@@ -41,19 +41,6 @@ namespace Host
             return button;
         }
 
-        /// <summary>
-        /// The collider through which pointers hit the selectable: a box of the given size (a unit
-        /// cube without one) on the selectable layer.
-        /// </summary>
-        internal static SelectableArea Area(Selectable selectable, Vector3? size = null)
-        {
-            SelectableArea area = Add<SelectableArea>(selectable.gameObject, "SelectableArea");
-            area.Selectable = selectable;
-            area.gameObject.layer = 11;
-            area.gameObject.AddComponent<BoxCollider>().size = size ?? Vector3.one;
-            return area;
-        }
-
         internal static MissionIdentifierText Identifier(GameObject parent)
         {
             MissionIdentifierText identifier = Add<MissionIdentifierText>(parent, "MissionName");
@@ -62,13 +49,11 @@ namespace Host
             return identifier;
         }
 
-        private static T Holdable<T>(string name) where T : Component
+        private static T Prop<T>(string name) where T : Component
         {
             GameObject root = new GameObject(name);
             // As big as a binder lying on the desk.
-            Area(root.AddComponent<Selectable>(), new Vector3(0.25f, 0.05f, 0.3f));
-            root.AddComponent<Rigidbody>();
-            root.AddComponent<FloatingHoldable>();
+            Holdable(root, new Vector3(0.25f, 0.05f, 0.3f));
             return root.AddComponent<T>();
         }
 
@@ -76,7 +61,7 @@ namespace Host
         {
             return Prefab("BombBinder", () =>
             {
-                BombBinder binder = Holdable<BombBinder>("BombBinder");
+                BombBinder binder = Prop<BombBinder>("BombBinder");
                 binder.gameObject.AddComponent<Animator>();
                 // A result page's buttons sit side by side: continue, retry.
                 binder.GetComponent<Selectable>().ChildRowLength = 2;
@@ -88,47 +73,39 @@ namespace Host
                 binder.MissionTableOfContentsPageManager = contents;
                 contents.MissionListPagePrefab = ContentsPage();
 
-                binder.MissionDetailPage = Detail<MissionDetailPage>(root, "MissionDetailPage", binder);
-                binder.MissionDetailPage.TextTime = Text(binder.MissionDetailPage.gameObject, "Time");
-                binder.MissionDetailPage.TextModuleCount = Text(binder.MissionDetailPage.gameObject, "ModuleCount");
-                binder.MissionDetailPage.TextStrikes = Text(binder.MissionDetailPage.gameObject, "Strikes");
-                binder.MissionDetailPage.TextBestTime = Text(binder.MissionDetailPage.gameObject, "BestTime");
-                binder.MissionDetailPage.DefusedStamp = Child(binder.MissionDetailPage.gameObject, "DefusedStamp");
+                MissionDetailPage detail = binder.MissionDetailPage = Detail<MissionDetailPage>(root, "MissionDetailPage", binder);
+                detail.TextTime = Text(detail.gameObject, "Time");
+                detail.TextModuleCount = Text(detail.gameObject, "ModuleCount");
+                detail.TextStrikes = Text(detail.gameObject, "Strikes");
+                detail.TextBestTime = Text(detail.gameObject, "BestTime");
+                detail.DefusedStamp = Child(detail.gameObject, "DefusedStamp");
                 binder.TutorialDetailPage = Detail<TutorialDetailPage>(root, "TutorialDetailPage", binder);
                 binder.TutorialDetailPage.Photo = Add<MeshRenderer>(binder.TutorialDetailPage.gameObject, "Photo").gameObject;
 
                 binder.LeaderboardPage = Leaderboard(root);
-                binder.ResultDefusedPage = Result<ResultDefusedPage>(root, "ResultDefusedPage", binder);
-                binder.ResultDefusedPage.RemainingTimeTitle = Typed(binder.ResultDefusedPage.gameObject, "RemainingTimeTitle", "Time Remaining");
-                binder.ResultDefusedPage.RemainingTime = Typed(binder.ResultDefusedPage.gameObject, "RemainingTime");
-                binder.ResultDefusedPage.NewBestTime = Typed(binder.ResultDefusedPage.gameObject, "NewBestTime", "* New best time");
-                binder.ResultExplodedPage = Result<ResultExplodedPage>(root, "ResultExplodedPage", binder);
-                binder.ResultExplodedPage.RemainingTimeTitle = Typed(binder.ResultExplodedPage.gameObject, "RemainingTimeTitle", "Time Remaining");
-                binder.ResultExplodedPage.RemainingTime = Typed(binder.ResultExplodedPage.gameObject, "RemainingTime");
-                binder.ResultExplodedPage.CauseOfExplosionTitle = Typed(binder.ResultExplodedPage.gameObject, "CauseOfExplosionTitle", "Cause of Explosion");
-                binder.ResultExplodedPage.CauseOfExplosion = Typed(binder.ResultExplodedPage.gameObject, "CauseOfExplosion");
-                binder.ResultFreeplayDefusedPage = Result<ResultFreeplayDefusedPage>(root, "ResultFreeplayDefusedPage", binder);
-                binder.ResultFreeplayDefusedPage.RemainingTimeTitle = Typed(binder.ResultFreeplayDefusedPage.gameObject, "RemainingTimeTitle", "Time Remaining");
-                binder.ResultFreeplayDefusedPage.RemainingTime = Typed(binder.ResultFreeplayDefusedPage.gameObject, "RemainingTime");
-                binder.ResultFreeplayExplodedPage = Result<ResultFreeplayExplodedPage>(root, "ResultFreeplayExplodedPage", binder);
-                binder.ResultFreeplayExplodedPage.RemainingTimeTitle = Typed(binder.ResultFreeplayExplodedPage.gameObject, "RemainingTimeTitle", "Time Remaining");
-                binder.ResultFreeplayExplodedPage.RemainingTime = Typed(binder.ResultFreeplayExplodedPage.gameObject, "RemainingTime");
-                binder.ResultFreeplayExplodedPage.CauseOfExplosionTitle = Typed(binder.ResultFreeplayExplodedPage.gameObject, "CauseOfExplosionTitle", "Cause of Explosion");
-                binder.ResultFreeplayExplodedPage.CauseOfExplosion = Typed(binder.ResultFreeplayExplodedPage.gameObject, "CauseOfExplosion");
-                binder.ResultTournamentPage = Result<ResultTournamentPage>(root, "ResultTournamentPage", binder);
-                binder.ResultTournamentPage.RemainingTimeTitle = Typed(binder.ResultTournamentPage.gameObject, "RemainingTimeTitle", "Time Remaining");
-                binder.ResultTournamentPage.RemainingTime = Typed(binder.ResultTournamentPage.gameObject, "RemainingTime");
-                binder.ResultTournamentPage.CauseOfExplosionTitle = Typed(binder.ResultTournamentPage.gameObject, "CauseOfExplosionTitle", "Cause of Explosion");
-                binder.ResultTournamentPage.CauseOfExplosion = Typed(binder.ResultTournamentPage.gameObject, "CauseOfExplosion");
-                binder.ResultTournamentPage.DefusedStamp = Child(binder.ResultTournamentPage.gameObject, "DefusedStamp");
-                foreach (ResultFreeplayPage page in new ResultFreeplayPage[] { binder.ResultFreeplayDefusedPage, binder.ResultFreeplayExplodedPage })
+                ResultDefusedPage defused = binder.ResultDefusedPage = Result<ResultDefusedPage>(root, "ResultDefusedPage", binder);
+                RemainingTime(defused.gameObject, out defused.RemainingTimeTitle, out defused.RemainingTime);
+                defused.NewBestTime = Typed(defused.gameObject, "NewBestTime", "* New best time");
+                ResultExplodedPage exploded = binder.ResultExplodedPage = Result<ResultExplodedPage>(root, "ResultExplodedPage", binder);
+                RemainingTime(exploded.gameObject, out exploded.RemainingTimeTitle, out exploded.RemainingTime);
+                CauseOfExplosion(exploded.gameObject, out exploded.CauseOfExplosionTitle, out exploded.CauseOfExplosion);
+                ResultFreeplayDefusedPage freeplayDefused = binder.ResultFreeplayDefusedPage = Result<ResultFreeplayDefusedPage>(root, "ResultFreeplayDefusedPage", binder);
+                RemainingTime(freeplayDefused.gameObject, out freeplayDefused.RemainingTimeTitle, out freeplayDefused.RemainingTime);
+                ResultFreeplayExplodedPage freeplayExploded = binder.ResultFreeplayExplodedPage = Result<ResultFreeplayExplodedPage>(root, "ResultFreeplayExplodedPage", binder);
+                RemainingTime(freeplayExploded.gameObject, out freeplayExploded.RemainingTimeTitle, out freeplayExploded.RemainingTime);
+                CauseOfExplosion(freeplayExploded.gameObject, out freeplayExploded.CauseOfExplosionTitle, out freeplayExploded.CauseOfExplosion);
+                ResultTournamentPage tournament = binder.ResultTournamentPage = Result<ResultTournamentPage>(root, "ResultTournamentPage", binder);
+                RemainingTime(tournament.gameObject, out tournament.RemainingTimeTitle, out tournament.RemainingTime);
+                CauseOfExplosion(tournament.gameObject, out tournament.CauseOfExplosionTitle, out tournament.CauseOfExplosion);
+                tournament.DefusedStamp = Child(tournament.gameObject, "DefusedStamp");
+                foreach (ResultFreeplayPage page in new ResultFreeplayPage[] { freeplayDefused, freeplayExploded })
                 {
                     page.FreeplayTime = Text(page.gameObject, "Time");
                     page.FreeplayModules = Text(page.gameObject, "Modules");
                     page.FreeplayNeedy = Text(page.gameObject, "Needy");
                     page.FreeplayHardcore = Text(page.gameObject, "Hardcore");
                 }
-                foreach (ResultMissionPage page in new ResultMissionPage[] { binder.ResultDefusedPage, binder.ResultExplodedPage, binder.ResultTournamentPage })
+                foreach (ResultMissionPage page in new ResultMissionPage[] { defused, exploded, tournament })
                 {
                     page.InitialTime = Text(page.gameObject, "InitialTime");
                     page.NumModules = Text(page.gameObject, "NumModules");
@@ -185,6 +162,18 @@ namespace Host
             page.Stamp = Child(page.gameObject, "Stamp");
             page.Leaderboard = owner.LeaderboardPage;
             return page;
+        }
+
+        private static void RemainingTime(GameObject page, out TypewrittenText title, out TypewrittenText time)
+        {
+            title = Typed(page, "RemainingTimeTitle", "Time Remaining");
+            time = Typed(page, "RemainingTime");
+        }
+
+        private static void CauseOfExplosion(GameObject page, out TypewrittenText title, out TypewrittenText cause)
+        {
+            title = Typed(page, "CauseOfExplosionTitle", "Cause of Explosion");
+            cause = Typed(page, "CauseOfExplosion");
         }
 
         private static LeaderboardPage Leaderboard(GameObject binder)
@@ -249,7 +238,7 @@ namespace Host
         {
             return Prefab("Dossier", () =>
             {
-                MainMenu menu = Holdable<MainMenu>("Dossier");
+                MainMenu menu = Prop<MainMenu>("Dossier");
                 menu.TitleText = Typed(menu.gameObject, "Title");
                 menu.Cover = Child(menu.gameObject, "Cover");
                 menu.EntryAnchor = Child(menu.gameObject, "EntryAnchor").transform;
@@ -321,7 +310,7 @@ namespace Host
         {
             return Prefab("FreeplayDevice", () =>
             {
-                FreeplayDevice device = Holdable<FreeplayDevice>("FreeplayDevice");
+                FreeplayDevice device = Prop<FreeplayDevice>("FreeplayDevice");
                 device.gameObject.AddComponent<Animator>();
                 GameObject root = device.gameObject;
                 device.TimeIncrement = Key(root, "TimeIncrement", "+");
@@ -597,8 +586,9 @@ namespace Host
                 between.SingleScoreText = Add<UnityEngine.UI.Text>(between.Canvas.gameObject, "SingleScore");
                 mirror.ScoreboardOverlayPrefab = scoreboard;
                 mirror.BombTimerOverlay = Add<MirrorOverlayBombTimer>(mirror.gameObject, "BombTimer");
-                mirror.BombTimerOverlay.Text = Text(mirror.BombTimerOverlay.gameObject, "Time");
-                mirror.BombTimerOverlay.ParentGO = mirror.BombTimerOverlay.gameObject;
+                // The overlay stays on and shows or hides the object that holds the time.
+                mirror.BombTimerOverlay.ParentGO = Child(mirror.BombTimerOverlay.gameObject, "Display");
+                mirror.BombTimerOverlay.Text = Text(mirror.BombTimerOverlay.ParentGO, "Time");
                 mirror.SpectatorWarning = Add<PulseChildOpacity>(mirror.gameObject, "SpectatorWarning");
                 manager.MirroredDisplayOverlay = mirror;
                 return manager.gameObject;

@@ -76,9 +76,7 @@ namespace Host
             return Prefab("Bomb", () =>
             {
                 Bomb bomb = Add<Bomb>(null, "Bomb");
-                MenuPrefabs.Area(bomb.gameObject.AddComponent<Selectable>(), new Vector3(0.7f, 0.2f, 0.5f));
-                bomb.gameObject.AddComponent<Rigidbody>();
-                FloatingHoldable holdable = bomb.gameObject.AddComponent<FloatingHoldable>();
+                FloatingHoldable holdable = Holdable(bomb.gameObject, new Vector3(0.7f, 0.2f, 0.5f));
                 holdable.DistanceCollider = bomb.gameObject.AddComponent<BoxCollider>();
                 holdable.DistanceCollider.size = new Vector3(0.7f, 0.2f, 0.5f);
                 holdable.Faces = new FaceSelectable[2];
@@ -563,7 +561,7 @@ namespace Host
                 module.ComponentType = type.Value;
             }
             // A box as wide as the anchors are apart, whichever way the module faces.
-            MenuPrefabs.Area(module.gameObject.AddComponent<Selectable>(), Vector3.one * 0.2f);
+            Area(module.gameObject.AddComponent<Selectable>(), Vector3.one * 0.2f);
             if (statusLight)
             {
                 module.StatusLightParent = Add<StatusLightParent>(module.gameObject, "StatusLightParent");
@@ -610,7 +608,7 @@ namespace Host
             Vector3 cell = new Vector3(0.16f / rowLength, 0.02f, 0.16f / rows);
             if (part.GetComponentInChildren<SelectableArea>() == null)
             {
-                MenuPrefabs.Area(part.GetComponent<Selectable>(), new Vector3(cell.x * 0.9f, cell.y, cell.z * 0.9f));
+                Area(part.GetComponent<Selectable>(), new Vector3(cell.x * 0.9f, cell.y, cell.z * 0.9f));
             }
             if (part.transform.localPosition == Vector3.zero)
             {
@@ -643,7 +641,7 @@ namespace Host
         /// A wire with a model of each colour, whole and snipped; each colour's pair sits under its own
         /// object, which SetColor destroys for the colours not taken.
         /// </summary>
-        private static SnippableWire Wire(GameObject parent, string name)
+        internal static SnippableWire Wire(GameObject parent, string name)
         {
             SnippableWire wire = Add<SnippableWire>(parent, name);
             wire.gameObject.AddComponent<Selectable>();
@@ -663,6 +661,9 @@ namespace Host
             return Add<Highlightable>(models, "Whole").gameObject;
         }
 
+        /// <summary>
+        /// A display the module blanks by turning its renderer off.
+        /// </summary>
         private static TextMeshPro Text(GameObject parent, string name)
         {
             TextMeshPro text = Add<TextMeshPro>(parent, name);

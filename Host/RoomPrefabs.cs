@@ -50,11 +50,7 @@ namespace Host
         private static SetupRoom SetupRoom()
         {
             SetupRoom room = Add<SetupRoom>(null, "SetupRoom");
-            Selectable desk = room.gameObject.AddComponent<Selectable>();
-            desk.Children = new Selectable[3];
-            desk.ChildRowLength = 3;
-            Lighting(room.gameObject, global::SetupRoom.LIGHTS_NORMAL_NAME);
-            room.PlayerSpawnPosition = PlayerAtDesk(room.gameObject);
+            room.PlayerSpawnPosition = Desk(room.gameObject, global::SetupRoom.LIGHTS_NORMAL_NAME);
             room.FreeplayDevicePrefab = MenuPrefabs.FreeplayDevice();
             room.FreeplayDeviceSpawn = Spawn(room.gameObject, "FreeplayDeviceSpawn", new Vector3(-0.3f, 0.8f, 0.5f), 1);
             room.BombBinderPrefab = MenuPrefabs.BombBinder();
@@ -78,11 +74,15 @@ namespace Host
         }
 
         /// <summary>
-        /// Where the player stands: eye high, half a metre back from the desk, the things on it in
-        /// sight.
+        /// A room with a desk of three slots, lit by the named configurations; returns where the
+        /// player stands: eye high, half a metre back from the desk, the things on it in sight.
         /// </summary>
-        private static Transform PlayerAtDesk(GameObject room)
+        private static Transform Desk(GameObject room, params string[] lights)
         {
+            Selectable desk = room.AddComponent<Selectable>();
+            desk.Children = new Selectable[3];
+            desk.ChildRowLength = 3;
+            Lighting(room, lights);
             Transform spawn = Child(room, "PlayerSpawn").transform;
             spawn.localPosition = new Vector3(0f, 1.1f, -0.5f);
             return spawn;
@@ -118,12 +118,8 @@ namespace Host
         private static FacilityRoom FacilityRoom()
         {
             FacilityRoom room = Add<FacilityRoom>(null, "FacilityRoom");
-            Selectable desk = room.gameObject.AddComponent<Selectable>();
-            desk.Children = new Selectable[3];
-            desk.ChildRowLength = 3;
-            Lighting(room.gameObject, global::FacilityRoom.LIGHTS_NORMAL_NAME, global::FacilityRoom.LIGHTS_OFF_NAME,
+            room.PlayerSpawnPosition = Desk(room.gameObject, global::FacilityRoom.LIGHTS_NORMAL_NAME, global::FacilityRoom.LIGHTS_OFF_NAME,
                 global::FacilityRoom.LIGHTS_EMERGENCY_NAME, global::FacilityRoom.LIGHTS_BUZZ_NAME);
-            room.PlayerSpawnPosition = PlayerAtDesk(room.gameObject);
             room.BombSpawnPosition = Spawn(room.gameObject, "BombSpawn", new Vector3(0f, 0.8f, 0.5f), 1);
             room.CeilingLight = Add<Assets.Scripts.Props.CeilingLight>(room.gameObject, "CeilingLight");
             room.DossierMenuPrefab = MenuPrefabs.Dossier();
@@ -131,9 +127,7 @@ namespace Host
             room.AlarmClockPrefab = Prefab("AlarmClock", () =>
             {
                 Assets.Scripts.Props.AlarmClock clock = Add<Assets.Scripts.Props.AlarmClock>(null, "AlarmClock");
-                MenuPrefabs.Area(clock.gameObject.AddComponent<Selectable>(), new Vector3(0.15f, 0.1f, 0.1f));
-                clock.gameObject.AddComponent<Rigidbody>();
-                clock.gameObject.AddComponent<FloatingHoldable>();
+                Holdable(clock.gameObject, new Vector3(0.15f, 0.1f, 0.1f));
                 clock.RingingIndicator = Child(clock.gameObject, "Ringing");
                 return clock.gameObject;
             });
@@ -146,7 +140,7 @@ namespace Host
         /// The room's lighting configurations by name, without baked lightmaps; the room is lit
         /// in those whose names do not say otherwise.
         /// </summary>
-        private static LightmapRoom Lighting(GameObject room, params string[] names)
+        private static void Lighting(GameObject room, params string[] names)
         {
             LightmapRoom lighting = room.AddComponent<LightmapRoom>();
             lighting.LightingConfigs = new LightConfiguration[names.Length];
@@ -164,7 +158,6 @@ namespace Host
                 config.AmbientIntensity = 1f;
                 lighting.LightingConfigs[i] = config;
             }
-            return lighting;
         }
 
         public static GameObject PostGameState()

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Tests.Game;
 
 namespace Tests
 {
@@ -9,7 +10,6 @@ namespace Tests
     /// The bomb's and the timer's rules on a bomb built in code, outside any scene: strikes, the
     /// strike limit, the timer's rate and ticks, detonation at zero, and defusal.
     /// </summary>
-    [Collection("Game")]
     public class BombTests : IDisposable
     {
         private readonly Bomb bomb;
@@ -30,7 +30,6 @@ namespace Tests
         {
             Events.BombEvents.OnBombDetonated -= OnDetonated;
             Events.BombEvents.OnBombSolved -= OnSolved;
-            Game.Restart();
         }
 
         private void OnDetonated()
@@ -45,19 +44,7 @@ namespace Tests
 
         private T AddComponent<T>() where T : BombComponent
         {
-            T component = new GameObject(typeof(T).Name).AddComponent<T>();
-            component.transform.parent = bomb.transform;
-            component.Bomb = bomb;
-            bomb.BombComponents.Add(component);
-            return component;
-        }
-
-        private static void Run(float seconds)
-        {
-            for (int i = 0; i < Mathf.RoundToInt(seconds / 0.02f); i++)
-            {
-                EngineLoop.Step(0.02f);
-            }
+            return Place(bomb, new GameObject(typeof(T).Name).AddComponent<T>());
         }
 
         [Fact]

@@ -1,14 +1,13 @@
 using System;
 using System.Linq;
 using Assets.Scripts.Input;
-using Assets.Scripts.Manual;
 using Assets.Scripts.Platform;
-using Assets.Scripts.Progression;
 using Assets.Scripts.Settings;
 using InControl;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using static Tests.Game;
 
 namespace Tests
 {
@@ -18,21 +17,15 @@ namespace Tests
     /// the interactive manual goes from its grid to its page view and turns pages from the
     /// keyboard; the binding display names the controls bound to the manual's actions.
     /// </summary>
-    [Collection("Game")]
-    public class InputTests : IDisposable
+    public class InputTests
     {
         public InputTests()
         {
-            Game.NewInstall();
+            NewInstall();
             PlayerSettingsManager.Instance.Initialize();
         }
 
-        public void Dispose()
-        {
-            Game.Restart();
-        }
-
-        private static T Add<T>(GameObject parent, string name) where T : Component
+        private static T Child<T>(GameObject parent, string name) where T : Component
         {
             GameObject child = new GameObject(name);
             if (parent != null)
@@ -47,20 +40,12 @@ namespace Tests
             return new Material(Shader.Find("Standard")) { name = name };
         }
 
-        private static void Frames(int count)
-        {
-            for (int i = 0; i < count; i++)
-            {
-                EngineLoop.Step(0.02f);
-            }
-        }
-
         private static void Press(KeyCode key)
         {
             EngineLoop.SetKey(key, true);
-            Frames(1);
+            EngineLoop.Step(0.02f);
             EngineLoop.SetKey(key, false);
-            Frames(1);
+            EngineLoop.Step(0.02f);
         }
 
         /// <summary>
@@ -86,7 +71,7 @@ namespace Tests
             Selectable node = new GameObject(name).AddComponent<Selectable>();
             node.Parent = parent;
             node.Highlight = node.gameObject.AddComponent<Highlightable>();
-            SelectableArea area = Add<SelectableArea>(node.gameObject, name + "Area");
+            SelectableArea area = Child<SelectableArea>(node.gameObject, name + "Area");
             area.gameObject.layer = 11;
             area.transform.position = new Vector3(0, y, z);
             area.gameObject.AddComponent<BoxCollider>().size = new Vector3(1, height, 0.1f);
@@ -101,15 +86,15 @@ namespace Tests
         {
             float tan = (float)Math.Tan(Math.PI / 6);
             EngineLoop.MousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f * (1f + y / 2f / tan), 0);
-            Frames(1);
+            EngineLoop.Step(0.02f);
         }
 
         private static void Click(int button, int heldFrames = 1)
         {
             EngineLoop.SetMouseButton(button, true);
-            Frames(heldFrames);
+            Run(heldFrames * 0.02f);
             EngineLoop.SetMouseButton(button, false);
-            Frames(1);
+            EngineLoop.Step(0.02f);
         }
 
         [Fact]
@@ -131,7 +116,7 @@ namespace Tests
             keys.OnInteractEnded += obj => pressed += "up";
             input.RootSelectable = room;
             input.SelectRootDefault();
-            Frames(1);
+            EngineLoop.Step(0.02f);
 
             MouseAt(-0.6f);
             Assert.True(binder.Highlight.IsOn());
@@ -157,6 +142,9 @@ namespace Tests
             Click(1);
             Assert.Same(bomb, input.GetCurrentSelectable());
             Assert.Same(room, input.SelectableManager.GetCurrentParent());
+            MouseAt(-0.1f);
+            Assert.True(bomb.Highlight.IsOn());
+            Assert.False(keypad.Highlight.IsOn());
         }
 
         /// <summary>
@@ -174,17 +162,7 @@ namespace Tests
         [Fact]
         public void WithTheMouseTheBinderInTheSetupRoomIsPickedUpAndAMissionStarted()
         {
-            ProgressionManager.Instance.Initialize();
-            ProgressionManager.Instance.RecordHasWatchedGameOverview();
-            ProgressionManager.Instance.RecordUnlockedBombClass(ManualMetaData.BOMB_CLASSIFICATION);
-            ProgressionManager.Instance.RecordHasCompletedControlsTutorial();
-            ProgressionManager.Instance.WriteProgressionSaveData();
-            Game.Restart();
-            Host.GameHost.Start();
-            Frames(50);
-            Host.GameHost.Press("a");
-            Frames(150);
-            Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+            StartInSetupRoom();
             KTInputManager input = KTInputManager.Instance;
             Assert.Equal(ControlType.Gamepad, input.CurrentControlType);
 
@@ -196,12 +174,12 @@ namespace Tests
             int hovers = 0;
             binderSelectable.OnSelect += () => hovers++;
             EngineLoop.MousePosition = OnScreen(binder.transform.position);
-            Frames(2);
+            Run(0.04f);
             Assert.Equal(1, hovers);
             Assert.Null(input.SelectableManager.GetCurrentFloatingHoldable());
 
             Click(0);
-            Frames(50);
+            Run(1f);
             Assert.Same(binder.GetComponent<FloatingHoldable>(), input.SelectableManager.GetCurrentFloatingHoldable());
             // Picked up and opened on its contents.
             Assert.Same(binder, input.SelectableManager.GetCurrentParent().GetComponentInParent<BombBinder>());
@@ -210,11 +188,11 @@ namespace Tests
             MissionTableOfContentsMissionEntry entry = binder.GetComponentsInChildren<MissionTableOfContentsMissionEntry>().First(e => e.MissionID == "firsttime");
             EngineLoop.MousePosition = OnScreen(entry.transform.position);
             Click(0);
-            Frames(50);
+            Run(1f);
             Assert.True(binder.MissionDetailPage.gameObject.activeInHierarchy);
             EngineLoop.MousePosition = OnScreen(binder.MissionDetailPage.StartButton.transform.position);
             Click(0);
-            Frames(150);
+            Run(3f);
             Assert.Equal("gameplayLoadingScene", Host.GameHost.SceneName);
         }
 
@@ -235,37 +213,37 @@ namespace Tests
             GameObject root = new GameObject("InteractiveManualTest");
             root.SetActive(false);
             InteractiveManualTestBootstrap bootstrap = root.AddComponent<InteractiveManualTestBootstrap>();
-            bootstrap.SelectableManager = Add<SelectableManager>(root, "SelectableManager");
-            bootstrap.InteractiveManualControls = Add<InteractiveManualControls>(root, "Controls");
-            InteractiveManual manual = bootstrap.InteractiveManual = Add<InteractiveManual>(root, "Manual");
-            manual.HelpHUD = Add<InteractiveManualHelp>(manual.gameObject, "HelpHUD");
-            manual.HelpOverlay = Add<InteractiveManualHelp>(manual.gameObject, "HelpOverlay");
+            bootstrap.SelectableManager = Child<SelectableManager>(root, "SelectableManager");
+            bootstrap.InteractiveManualControls = Child<InteractiveManualControls>(root, "Controls");
+            InteractiveManual manual = bootstrap.InteractiveManual = Child<InteractiveManual>(root, "Manual");
+            manual.HelpHUD = Child<InteractiveManualHelp>(manual.gameObject, "HelpHUD");
+            manual.HelpOverlay = Child<InteractiveManualHelp>(manual.gameObject, "HelpOverlay");
 
-            InteractiveManualGridView grid = manual.GridView = Add<InteractiveManualGridView>(manual.gameObject, "GridView");
+            InteractiveManualGridView grid = manual.GridView = Child<InteractiveManualGridView>(manual.gameObject, "GridView");
             grid.gameObject.AddComponent<Selectable>();
             grid.ThumbnailPrefab = thumbnailPrefab;
             grid.ThumbnailsParent = new GameObject("Thumbnails");
             grid.ThumbnailsParent.transform.parent = grid.transform;
-            grid.PageNameLabel = Add<TextMeshPro>(grid.gameObject, "PageName");
+            grid.PageNameLabel = Child<TextMeshPro>(grid.gameObject, "PageName");
             grid.PageNames = new System.Collections.Generic.List<string>(pageNames);
             grid.ThumbnailMaterialsPC = Array.ConvertAll(pageNames, name => Mat("Thumbnail " + name));
             manual.ManualPageMaterials.AddRange(Array.ConvertAll(pageNames, name => Mat("Page " + name)));
 
-            InteractiveManualLargePageView pages = manual.LargePageView = Add<InteractiveManualLargePageView>(manual.gameObject, "LargePageView");
-            pages.ParentSelectable = Add<Selectable>(pages.gameObject, "Pages");
-            pages.Selectable = Add<Selectable>(pages.ParentSelectable.gameObject, "Page");
+            InteractiveManualLargePageView pages = manual.LargePageView = Child<InteractiveManualLargePageView>(manual.gameObject, "LargePageView");
+            pages.ParentSelectable = Child<Selectable>(pages.gameObject, "Pages");
+            pages.Selectable = Child<Selectable>(pages.ParentSelectable.gameObject, "Page");
             pages.ParentSelectable.Children = new[] { pages.Selectable };
             pages.PageSingleScalePivot = new GameObject("SinglePivot");
             pages.PageSingleScalePivot.transform.parent = pages.transform;
-            pages.PageSingle = Add<MeshRenderer>(pages.PageSingleScalePivot, "PageSingle");
+            pages.PageSingle = Child<MeshRenderer>(pages.PageSingleScalePivot, "PageSingle");
             pages.PageLeftPivot = new GameObject("LeftPivot");
             pages.PageLeftPivot.transform.parent = pages.transform;
-            pages.PageLeft = Add<MeshRenderer>(pages.PageLeftPivot, "PageLeft");
+            pages.PageLeft = Child<MeshRenderer>(pages.PageLeftPivot, "PageLeft");
             pages.PageRightPivot = new GameObject("RightPivot");
             pages.PageRightPivot.transform.parent = pages.transform;
-            pages.PageRight = Add<MeshRenderer>(pages.PageRightPivot, "PageRight");
+            pages.PageRight = Child<MeshRenderer>(pages.PageRightPivot, "PageRight");
             root.SetActive(true);
-            Frames(1);
+            EngineLoop.Step(0.02f);
             return manual;
         }
 
@@ -281,7 +259,7 @@ namespace Tests
             SelectableManager manager = manual.SelectableManager;
             // As the second screen does once a player claims it.
             manager.Select(manual.GridView.GetComponent<Selectable>());
-            Frames(1);
+            EngineLoop.Step(0.02f);
             Assert.Equal("Intro", manual.GridView.PageNameLabel.text);
 
             Press(KeyCode.RightArrow);
@@ -333,23 +311,23 @@ namespace Tests
             GameObject displayObject = new GameObject("BindingDisplay");
             displayObject.SetActive(false);
             BindingDisplay display = displayObject.AddComponent<BindingDisplay>();
-            display.ButtonCallout = Add<ButtonCallout>(displayObject, "ButtonCallout");
-            display.ButtonCallout.Icon = Add<MeshRenderer>(display.ButtonCallout.gameObject, "Icon");
-            display.ButtonCallout.FallbackText = Add<TextMeshPro>(display.ButtonCallout.gameObject, "Text");
+            display.ButtonCallout = Child<ButtonCallout>(displayObject, "ButtonCallout");
+            display.ButtonCallout.Icon = Child<MeshRenderer>(display.ButtonCallout.gameObject, "Icon");
+            display.ButtonCallout.FallbackText = Child<TextMeshPro>(display.ButtonCallout.gameObject, "Text");
             display.PlayerActions = new[] { "Change Selection Left", "Change Selection Right", "Select", "Deselect" };
             displayObject.SetActive(true);
             ManualControls controls = new GameObject("Controls").AddComponent<ManualControls>();
-            Frames(1);
+            EngineLoop.Step(0.02f);
 
             // A pad shows one icon per control, the d-pad once for both directions.
             display.SetPlayerActionSet(controls.ActionsFor(new InputDevice("Gamepad")));
-            Frames(1);
+            EngineLoop.Step(0.02f);
             ButtonCallout[] callouts = display.GetComponentsInChildren<ButtonCallout>();
             Assert.Equal(new[] { "DPad", "A", "B" }, Array.ConvertAll(callouts, c => c.Icon.gameObject.activeSelf ? c.Icon.sharedMaterial.name : null));
 
             // The keyboard (no device) names its keys.
             display.SetPlayerActionSet(controls.ActionsFor(InputDevice.Null));
-            Frames(1);
+            EngineLoop.Step(0.02f);
             callouts = display.GetComponentsInChildren<ButtonCallout>();
             Assert.Single(callouts);
             Assert.False(callouts[0].Icon.gameObject.activeSelf);

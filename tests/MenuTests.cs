@@ -6,31 +6,27 @@ using Assets.Scripts.DossierMenu;
 using Assets.Scripts.Missions;
 using Assets.Scripts.Platform;
 using Assets.Scripts.Settings;
-using Assets.Scripts.Manual;
-using Assets.Scripts.Progression;
 using System.Linq;
-using System.Reflection;
 using Host;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using static Tests.Game;
 
 namespace Tests
 {
     /// <summary>
     /// Issue 8's jobs that run on objects built in code: the demo recorder records a named object's
-    /// motion into a demo project and plays it back, and refuses to record over recorded data; the
-    /// dossier's graphics and demo pages change and save the settings they show.
+    /// motion into a demo project and plays it back, and refuses to record over recorded data.
     /// </summary>
-    [Collection("Game")]
-    public class MenuTests : IDisposable
+    public class MenuTests
     {
         private readonly DemoProject project;
         private readonly GameObject emptyPrefab;
 
         public MenuTests()
         {
-            Game.NewInstall();
+            NewInstall();
             PlayerSettingsManager.Instance.Initialize();
             // The platform's player controller comes from the Host's prefabs; one built here keeps
             // the demo manager's platform start from loading them.
@@ -49,15 +45,6 @@ namespace Tests
             project.Mission = mission;
             project.Seed = 7;
             project.Targets = new[] { new DemoProject.Target { DataType = DemoRecorderData.DataTypeEnum.HMD, ObjectName = "Head" } };
-        }
-
-        public void Dispose()
-        {
-            // The demo manager sets the mission to load for the next round; the next test starts
-            // without one.
-            GameplayState.MissionToLoad = null;
-            GameplayState.BombSeedToUse = -1;
-            Game.Restart();
         }
 
         private DemoRecorderManager StartManager(DemoRecorderManager.DemoStateEnum state)
@@ -142,205 +129,17 @@ namespace Tests
             Assert.Single(recorded.Ticks);
             Assert.Null(head.GetComponent<DemoRecorder>());
         }
-
-        /// <summary>
-        /// A dossier page as MainMenu sets it up, on a menu whose own Awake does not run: the entry
-        /// prefabs, the entry anchor and the title, with an input manager for the page's layout.
-        /// </summary>
-        private static T BuildPage<T>() where T : MenuPage
-        {
-            GameObject entryPrefab;
-            GameObject plusMinusPrefab;
-            GameObject selectableManagerPrefab;
-            using (EngineLoop.Prefabs())
-            {
-                entryPrefab = new GameObject("MenuEntry");
-                entryPrefab.AddComponent<MenuEntry>().EntryText = AddChild<TextMeshPro>(entryPrefab, "Text");
-                plusMinusPrefab = new GameObject("MenuEntryPlusMinus");
-                MenuEntryPlusMinus plusMinus = plusMinusPrefab.AddComponent<MenuEntryPlusMinus>();
-                plusMinus.MinusEntry = AddChild<MenuEntry>(plusMinusPrefab, "Minus");
-                plusMinus.PlusEntry = AddChild<MenuEntry>(plusMinusPrefab, "Plus");
-                plusMinus.LabelValue = AddChild<TextMeshPro>(plusMinusPrefab, "Label");
-                plusMinus.TextValue = AddChild<TextMeshPro>(plusMinusPrefab, "Value");
-                selectableManagerPrefab = new GameObject("SelectableManager");
-                selectableManagerPrefab.AddComponent<SelectableManager>();
-            }
-            GameObject inputObject = new GameObject("KTInputManager");
-            inputObject.SetActive(false);
-            inputObject.AddComponent<KTInputManager>().SelectableManagerPrefab = selectableManagerPrefab;
-            inputObject.SetActive(true);
-
-            GameObject menuObject = new GameObject("Dossier");
-            menuObject.SetActive(false);
-            MainMenu menu = menuObject.AddComponent<MainMenu>();
-            menu.MenuEntryPrefab = entryPrefab;
-            menu.MenuEntryPlusMinusPrefab = plusMinusPrefab;
-            menu.EntryAnchor = new GameObject("EntryAnchor").transform;
-            GameObject title = new GameObject("Title");
-            title.AddComponent<TextMeshPro>();
-            menu.TitleText = title.AddComponent<TypewrittenText>();
-
-            GameObject pageObject = new GameObject(typeof(T).Name);
-            pageObject.SetActive(false);
-            T page = pageObject.AddComponent<T>();
-            page.Parent = menu;
-            pageObject.SetActive(true);
-            page.Initialize();
-            return page;
-        }
-
-        private static T AddChild<T>(GameObject parent, string name) where T : Component
-        {
-            GameObject child = new GameObject(name);
-            child.transform.parent = parent.transform;
-            return child.AddComponent<T>();
-        }
-
-        private static MenuEntry Entry(MenuPage page, string name)
-        {
-            foreach (MenuEntry entry in page.GetComponentsInChildren<MenuEntry>(true))
-            {
-                if (entry.name == name)
-                {
-                    return entry;
-                }
-            }
-            throw new InvalidOperationException("No entry " + name);
-        }
-
-        private static void Back(MenuPage page)
-        {
-            page.GetComponent<Selectable>().OnCancel();
-        }
-
-        private class SceneManagerAccess : SceneManager
-        {
-            public static void Use(SceneManager sceneManager)
-            {
-                Instance = sceneManager;
-            }
-        }
-
-        [Fact]
-        public void GraphicsPageStepsAntiAliasingTogglesVSyncAndSavesOnBack()
-        {
-            GameObject sceneManagerObject = new GameObject("SceneManager");
-            sceneManagerObject.SetActive(false);
-            SceneManagerAccess.Use(sceneManagerObject.AddComponent<SceneManager>());
-            GraphicsMenuPage page = BuildPage<GraphicsMenuPage>();
-            MenuEntryPlusMinus antiAliasing = (MenuEntryPlusMinus)Entry(page, "AntiAliasing");
-            Assert.Equal("Anti-Aliasing", antiAliasing.LabelValue.text);
-            Assert.Equal("4x", antiAliasing.TextValue.text);
-
-            antiAliasing.PlusEntry.HandleInteract();
-            antiAliasing.PlusEntry.HandleInteract();
-            Assert.Equal("8x", antiAliasing.TextValue.text);
-            Assert.Equal(8, QualitySettings.antiAliasing);
-            for (int i = 0; i < 4; i++)
-            {
-                antiAliasing.MinusEntry.HandleInteract();
-            }
-            Assert.Equal("Off", antiAliasing.TextValue.text);
-            Assert.Equal(0, QualitySettings.antiAliasing);
-            antiAliasing.PlusEntry.HandleInteract();
-
-            MenuEntry vSync = Entry(page, "VSync");
-            Assert.Equal("VSync: On", vSync.EntryText.text);
-            vSync.HandleInteract();
-            Assert.Equal("VSync: Off", vSync.EntryText.text);
-            Assert.Equal(0, QualitySettings.vSyncCount);
-            Back(page);
-
-            Game.Restart();
-            PlayerSettingsManager.Instance.Initialize();
-            Assert.Equal(2, PlayerSettingsManager.Instance.PlayerSettings.AntiAliasing);
-            Assert.Equal(0, PlayerSettingsManager.Instance.PlayerSettings.VSync);
-        }
-
-        [Fact]
-        public void DemoPageCyclesTheModeAndItTakesEffectOnTheNextStart()
-        {
-            DemoManager.Instance.Initialize();
-            Assert.Equal(DemoSettings.DemoModeEnum.FromFile, DemoManager.Instance.Settings.Mode);
-            DemoMenuPage page = BuildPage<DemoMenuPage>();
-            MenuEntryPlusMinus mode = (MenuEntryPlusMinus)Entry(page, "DemoMode");
-            Assert.Equal("FromFile", mode.TextValue.text);
-
-            mode.PlusEntry.HandleInteract();
-            Assert.Equal("Off", mode.TextValue.text);
-            mode.PlusEntry.HandleInteract();
-            mode.PlusEntry.HandleInteract();
-            mode.MinusEntry.HandleInteract();
-            Assert.Equal("Conference", mode.TextValue.text);
-            Assert.False(DemoManager.Instance.Settings.ShowRestartDemoLabels);
-            Back(page);
-
-            Game.Restart();
-            PlayerSettingsManager.Instance.Initialize();
-            DemoManager.Instance.Initialize();
-            Assert.Equal(DemoSettings.DemoModeEnum.Conference, DemoManager.Instance.Settings.Mode);
-            Assert.True(DemoManager.Instance.Settings.ShowRestartDemoLabels);
-        }
     }
 
     /// <summary>
     /// Issue 8's jobs played from the setup room the Host builds: the binder, the freeplay case,
-    /// the dossier, the result and leaderboard pages and the tournament whiteboard.
+    /// the dossier and its pages, the result and leaderboard pages.
     /// </summary>
-    [Collection("Game")]
-    public class RoomMenuTests : IDisposable
+    public class RoomMenuTests
     {
         public RoomMenuTests()
         {
-            Game.NewInstall();
-            // A static that an earlier test's round may have set.
-            GameplayState.MissionToLoad = null;
-        }
-
-        public void Dispose()
-        {
-            Game.Restart();
-        }
-
-        private static void Run(float seconds)
-        {
-            for (float t = 0f; t < seconds; t += 0.02f)
-            {
-                EngineLoop.Step(0.02f);
-            }
-        }
-
-        private static void Type(params string[] words)
-        {
-            foreach (string word in words)
-            {
-                Assert.True(GameHost.Press(word), word);
-                Run(0.5f);
-            }
-        }
-
-        /// <summary>
-        /// A player past the first launch, with the given missions beaten, starts the game into
-        /// the setup room.
-        /// </summary>
-        private static void StartInSetupRoom(params string[] beaten)
-        {
-            ProgressionManager.Instance.Initialize();
-            ProgressionManager.Instance.RecordHasWatchedGameOverview();
-            ProgressionManager.Instance.RecordUnlockedBombClass(ManualMetaData.BOMB_CLASSIFICATION);
-            ProgressionManager.Instance.RecordHasCompletedControlsTutorial();
-            foreach (string mission in beaten)
-            {
-                ProgressionManager.Instance.RecordBeatMission(mission);
-                ProgressionManager.Instance.RecordStartedAGame();
-            }
-            ProgressionManager.Instance.WriteProgressionSaveData();
-            Game.Restart();
-            GameHost.Start();
-            Run(1f);
-            Type("a");
-            Run(2.5f);
-            Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+            NewInstall();
         }
 
         private static string Selected()
@@ -477,7 +276,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheDossiersSoundOptionsAccessibilityAndCreditsPagesChangeAndSaveWhatTheyShow()
+        public void TheDossiersSoundGraphicsOptionsAccessibilityAndCreditsPagesChangeWhatTheyShowForTheNextStart()
         {
             StartInSetupRoom();
             Type("right", "a");
@@ -489,7 +288,14 @@ namespace Tests
             Type("a", "a", "down", "a", "right", "a", "a");
             Assert.Equal("- 80% + - 100% + Back", Texts<SoundMenuPage>());
             Type("left", "a");
-            Type("b", "down", "down", "a");
+
+            // Graphics: anti-aliasing up past its top and down past off, then to 2x; VSync off.
+            Type("b", "down", "a", "right", "a", "a", "a");
+            Assert.Equal("- + Anti-Aliasing 8x VSync: On Back", Texts<GraphicsMenuPage>());
+            Type("left", "a", "a", "a", "a");
+            Assert.Equal("- + Anti-Aliasing Off VSync: On Back", Texts<GraphicsMenuPage>());
+            Assert.Equal(0, QualitySettings.antiAliasing);
+            Type("right", "a", "down", "a", "b", "down", "a");
             Assert.Equal("Vibration | Vibration: No", Selected());
 
             // Accessibility: the first veto takes the first module by name.
@@ -504,10 +310,34 @@ namespace Tests
             Type("b", "b");
             Assert.Equal("Options | Options", Selected());
 
-            Game.Restart();
-            PlayerSettingsManager.Instance.Initialize();
+            // The next start reads them back.
+            Restart();
+            StartToMainScene();
             PlayerSettings settings = PlayerSettingsManager.Instance.PlayerSettings;
-            Assert.Equal("80 90 False Venn", string.Join(" ", settings.MusicVolume, settings.SFXVolume, settings.RumbleEnabled, settings.AccessibilitySettings.AccessibilityVeto[0]));
+            Assert.Equal("80 90 2 0 False Venn", string.Join(" ", settings.MusicVolume, settings.SFXVolume, settings.AntiAliasing, settings.VSync, settings.RumbleEnabled, settings.AccessibilitySettings.AccessibilityVeto[0]));
+        }
+
+        [Fact]
+        public void TheDemoPageCyclesTheModeAndItTakesEffectOnTheNextStart()
+        {
+            // The developers' switch that puts the demo page in the dossier.
+            FinishFirstLaunch();
+            MainMenu.SHOW_DEMO_OPTIONS = true;
+            StartToMainScene();
+            Type("right", "a", "down", "a");
+            Assert.Equal("- + Demo Mode FromFile Back", Texts<DemoMenuPage>());
+            Type("right", "a");
+            Assert.Equal("- + Demo Mode Off Back", Texts<DemoMenuPage>());
+            Type("a", "a", "left", "a");
+            Assert.Equal("- + Demo Mode Conference Back", Texts<DemoMenuPage>());
+            Assert.False(DemoManager.Instance.Settings.ShowRestartDemoLabels);
+            Type("b");
+
+            Restart();
+            PlayerSettingsManager.Instance.Initialize();
+            DemoManager.Instance.Initialize();
+            Assert.Equal(DemoSettings.DemoModeEnum.Conference, DemoManager.Instance.Settings.Mode);
+            Assert.True(DemoManager.Instance.Settings.ShowRestartDemoLabels);
         }
 
         [Fact]
@@ -516,12 +346,7 @@ namespace Tests
             StartInSetupRoom();
             Type("a", "down", "down", "a", "a");
             Run(20f);
-            Bomb bomb = SceneManager.Instance.GameplayState.Bomb;
-            MethodInfo handlePass = typeof(BombComponent).GetMethod("HandlePass", BindingFlags.Instance | BindingFlags.NonPublic);
-            foreach (BombComponent component in bomb.BombComponents.Where(c => c.IsSolvable).ToList())
-            {
-                handlePass.Invoke(component, null);
-            }
+            PassEveryModule(SceneManager.Instance.GameplayState.Bomb);
             Run(15f);
             Assert.Equal(SceneManager.State.PostGame, SceneManager.Instance.CurrentState);
             BombBinder binder = SceneManager.Instance.PostGameState.Room.BombBinder;

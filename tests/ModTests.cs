@@ -4,9 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
-using Assets.Scripts.Manual;
 using Assets.Scripts.Missions;
-using Assets.Scripts.Progression;
 using Assets.Scripts.Records;
 using Assets.Scripts.Services;
 using Assets.Scripts.Settings;
@@ -18,6 +16,7 @@ using log4net.Appender;
 using log4net.Config;
 using UnityEngine;
 using Xunit;
+using static Tests.Game;
 
 namespace Tests
 {
@@ -26,25 +25,14 @@ namespace Tests
     /// mod folders when the player's settings allow mods, and the proxies that answer a mod's
     /// bomb info, game info, game commands and gamepad.
     /// </summary>
-    public class ModTests : IDisposable
+    public class ModTests
     {
         private readonly MemoryAppender log = new MemoryAppender();
 
         public ModTests()
         {
-            Game.NewInstall();
-            var repository = LogManager.GetRepository(typeof(Mod).Assembly);
-            repository.ResetConfiguration();
-            BasicConfigurator.Configure(repository, log);
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("STEAM_WORKSHOP_PATH", null);
-            KTInputManager.CurrentDevice = InputDevice.Null;
-            GameplayState.MissionToLoad = null;
-            GameplayState.BombSeedToUse = -1;
-            LogManager.GetRepository(typeof(Mod).Assembly).ResetConfiguration();
+            NewInstall();
+            BasicConfigurator.Configure(LogManager.GetRepository(typeof(Mod).Assembly), log);
         }
 
         /// <summary>
@@ -83,14 +71,6 @@ namespace Tests
             return AppDomain.CurrentDomain.GetAssemblies().Any(a => a.GetName().Name == assemblyName);
         }
 
-        private static void Run(float seconds)
-        {
-            for (int i = 0; i < Mathf.RoundToInt(seconds / 0.02f); i++)
-            {
-                EngineLoop.Step(0.02f);
-            }
-        }
-
         private bool Logged(string text)
         {
             return log.GetEvents().Any(e => e.RenderedMessage.Contains(text));
@@ -100,12 +80,12 @@ namespace Tests
         public void AModFolderLoadsItsNameSettingsAssembliesBundleAndManuals()
         {
             string id = "mod" + Guid.NewGuid().ToString("N");
-            string folder = WriteMod(Path.Combine(Game.DataFolder, "workshop", "item"), id);
+            string folder = WriteMod(Path.Combine(DataFolder, "workshop", "item"), id);
 
             Mod mod = Mod.LoadMod(folder);
 
             Assert.Equal(id, mod.ModName);
-            string settingsFile = Game.SavedFile(Path.Combine("Modsettings", id + "-settings.txt"));
+            string settingsFile = SavedFile(Path.Combine("Modsettings", id + "-settings.txt"));
             Assert.Equal("{\"Volume\": 3}", File.ReadAllText(settingsFile));
             Assert.Equal("{\"Volume\": 3}", typeof(Mod).GetField("modSettings", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(mod));
             Assert.True(IsLoaded(id));
@@ -126,12 +106,12 @@ namespace Tests
         public void AFolderWithoutModInfoIsNamedAfterTheFolder()
         {
             string id = "mod" + Guid.NewGuid().ToString("N");
-            string folder = WriteMod(Path.Combine(Game.DataFolder, "workshop", id), id, withInfo: false);
+            string folder = WriteMod(Path.Combine(DataFolder, "workshop", id), id, withInfo: false);
 
             Mod mod = Mod.LoadMod(folder);
 
             Assert.Equal(id, mod.ModName);
-            Assert.True(File.Exists(Game.SavedFile(Path.Combine("Modsettings", id + "-settings.txt"))));
+            Assert.True(File.Exists(SavedFile(Path.Combine("Modsettings", id + "-settings.txt"))));
             Assert.True(IsLoaded(id));
         }
 
@@ -139,7 +119,7 @@ namespace Tests
         public void ModsLoadFromThePlatformsFoldersOnlyWhenTheSettingsAllowThem()
         {
             string id = "mod" + Guid.NewGuid().ToString("N");
-            string workshop = Path.Combine(Game.DataFolder, "workshop");
+            string workshop = Path.Combine(DataFolder, "workshop");
             WriteMod(Path.Combine(workshop, "1"), id);
             Environment.SetEnvironmentVariable("STEAM_WORKSHOP_PATH", workshop);
 
@@ -148,17 +128,17 @@ namespace Tests
             new GameObject("ModManager").AddComponent<ModManager>();
 
             Assert.False(ModManager.Instance.ModsEnabled);
-            Assert.False(Directory.Exists(Game.SavedFile("Modsettings")));
+            Assert.False(Directory.Exists(SavedFile("Modsettings")));
             Assert.False(IsLoaded(id));
 
-            Game.Restart();
+            Restart();
             PlayerSettingsManager.Instance.Initialize();
             PlayerSettingsManager.Instance.PlayerSettings.UseModsAlways = true;
             AbstractServices.Instance.Initialize();
             new GameObject("ModManager").AddComponent<ModManager>();
 
             Assert.True(ModManager.Instance.ModsEnabled);
-            Assert.True(File.Exists(Game.SavedFile(Path.Combine("Modsettings", id + "-settings.txt"))));
+            Assert.True(File.Exists(SavedFile(Path.Combine("Modsettings", id + "-settings.txt"))));
             Assert.True(IsLoaded(id));
         }
 
@@ -233,39 +213,6 @@ namespace Tests
             return Place(bomb, component);
         }
 
-        private static T Place<T>(Bomb bomb, T component) where T : BombComponent
-        {
-            component.transform.parent = bomb.transform;
-            component.Bomb = bomb;
-            bomb.BombComponents.Add(component);
-            return component;
-        }
-
-        /// <summary>
-        /// The round the bomb is in play in, as the scene manager holds it once gameplay is entered;
-        /// the states are set on objects that never wake, since only the bomb is asked for.
-        /// </summary>
-        private class RoundAccess : GameplayState
-        {
-            public static void Play(Bomb bomb)
-            {
-                GameObject states = new GameObject("SceneManager");
-                states.SetActive(false);
-                RoundAccess round = states.AddComponent<RoundAccess>();
-                round.Bomb = bomb;
-                states.AddComponent<SceneManagerAccess>().Use(round);
-            }
-        }
-
-        private class SceneManagerAccess : SceneManager
-        {
-            public void Use(GameplayState round)
-            {
-                Instance = this;
-                GameplayState = round;
-            }
-        }
-
         [Fact]
         public void ModBombInfoAnswersFromTheBombInPlay()
         {
@@ -275,7 +222,7 @@ namespace Tests
             Assert.Empty(info.ModuleNamesHandler());
 
             Bomb bomb = BuildBomb(125f);
-            RoundAccess.Play(bomb);
+            SceneAccess.Install(bomb);
             bomb.GetTimer().StartTimer();
             Run(1.5f);
             bomb.OnStrike(null);
@@ -317,7 +264,7 @@ namespace Tests
         {
             KMGameCommands commands = ModPart<KMGameCommands, ModGameCommands>();
             Bomb bomb = BuildBomb(300f);
-            RoundAccess.Play(bomb);
+            SceneAccess.Install(bomb);
             Mission mission = ScriptableObject.CreateInstance<Mission>();
             mission.GeneratorSetting.NumStrikes = 3;
             RecordManager.Instance.Initialize();
@@ -336,18 +283,7 @@ namespace Tests
         [Fact]
         public void AModStartsAMissionWithASeed()
         {
-            // A player past the first launch, started to the setup room.
-            ProgressionManager.Instance.Initialize();
-            ProgressionManager.Instance.RecordHasWatchedGameOverview();
-            ProgressionManager.Instance.RecordUnlockedBombClass(ManualMetaData.BOMB_CLASSIFICATION);
-            ProgressionManager.Instance.RecordHasCompletedControlsTutorial();
-            ProgressionManager.Instance.WriteProgressionSaveData();
-            Game.Restart();
-            GameHost.Start();
-            Run(1f);
-            GameHost.Press("a");
-            Run(3f);
-            Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+            StartInSetupRoom();
 
             ModPart<KMGameCommands, ModGameCommands>().OnStartMission("firsttime", "42");
             Run(15f);

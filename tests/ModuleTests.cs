@@ -4,14 +4,13 @@ using System.Linq;
 using System.Reflection;
 using Assets.Prototype.GasVent;
 using Assets.Scripts.Components;
-using Assets.Scripts.Manual;
 using Assets.Scripts.Missions;
-using Assets.Scripts.Progression;
 using Assets.Scripts.Rules;
 using Assets.Scripts.Settings;
 using Host;
 using UnityEngine;
 using Xunit;
+using static Tests.Game;
 using Object = UnityEngine.Object;
 
 namespace Tests
@@ -21,7 +20,6 @@ namespace Tests
     /// built, and each module solved and struck through the SelectableManager as the gamepad's select
     /// button works it, with the answer read from the rule sets as the manual gives it.
     /// </summary>
-    [Collection("Game")]
     public class ModuleTests : IDisposable
     {
         private Bomb bomb;
@@ -32,24 +30,14 @@ namespace Tests
         /// </summary>
         public ModuleTests()
         {
-            Game.NewInstall();
-            ProgressionManager.Instance.Initialize();
-            ProgressionManager.Instance.RecordHasWatchedGameOverview();
-            ProgressionManager.Instance.RecordUnlockedBombClass(ManualMetaData.BOMB_CLASSIFICATION);
-            ProgressionManager.Instance.RecordHasCompletedControlsTutorial();
-            GameHost.Start();
-            Run(1f);
-            GameHost.Press("a");
-            Run(3f);
+            NewInstall();
+            StartInSetupRoom();
             Events.BombComponentEvents.OnComponentPass += OnPass;
         }
 
         public void Dispose()
         {
             Events.BombComponentEvents.OnComponentPass -= OnPass;
-            GameplayState.MissionToLoad = null;
-            GameplayState.FreeplaySettings = null;
-            Game.Restart();
         }
 
         private void OnPass(BombComponent component, bool finalPass)
@@ -137,17 +125,6 @@ namespace Tests
         {
             Hold(target).OnInteractEnded();
             EngineLoop.Step(0.02f);
-        }
-
-        /// <summary>
-        /// Frames for the given time, or until done says so.
-        /// </summary>
-        private static void Run(float seconds, Func<bool> done = null)
-        {
-            for (int i = 0; i < Mathf.RoundToInt(seconds / 0.02f) && (done == null || !done()); i++)
-            {
-                EngineLoop.Step(0.02f);
-            }
         }
 
         /// <summary>

@@ -66,15 +66,6 @@ namespace Tests
         }
 
         [Fact]
-        public void EveryVennWireStateHasAnInstruction()
-        {
-            VennWireRuleSet rules = Rules(RuleManager.DEFAULT_SEED).VennWireRuleSet;
-
-            Assert.Equal(16, rules.RuleDict.Count);
-            Assert.All(AllVennStates(), state => Assert.True(rules.RuleDict.ContainsKey(state)));
-        }
-
-        [Fact]
         public void WireSequenceAnswersEveryWireAndCutsEachWireSomewhere()
         {
             WireSequenceRuleSet rules = Rules(RuleManager.DEFAULT_SEED).WireSequenceRuleSet;

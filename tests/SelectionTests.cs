@@ -2,30 +2,24 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
+using static Tests.Game;
 using Direction = BombGame.Direction;
 
 namespace Tests
 {
     /// <summary>
     /// Issue 7's selection rules on trees of Selectables built in code: moving through a parent's
-    /// grid, drilling in on interact, going back up on cancel, a locked selection, which areas take
-    /// pointer hits, a held object's faces, and the same moves from the gamepad.
+    /// grid, drilling in on interact, going back up on cancel, a locked selection, a held object's
+    /// faces, and the same moves from the gamepad.
     /// </summary>
-    [Collection("Game")]
-    public class SelectionTests : IDisposable
+    public class SelectionTests
     {
         private readonly SelectableManager manager;
 
         public SelectionTests()
         {
-            Game.NewInstall();
+            NewInstall();
             manager = new GameObject("SelectableManager").AddComponent<SelectableManager>();
-        }
-
-        public void Dispose()
-        {
-            KTInputManager.CurrentDevice = InControl.InputDevice.Null;
-            Game.Restart();
         }
 
         private static Selectable Node(string name, Selectable parent = null)
@@ -233,85 +227,10 @@ namespace Tests
             Assert.Equal("other", Selected());
         }
 
-        /// <summary>
-        /// A box on the selectable layer in front of the node, at the given height.
-        /// </summary>
-        private static void AddArea(Selectable selectable, float y, float z)
-        {
-            GameObject areaObject = new GameObject(selectable.name + "Area");
-            areaObject.layer = 11;
-            areaObject.transform.position = new Vector3(0, y, z);
-            areaObject.transform.parent = selectable.transform;
-            areaObject.AddComponent<BoxCollider>().size = new Vector3(1, 0.5f, 0.1f);
-            areaObject.AddComponent<SelectableArea>().Selectable = selectable;
-        }
-
-        private static string Hit(float y)
-        {
-            RaycastHit hit;
-            if (!Physics.Raycast(new Ray(new Vector3(0, y, -5), Vector3.forward), out hit, 100, 1 << 11))
-            {
-                return null;
-            }
-            return hit.collider.GetComponent<SelectableArea>().Selectable.name;
-        }
-
-        [Fact]
-        public void OnlyTheChildrenBeingNavigatedTakePointerHits()
-        {
-            Selectable root = Grid("Room", null, 1, "bomb", "binder");
-            Selectable bomb = Child(root, "bomb");
-            bomb.Children = new[] { Node("wires"), Node("keypad") };
-            bomb.Init();
-            // The bomb's box stands behind its modules' boxes, the binder below them.
-            AddArea(bomb, 0, 1);
-            AddArea(bomb.Children[0], 0, 0);
-            AddArea(bomb.Children[1], 0.6f, 0);
-            AddArea(Child(root, "binder"), -2, 0);
-
-            manager.Select(root);
-            EngineLoop.Step(0.02f);
-            Assert.Equal("bomb", Hit(0));
-            Assert.Null(Hit(0.6f));
-            Assert.Equal("binder", Hit(-2));
-
-            manager.HandleInteract();
-            EngineLoop.Step(0.02f);
-            Assert.Equal("wires", Hit(0));
-            Assert.Equal("keypad", Hit(0.6f));
-            Assert.Null(Hit(-2));
-
-            manager.HandleCancel();
-            EngineLoop.Step(0.02f);
-            Assert.Equal("bomb", Hit(0));
-            Assert.Null(Hit(0.6f));
-        }
-
-        /// <summary>
-        /// The input manager with this test's selectable manager, as the held object reaches it
-        /// through KTInputManager.Instance.
-        /// </summary>
-        private SelectableManager StartInputManager(GameObject gamepadControlsPrefab = null)
-        {
-            GameObject managerPrefab;
-            using (EngineLoop.Prefabs())
-            {
-                managerPrefab = new GameObject("SelectableManager");
-                managerPrefab.AddComponent<SelectableManager>();
-            }
-            GameObject inputObject = new GameObject("InputManager");
-            inputObject.SetActive(false);
-            KTInputManager inputManager = inputObject.AddComponent<KTInputManager>();
-            inputManager.SelectableManagerPrefab = managerPrefab;
-            inputManager.GamepadControlsPrefab = gamepadControlsPrefab;
-            inputObject.SetActive(true);
-            return KTInputManager.Instance.SelectableManager;
-        }
-
         [Fact]
         public void AHeldObjectIsNavigatedFaceByFaceAndPutDownOnCancel()
         {
-            SelectableManager inputSelection = StartInputManager();
+            SelectableManager inputSelection = StartInputManager().SelectableManager;
             Selectable room = Grid("Room", null, 1, "bomb");
             Selectable bomb = Child(room, "bomb");
             Selectable front = Grid("FrontFace", bomb, 2, "wires", "button");
@@ -353,10 +272,7 @@ namespace Tests
             inputSelection.HandleInteract();
             Assert.Equal("cap", inputSelection.GetCurrentSelectable().name);
             Assert.True(inputSelection.IsRotatingToFocus());
-            for (int i = 0; i < 30; i++)
-            {
-                EngineLoop.Step(0.02f);
-            }
+            Run(0.6f);
             Assert.False(inputSelection.IsRotatingToFocus());
 
             inputSelection.HandleCancel();
@@ -381,7 +297,7 @@ namespace Tests
             InControl.InputDevice pad = new InControl.InputDevice("Gamepad");
             InControl.InputManager.AttachDevice(pad);
             KTInputManager.CurrentDevice = pad;
-            SelectableManager inputSelection = StartInputManager(gamepadPrefab);
+            SelectableManager inputSelection = StartInputManager(gamepadPrefab).SelectableManager;
             Selectable room = Grid("Room", null, 1, "bomb", "binder");
             Selectable bomb = Child(room, "bomb");
             bomb.Children = new[] { Node("wires"), Node("keypad") };
@@ -407,25 +323,6 @@ namespace Tests
             Assert.Equal("keypad", inputSelection.GetCurrentSelectable().name);
             press(InControl.InputControlType.Action2);
             Assert.Equal("bomb", inputSelection.GetCurrentSelectable().name);
-        }
-
-        [Fact]
-        public void InteractAndItsEndReachTheInteractiveObject()
-        {
-            Selectable root = Grid("Module", null, 1, "button");
-            Selectable button = Child(root, "button");
-            InteractiveObject pressable = button.gameObject.AddComponent<InteractiveObject>();
-            List<string> events = new List<string>();
-            pressable.OnInteract += obj => events.Add("down");
-            pressable.OnInteractEnded += obj => events.Add("up");
-
-            manager.Select(root);
-            manager.HandleInteract();
-            Assert.True(button.IsInteracting());
-            Assert.False(button.HasInteractEnded);
-            button.OnInteractEnded();
-            Assert.False(button.IsInteracting());
-            Assert.Equal(new[] { "down", "up" }, events);
         }
     }
 }

@@ -1,15 +1,14 @@
 using System.Collections.Generic;
 using System.Linq;
 using Assets.Scripts.Manual;
-using Assets.Scripts.Missions;
 using Assets.Scripts.Progression;
 using Assets.Scripts.Records;
 using Assets.Scripts.Rules;
-using Assets.Scripts.Settings;
 using Host;
 using InControl;
 using UnityEngine;
 using Xunit;
+using static Tests.Game;
 
 namespace Tests
 {
@@ -17,63 +16,11 @@ namespace Tests
     /// Issue 10's start: the game boots through the Host's scenes with stepped time and is played
     /// with the Host's pad words.
     /// </summary>
-    [Collection("Game")]
-    public class StartTests : System.IDisposable
+    public class StartTests
     {
         public StartTests()
         {
-            Game.NewInstall();
-        }
-
-        public void Dispose()
-        {
-            Game.Restart();
-        }
-
-        private static void Run(float seconds)
-        {
-            for (float t = 0f; t < seconds; t += 0.02f)
-            {
-                EngineLoop.Step(0.02f);
-            }
-        }
-
-        private static void Press(string word, float seconds = 0.5f)
-        {
-            Assert.True(GameHost.Press(word));
-            Run(seconds);
-        }
-
-        /// <summary>
-        /// Boots to the title and continues into mainScene.
-        /// </summary>
-        private static void StartToMainScene()
-        {
-            GameHost.Start();
-            Run(1f);
-            Press("a", 3f);
-        }
-
-        /// <summary>
-        /// An install whose player has seen the overview, verified the manual and done the
-        /// controls tutorial.
-        /// </summary>
-        private static void FinishFirstLaunch()
-        {
-            ProgressionManager.Instance.Initialize();
-            ProgressionManager.Instance.RecordHasWatchedGameOverview();
-            ProgressionManager.Instance.RecordUnlockedBombClass(ManualMetaData.BOMB_CLASSIFICATION);
-            ProgressionManager.Instance.RecordHasCompletedControlsTutorial();
-            ProgressionManager.Instance.WriteProgressionSaveData();
-            Game.Restart();
-        }
-
-        private static void Type(params string[] words)
-        {
-            foreach (string word in words)
-            {
-                Press(word);
-            }
+            NewInstall();
         }
 
         [Fact]
@@ -120,9 +67,7 @@ namespace Tests
         [Fact]
         public void ALaterStartGoesStraightToTheSetupRoom()
         {
-            FinishFirstLaunch();
-            StartToMainScene();
-            Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+            StartInSetupRoom();
             Assert.StartsWith("[mainScene] selected: BombBinder", GameHost.Describe());
 
             Press("right");
@@ -134,8 +79,7 @@ namespace Tests
         /// </summary>
         private static void StartFirstMission()
         {
-            FinishFirstLaunch();
-            StartToMainScene();
+            StartInSetupRoom();
             Type("a", "down", "down");
             Assert.Equal("[mainScene] selected: MissionEntry(Clone) | The First Bomb | 1.1", GameHost.Describe());
             Type("a", "a");
@@ -157,7 +101,7 @@ namespace Tests
         }
 
         [Fact]
-        public void LettingTheBombExplodeShowsTheExplodedResultsAndContinueReturnsToSetup()
+        public void LettingTheBombExplodeShowsTheExplodedResultsAndRetryReplaysTheMission()
         {
             StartFirstMission();
             Run(20f);
@@ -169,11 +113,11 @@ namespace Tests
             Assert.True(SceneManager.Instance.PostGameState.Room.BombBinder.ResultExplodedPage.gameObject.activeInHierarchy);
             Assert.Equal("[gameplayScene] selected: RetryButton | Retry", GameHost.Describe());
 
-            Press("left");
-            Assert.Equal("[gameplayScene] selected: ContinueButton | Continue", GameHost.Describe());
-            Press("a", 3f);
-            Assert.Equal("mainScene", GameHost.SceneName);
-            Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+            Press("a", 5f);
+            Assert.Equal("gameplayScene", GameHost.SceneName);
+            Assert.Equal(SceneManager.State.Gameplay, SceneManager.Instance.CurrentState);
+            Assert.Equal("firsttime", SceneManager.Instance.GameplayState.Mission.ID);
+            Assert.False(SceneManager.Instance.GameplayState.Bomb.HasDetonated);
         }
 
         /// <summary>
@@ -242,10 +186,7 @@ namespace Tests
                 GameHost.Pad.SetControlValue(InputControlType.Action1, 1f);
                 Run(1f);
                 string digit = rules.ReleaseDigits[bigButton.IndicatorColor].ToString();
-                for (int i = 0; i < 1000 && !TimerComponent.GetFormattedTime(bomb.GetTimer().TimeRemaining, false).Contains(digit); i++)
-                {
-                    EngineLoop.Step(0.02f);
-                }
+                Run(20f, () => TimerComponent.GetFormattedTime(bomb.GetTimer().TimeRemaining, false).Contains(digit));
                 GameHost.Pad.SetControlValue(InputControlType.Action1, 0f);
                 Run(0.1f);
             }
@@ -254,7 +195,7 @@ namespace Tests
         }
 
         [Fact]
-        public void DefusingTheBombShowsTheDefusedResultsAndMarksTheMissionBeaten()
+        public void DefusingTheBombShowsTheDefusedResultsAndContinueReturnsToSetupWithProgressAndRecordsThatSurviveARestart()
         {
             StartFirstMission();
             Run(20f);
@@ -264,35 +205,14 @@ namespace Tests
             Assert.True(SceneManager.Instance.PostGameState.Room.BombBinder.ResultDefusedPage.gameObject.activeInHierarchy);
             Assert.True(ProgressionManager.Instance.HasBeatenMission("firsttime"));
             Assert.Equal("[gameplayScene] selected: RetryButton | Retry", GameHost.Describe());
-        }
 
-        [Fact]
-        public void RetryReplaysTheMission()
-        {
-            StartFirstMission();
-            Run(20f);
-            Defuse();
-            Run(15f);
-
-            Press("a", 5f);
-            Assert.Equal("gameplayScene", GameHost.SceneName);
-            Assert.Equal(SceneManager.State.Gameplay, SceneManager.Instance.CurrentState);
-            Assert.Equal("firsttime", SceneManager.Instance.GameplayState.Mission.ID);
-            Assert.False(SceneManager.Instance.GameplayState.Bomb.IsSolved());
-        }
-
-        [Fact]
-        public void ProgressionAndRecordsSurviveARestart()
-        {
-            StartFirstMission();
-            Run(20f);
-            Defuse();
-            Run(15f);
-            Type("left", "a");
-            Run(3f);
+            Press("left");
+            Assert.Equal("[gameplayScene] selected: ContinueButton | Continue", GameHost.Describe());
+            Press("a", 3f);
+            Assert.Equal("mainScene", GameHost.SceneName);
             Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
 
-            Game.Restart();
+            Restart();
             StartToMainScene();
             Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
             Assert.True(ProgressionManager.Instance.HasBeatenMission("firsttime"));
@@ -301,69 +221,27 @@ namespace Tests
         }
 
         [Fact]
-        public void SettingsChangedInTheDossierSurviveARestart()
-        {
-            FinishFirstLaunch();
-            StartToMainScene();
-            Type("right", "a", "a", "down", "a", "down");
-            Assert.Equal("[mainScene] selected: VSync | VSync: On", GameHost.Describe());
-            Type("a", "b");
-            Assert.Equal(0, PlayerSettingsManager.Instance.PlayerSettings.VSync);
-
-            Game.Restart();
-            StartToMainScene();
-            Assert.Equal(0, PlayerSettingsManager.Instance.PlayerSettings.VSync);
-        }
-
-        [Fact]
-        public void AFreeplayRoundLoadsWithTheCaseSettings()
-        {
-            FinishFirstLaunch();
-            ProgressionManager.Instance.Initialize();
-            ProgressionManager.Instance.RecordStartedAGame();
-            ProgressionManager.Instance.WriteProgressionSaveData();
-            Game.Restart();
-            StartToMainScene();
-            Press("left");
-            Assert.StartsWith("[mainScene] selected: FreeplayDevice", GameHost.Describe());
-            Type("a", "down", "down", "down", "down");
-            Assert.Equal("[mainScene] selected: StartButton | Start", GameHost.Describe());
-            Press("a", 20f);
-            Assert.Equal(SceneManager.State.Gameplay, SceneManager.Instance.CurrentState);
-            Assert.Equal(FreeplayMissionGenerator.FREEPLAY_MISSION_ID, SceneManager.Instance.GameplayState.Mission.ID);
-            Assert.Equal(3, SceneManager.Instance.GameplayState.Bomb.GetSolvableComponentCount());
-        }
-
-        [Fact]
         public void QuitFromTheDossierEndsTheGame()
         {
-            FinishFirstLaunch();
-            StartToMainScene();
+            StartInSetupRoom();
             Type("right", "a", "down", "a");
             Run(1f);
             Assert.True(EngineLoop.QuitRequested);
         }
 
-        [Fact]
-        public void TheGameStartsToTheTitleAndAButtonTakesItToTheMainScene()
+        [Theory]
+        [InlineData("a")]
+        [InlineData("click")]
+        public void TheGameStartsToTheTitleAndAButtonOrClickTakesItToTheMainScene(string word)
         {
             GameHost.Start();
             Run(1f);
             Assert.Equal("loadingScene", GameHost.SceneName);
             Assert.Contains("Press a button or click to continue", GameHost.Describe());
 
-            Press("a", 2f);
+            Press(word, 2f);
             Assert.Equal("mainScene", GameHost.SceneName);
             Assert.NotNull(SceneManager.Instance);
-        }
-
-        [Fact]
-        public void AClickOnTheTitleAlsoContinues()
-        {
-            GameHost.Start();
-            Run(1f);
-            Press("click", 2f);
-            Assert.Equal("mainScene", GameHost.SceneName);
         }
     }
 }

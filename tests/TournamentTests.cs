@@ -1,14 +1,13 @@
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using Assets.Scripts.Manual;
-using Assets.Scripts.Progression;
 using Assets.Scripts.Records;
 using Assets.Scripts.Settings;
 using Host;
 using TMPro;
 using UnityEngine;
 using Xunit;
+using static Tests.Game;
 
 namespace Tests
 {
@@ -17,39 +16,11 @@ namespace Tests
     /// whiteboard in the setup room, the team's round, its score on the whiteboard and on the
     /// mirrored display's scoreboards, and the next turn.
     /// </summary>
-    [Collection("Game")]
-    public class TournamentTests : System.IDisposable
+    public class TournamentTests
     {
         public TournamentTests()
         {
-            Game.NewInstall();
-            // Statics that an earlier test's round may have set.
-            GameplayState.MissionToLoad = null;
-            GameplayState.BombSeedToUse = -1;
-        }
-
-        public void Dispose()
-        {
-            GameplayState.MissionToLoad = null;
-            GameplayState.BombSeedToUse = -1;
-            Game.Restart();
-        }
-
-        private static void Run(float seconds)
-        {
-            for (float t = 0f; t < seconds; t += 0.02f)
-            {
-                EngineLoop.Step(0.02f);
-            }
-        }
-
-        private static void Type(params string[] words)
-        {
-            foreach (string word in words)
-            {
-                Assert.True(GameHost.Press(word), word);
-                Run(0.5f);
-            }
+            NewInstall();
         }
 
         /// <summary>
@@ -58,24 +29,14 @@ namespace Tests
         /// </summary>
         private static void StartTournament(string teams, string missions)
         {
-            ProgressionManager.Instance.Initialize();
-            ProgressionManager.Instance.RecordHasWatchedGameOverview();
-            ProgressionManager.Instance.RecordUnlockedBombClass(ManualMetaData.BOMB_CLASSIFICATION);
-            ProgressionManager.Instance.RecordHasCompletedControlsTutorial();
-            ProgressionManager.Instance.WriteProgressionSaveData();
             PlayerSettingsManager.Instance.Initialize();
             PlayerSettingsManager.Instance.PlayerSettings.SecondScreenMode = SecondScreenManager.SecondScreenModeEnum.MirroredVR;
             PlayerSettingsManager.Instance.SavePlayerSettings();
-            File.WriteAllText(Game.SavedFile("tournamentSettings.xml"),
+            File.WriteAllText(SavedFile("tournamentSettings.xml"),
                 "<TournamentSettings><Enabled>true</Enabled><Name>Office Cup</Name><Teams>" + teams + "</Teams>" +
                 "<MissionIDs>" + missions + "</MissionIDs><TieBreakerMissionID>firsttime</TieBreakerMissionID>" +
                 "<TurnOrder>Fixed</TurnOrder><SeedStyle>UseFixed</SeedStyle><FixedSeed>5</FixedSeed></TournamentSettings>");
-            Game.Restart();
-            GameHost.Start();
-            Run(1f);
-            Type("a");
-            Run(2.5f);
-            Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+            StartInSetupRoom();
         }
 
         /// <summary>
@@ -123,11 +84,7 @@ namespace Tests
             MidRoundScoreboard mid = Overlay().MidRoundScoreboard;
             Assert.Equal("Round 1 Reds " + Mathf.FloorToInt(bomb.GetTimer().TimeRemaining), Shown(mid.RoundText) + " " + Shown(mid.TeamText) + " " + Shown(mid.ScoreText));
 
-            MethodInfo handlePass = typeof(BombComponent).GetMethod("HandlePass", BindingFlags.Instance | BindingFlags.NonPublic);
-            foreach (BombComponent component in bomb.BombComponents.Where(c => c.IsSolvable).ToList())
-            {
-                handlePass.Invoke(component, null);
-            }
+            PassEveryModule(bomb);
             Run(15f);
             Assert.Equal(SceneManager.State.PostGame, SceneManager.Instance.CurrentState);
             ResultTournamentPage result = SceneManager.Instance.PostGameState.Room.BombBinder.ResultTournamentPage;
@@ -216,7 +173,7 @@ namespace Tests
         [Fact]
         public void WithThePostGameSkippedATurnGoesStraightBackToTheWhiteboardWithTheNextTeamUp()
         {
-            File.WriteAllText(Game.SavedFile("demoSettings.xml"),
+            File.WriteAllText(SavedFile("demoSettings.xml"),
                 "<DemoSettings><Mode>FromFile</Mode><SkipTournamentPostGame>true</SkipTournamentPostGame></DemoSettings>");
             StartTournament("<string>Reds</string><string>Blues</string>", "<string>firsttime</string>");
             StrikeOut();

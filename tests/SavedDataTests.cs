@@ -18,14 +18,43 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// Issue 4's jobs that run without a scene: progression, records, stats, demo and tournament
-    /// settings, each through the game's own managers and the files they write.
+    /// What the game saves, without a scene: player settings, progression, records, stats, demo and
+    /// tournament settings, each through the game's own managers and the files they write.
     /// </summary>
-    public class Issue4Tests
+    public class SavedDataTests
     {
-        public Issue4Tests()
+        public SavedDataTests()
         {
             Game.NewInstall();
+        }
+
+        [Fact]
+        public void FirstStartWritesDefaultSettingsAndALaterStartReadsAChangeBack()
+        {
+            PlayerSettingsManager.Instance.Initialize();
+
+            Assert.True(PlayerSettingsManager.Instance.Initialized);
+            Assert.True(File.Exists(Game.SavedFile(PlayerSettingsManager.PLAYER_SETTINGS_PATH)));
+            Assert.Equal(100, PlayerSettingsManager.Instance.PlayerSettings.MusicVolume);
+
+            PlayerSettingsManager.Instance.PlayerSettings.MusicVolume = 40;
+            PlayerSettingsManager.Instance.SavePlayerSettings();
+
+            Game.Restart();
+            PlayerSettingsManager.Instance.Initialize();
+            Assert.Equal(40, PlayerSettingsManager.Instance.PlayerSettings.MusicVolume);
+            Assert.Equal(100, PlayerSettingsManager.Instance.PlayerSettings.SFXVolume);
+        }
+
+        [Fact]
+        public void AnUnreadableSettingsFileIsReplacedWithDefaults()
+        {
+            File.WriteAllText(Game.SavedFile(PlayerSettingsManager.PLAYER_SETTINGS_PATH), "not xml");
+
+            PlayerSettingsManager.Instance.Initialize();
+
+            Assert.Equal(4, PlayerSettingsManager.Instance.PlayerSettings.AntiAliasing);
+            Assert.Contains("<PlayerSettings", File.ReadAllText(Game.SavedFile(PlayerSettingsManager.PLAYER_SETTINGS_PATH)));
         }
 
         [Fact]
@@ -58,7 +87,7 @@ namespace Tests
         public void SectionsUnlockWhenEnoughOfThePreviousSectionIsBeaten()
         {
             ProgressionManager.Instance.Initialize();
-            Missions.Ensure();
+            LoadMissions();
             List<SectionMetaData> sections = MissionManager.Instance.MissionDB.TableOfContents.Sections;
             SectionMetaData first = sections[0];
             SectionMetaData second = sections[1];
@@ -81,12 +110,12 @@ namespace Tests
         }
 
         [Fact]
-        public void FinishedRoundsAreRecordedWithTheBestTimeKeptAndSaved()
+        public void FinishedRoundsAreRecordedWithTheBestTimeKeptTheNewestHundredAndSaved()
         {
             ProgressionManager.Instance.Initialize();
             StatsManager.Instance.Initialize();
             RecordManager.Instance.Initialize();
-            Missions.Ensure();
+            LoadMissions();
             Mission mission = MissionManager.Instance.GetMission("firsttime");
             float timeLimit = mission.GeneratorSetting.TimeLimit;
 
@@ -96,7 +125,7 @@ namespace Tests
             Assert.False(RecordManager.Instance.IsBestRecord(slower));
             GameRecord tie = PlayRound(mission, GameResultEnum.Defused, timeLimit - 60f);
             Assert.False(RecordManager.Instance.IsBestRecord(tie));
-            PlayRound(mission, GameResultEnum.ExplodedDueToStrikes, 10f);
+            GameRecord exploded = PlayRound(mission, GameResultEnum.ExplodedDueToStrikes, 10f);
             GameRecord faster = PlayRound(mission, GameResultEnum.Defused, timeLimit - 90f);
             Assert.True(RecordManager.Instance.IsBestRecord(faster));
 
@@ -105,40 +134,16 @@ namespace Tests
             Assert.Equal(1, StatsManager.Instance.GetStatIntValue(StatsIDs.STAT_BOMBS_EXPLODED));
             Assert.True(StatsManager.Instance.GetAchievementUnlocked(StatsIDs.ACHIEVEMENT_ID_FIRST_BOMB));
 
-            RecordManager.Instance.WriteRecordsSaveData();
-            Assert.True(File.Exists(Game.SavedFile("records.xml")));
-            Assert.True(File.Exists(Game.SavedFile("best_times.xml")));
-
-            SerializableDictionary<string, GameRecord> bestTimes;
-            using (StreamReader reader = new StreamReader(Game.SavedFile("best_times.xml")))
+            // The recent records keep the newest hundred, newest first.
+            List<int> ids = new List<int> { exploded.RecordID, faster.RecordID };
+            for (int i = 0; i < 98; i++)
             {
-                bestTimes = (SerializableDictionary<string, GameRecord>)new XmlSerializer(typeof(SerializableDictionary<string, GameRecord>)).Deserialize(reader);
-            }
-            Assert.Equal(faster.RecordID, bestTimes["firsttime"].RecordID);
-        }
-
-        [Fact]
-        public void RecentRecordsAreCappedToTheNewestHundred()
-        {
-            ProgressionManager.Instance.Initialize();
-            StatsManager.Instance.Initialize();
-            RecordManager.Instance.Initialize();
-            Missions.Ensure();
-            Mission mission = MissionManager.Instance.GetMission("firsttime");
-
-            List<int> ids = new List<int>();
-            for (int i = 0; i < 103; i++)
-            {
-                ids.Add(PlayRound(mission, GameResultEnum.ExplodedDueToTime, mission.GeneratorSetting.TimeLimit).RecordID);
+                ids.Add(PlayRound(mission, GameResultEnum.ExplodedDueToTime, timeLimit).RecordID);
             }
             RecordManager.Instance.WriteRecordsSaveData();
 
-            GameRecord[] saved;
-            using (StreamReader reader = new StreamReader(Game.SavedFile("records.xml")))
-            {
-                saved = (GameRecord[])new XmlSerializer(typeof(GameRecord[])).Deserialize(reader);
-            }
-            Assert.Equal(ids.Skip(3).OrderByDescending(id => id), saved.Select(record => record.RecordID));
+            Assert.Equal(ids.OrderByDescending(id => id), ReadXml<GameRecord[]>("records.xml").Select(record => record.RecordID));
+            Assert.Equal(faster.RecordID, ReadXml<SerializableDictionary<string, GameRecord>>("best_times.xml")["firsttime"].RecordID);
         }
 
         [Fact]
@@ -272,32 +277,22 @@ namespace Tests
                 new XmlSerializer(typeof(T)).Serialize(writer, obj);
             }
         }
-    }
 
-    /// <summary>
-    /// The mission database loads once per MissionManager; on its first load it asks the input
-    /// manager whether motion controls are on, so one is made with a selectable manager.
-    /// </summary>
-    internal static class Missions
-    {
-        public static void Ensure()
+        private static T ReadXml<T>(string fileName)
         {
-            if (MissionManager.Instance.MissionDB == null)
+            using (StreamReader reader = new StreamReader(Game.SavedFile(fileName)))
             {
-                if (KTInputManager.Instance == null)
-                {
-                    GameObject selectableManagerPrefab;
-                    using (EngineLoop.Prefabs())
-                    {
-                        selectableManagerPrefab = new GameObject("SelectableManager");
-                        selectableManagerPrefab.AddComponent<SelectableManager>();
-                    }
-                    GameObject inputObject = new GameObject("KTInputManager");
-                    inputObject.SetActive(false);
-                    inputObject.AddComponent<KTInputManager>().SelectableManagerPrefab = selectableManagerPrefab;
-                    inputObject.SetActive(true);
-                }
+                return (T)new XmlSerializer(typeof(T)).Deserialize(reader);
             }
+        }
+
+        /// <summary>
+        /// The mission database, which on its first load asks the input manager whether motion
+        /// controls are on.
+        /// </summary>
+        private static void LoadMissions()
+        {
+            Game.StartInputManager();
             MissionManager.Instance.Initialize();
         }
     }
