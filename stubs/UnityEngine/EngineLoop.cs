@@ -2,7 +2,7 @@
 // the scene (root objects, behaviours, coroutines, invokes, pending destroys and scene loads), the
 // scenes and resources the host registers, and runs one frame per Step in the engine's order:
 // time, input, BeforeUpdate, Start, FixedUpdate steps, Start, Update, coroutines, AfterUpdate,
-// Invoke timers, LateUpdate, end-of-frame coroutines, destroys, scene load.
+// Invoke timers, LateUpdate, rendering (OnRenderImage), end-of-frame coroutines, destroys, scene load.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -48,6 +48,7 @@ namespace UnityEngine
         internal static readonly Dictionary<string, Func<Object>> resources = new Dictionary<string, Func<Object>>();
         private static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         private static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+        private static readonly List<MonoBehaviour> imageEffects = new List<MonoBehaviour>();
         internal static string pendingScene;
         internal static bool buildingScene;
         private static int prefabScopes;
@@ -126,6 +127,7 @@ namespace UnityEngine
             Raise(AfterUpdate);
             RunInvokes();
             RunMessage("LateUpdate");
+            RenderCameras();
             ResumeCoroutines(true);
             ProcessDestroys();
             LoadPendingScenes();
@@ -138,6 +140,7 @@ namespace UnityEngine
                 DestroyNow(root);
             roots.Clear();
             behaviours.Clear();
+            imageEffects.Clear();
             coroutines.Clear();
             invokes.Clear();
             pendingDestroys.Clear();
@@ -190,6 +193,27 @@ namespace UnityEngine
                 if (behaviour.started && behaviour.enableSent && !behaviour.destroyed)
                     Send(behaviour, message);
             }
+        }
+
+        // Nothing is drawn, but a behaviour beside an enabled camera gets the camera's frame (a
+        // screen-sized render texture without pixels) in OnRenderImage, with the screen as target.
+        private static void RenderCameras()
+        {
+            imageEffects.RemoveAll(b => b.destroyed);
+            foreach (MonoBehaviour behaviour in imageEffects.ToArray())
+            {
+                Camera camera = behaviour.enableSent ? behaviour.GetComponent<Camera>() : null;
+                if (camera != null && camera.enabled)
+                    Call(behaviour, FindMethod(behaviour.GetType(), "OnRenderImage"), new RenderTexture(Screen.width, Screen.height), null);
+            }
+        }
+
+        // Notes a new behaviour, and those that take the camera's frame.
+        internal static void AddBehaviour(MonoBehaviour behaviour)
+        {
+            behaviours.Add(behaviour);
+            if (FindMethod(behaviour.GetType(), "OnRenderImage", typeof(RenderTexture), typeof(RenderTexture)) != null)
+                imageEffects.Add(behaviour);
         }
 
         private static void ResumeCoroutines(bool endOfFrame)
@@ -414,15 +438,15 @@ namespace UnityEngine
             return found;
         }
 
-        // The most derived parameterless method of that name, any access level; engine classes'
-        // own methods are never messages.
-        internal static MethodInfo FindMethod(Type type, string name)
+        // The most derived method of that name (parameterless unless types are given), any access
+        // level; engine classes' own methods are never messages.
+        internal static MethodInfo FindMethod(Type type, string name, params Type[] parameters)
         {
             MethodInfo method;
             if (methods.TryGetValue((type, name), out method))
                 return method;
             for (Type t = type; method == null && t != null && t.Assembly != typeof(EngineLoop).Assembly; t = t.BaseType)
-                method = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+                method = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, parameters, null);
             methods[(type, name)] = method;
             return method;
         }
@@ -435,11 +459,11 @@ namespace UnityEngine
         }
 
         // Like the engine, an exception in a message is logged and the frame goes on.
-        private static void Call(Object target, MethodInfo method)
+        private static void Call(Object target, MethodInfo method, params object[] args)
         {
             try
             {
-                method.Invoke(target, null);
+                method.Invoke(target, args.Length == 0 ? null : args);
             }
             catch (TargetInvocationException e)
             {

@@ -95,7 +95,7 @@ namespace UnityEngine
             components.Add(component);
             MonoBehaviour behaviour = component as MonoBehaviour;
             if (!(behaviour is null))
-                EngineLoop.behaviours.Add(behaviour);
+                EngineLoop.AddBehaviour(behaviour);
         }
 
         public T GetComponent<T>()

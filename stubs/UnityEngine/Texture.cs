@@ -14,5 +14,11 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         public static RenderTexture active { get; set; }
+
+        internal RenderTexture(int width, int height)
+        {
+            m_Width = width;
+            m_Height = height;
+        }
     }
 }
