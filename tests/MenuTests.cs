@@ -238,7 +238,7 @@ namespace Tests
             Assert.Equal("11", device.ModuleCountText.text);
             Type("left");
             TypeTimes(7, "a");
-            // Needy on and off again: the Host's round has no needy modules yet.
+            // Needy toggles on and off; a needy round is played in ModuleTests.
             Type("down", "a");
             Assert.Equal("ON", device.NeedyText.text);
             Type("a", "down", "a");
