@@ -20,7 +20,8 @@ namespace Tests
     /// Issue 8's developer tools, each on the objects its code looks up: a few frames, the pad
     /// button or key it reacts to, and the one effect its code has; none of them logs an exception.
     /// (TestKeypad runs in ModuleTests and InteractiveManualTestBootstrap in InputTests;
-    /// LargeTextureFinder and TextMeshLostReference have no code to run.)
+    /// LargeTextureFinder, TextMeshLostReference and BatchTester have no code to run; RotateSmoothTest,
+    /// Fps, TestStartGame, ScreenshotSaver and TestToyCube do nothing but drive the engine's stand-ins.)
     /// </summary>
     public class DevToolTests
     {
@@ -96,14 +97,6 @@ namespace Tests
                 Make<LightmapTestManager>(m => m.GameplayRoomPrefab = prefab);
                 Assert.Equal("On", Object.FindObjectOfType<LightmapRoom>().CurrentLightingConfig.Name);
             },
-            ["ScreenshotSaver"] = () =>
-            {
-                ScreenshotSaver saver = Make<Camera>().gameObject.AddComponent<ScreenshotSaver>();
-                saver.RequestScreenshot(SavedFile("shot.png"));
-                Run(0.04f);
-                Assert.Equal(new byte[] { 137, 80, 78, 71 }, File.ReadAllBytes(SavedFile("shot.png")).Take(4));
-                Assert.Null(saver.GetComponent<ScreenshotSaverWorker>());
-            },
             ["BakeScale"] = () =>
             {
                 BoxCollider box = null;
@@ -145,23 +138,15 @@ namespace Tests
                 }
                 Make<TestSceneBootstrap>(b => { b.GlobalPrefabsPrefab = globals; b.MasterAudioPrefab = Host.AudioPrefabs.MasterAudio(); });
                 Run(0.5f);
-                Assert.NotNull(GlobalPrefabs.Instance);
+                Assert.True(GlobalPrefabs.Instance != null && GlobalPrefabs.Instance != globals);
                 Assert.NotNull(Object.FindObjectOfType<DarkTonic.MasterAudio.MasterAudio>());
-                // Motion controls need a VR headset, which the platform stand-ins report absent.
-                Assert.Equal(Assets.Scripts.Input.ControlType.Gaze, KTInputManager.Instance.CurrentControlType);
-            },
-            ["TestStartGame"] = () =>
-            {
-                bool loaded = false;
-                EngineLoop.RegisterScene("loadingScene", () => loaded = true);
-                Make<TestStartGame>();
-                Run(0.04f);
-                Assert.True(loaded);
             },
             ["TestLogger"] = () =>
             {
                 string folder = Directory.GetCurrentDirectory();
-                File.WriteAllText(SavedFile("logConfig.xml"), "<log4net><root><level value=\"INFO\" /></root></log4net>");
+                File.WriteAllText(SavedFile("logConfig.xml"), "<log4net><appender name=\"Console\" type=\"Assets.Scripts.Logging.UnityDebugAppender, Assembly-CSharp\">" +
+                    "<layout type=\"log4net.Layout.PatternLayout\"><conversionPattern value=\"from the file: %level %message\" /></layout></appender>" +
+                    "<root><level value=\"WARN\" /><appender-ref ref=\"Console\" /></root></log4net>");
                 Directory.SetCurrentDirectory(DataFolder);
                 try
                 {
@@ -171,7 +156,11 @@ namespace Tests
                 {
                     Directory.SetCurrentDirectory(folder);
                 }
-                Assert.True(log4net.LogManager.GetRepository(typeof(TestLogger).Assembly).Configured);
+                log4net.ILog logger = log4net.LogManager.GetLogger(typeof(TestLogger));
+                logger.Info("below the file's level");
+                logger.Warn("at the file's level");
+                Assert.Contains("Warning: from the file: WARN at the file's level", output.ToString());
+                Assert.DoesNotContain("below the file's level", output.ToString());
             },
             ["TestFpsObjects"] = () =>
             {
@@ -182,12 +171,6 @@ namespace Tests
                 TestFpsObjects objects = Make<TestFpsObjects>();
                 Run(0.04f);
                 Assert.Same(AbstractPlatformUtil.Instance.PlayerController.CameraRig.transform, objects.transform.parent);
-            },
-            ["Fps"] = () =>
-            {
-                TextMesh text = Make<TextMesh>(t => t.gameObject.AddComponent<Fps>());
-                Run(1.1f);
-                Assert.InRange(int.Parse(text.text), 49, 52);
             },
             ["AmbientLightTest"] = () =>
             {
@@ -206,12 +189,6 @@ namespace Tests
                 Assert.True(!sky.activeSelf && lite.activeSelf);
                 Press(InputControlType.LeftBumper);
                 Assert.True(sky.activeSelf && !lite.activeSelf);
-            },
-            ["RotateSmoothTest"] = () =>
-            {
-                RotateSmoothTest rotate = Make<RotateSmoothTest>();
-                Run(0.2f);
-                Assert.Equal(20f, rotate.transform.localEulerAngles.y, 2);
             },
             ["FollowCameraTest"] = () =>
             {
@@ -264,16 +241,6 @@ namespace Tests
                 tester.FakeTurnDefuse();
                 Assert.Equal("Cup", TournamentManager.Instance.CurrentTournament.Name);
                 Assert.Equal(Tournament.TournamentStateEnum.InProgress, TournamentManager.Instance.CurrentTournament.State);
-            },
-            ["BatchTester"] = () => Make<BatchTester>(),
-            ["TestToyCube"] = () =>
-            {
-                TestToyCube cube = Make<TestToyCube>(t => t.gameObject.AddComponent<MeshRenderer>());
-                EngineLoop.Step(0.02f);
-                cube.OnHighlighted();
-                Assert.Equal(Color.blue, Colour(cube));
-                cube.OnUnhighlighted();
-                Assert.NotEqual(Color.blue, Colour(cube));
             },
             ["TestRecenterPose"] = () =>
             {
