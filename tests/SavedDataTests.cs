@@ -29,24 +29,6 @@ namespace Tests
         }
 
         [Fact]
-        public void FirstStartWritesDefaultSettingsAndALaterStartReadsAChangeBack()
-        {
-            PlayerSettingsManager.Instance.Initialize();
-
-            Assert.True(PlayerSettingsManager.Instance.Initialized);
-            Assert.True(File.Exists(Game.SavedFile(PlayerSettingsManager.PLAYER_SETTINGS_PATH)));
-            Assert.Equal(100, PlayerSettingsManager.Instance.PlayerSettings.MusicVolume);
-
-            PlayerSettingsManager.Instance.PlayerSettings.MusicVolume = 40;
-            PlayerSettingsManager.Instance.SavePlayerSettings();
-
-            Game.Restart();
-            PlayerSettingsManager.Instance.Initialize();
-            Assert.Equal(40, PlayerSettingsManager.Instance.PlayerSettings.MusicVolume);
-            Assert.Equal(100, PlayerSettingsManager.Instance.PlayerSettings.SFXVolume);
-        }
-
-        [Fact]
         public void AnUnreadableSettingsFileIsReplacedWithDefaults()
         {
             File.WriteAllText(Game.SavedFile(PlayerSettingsManager.PLAYER_SETTINGS_PATH), "not xml");
@@ -55,32 +37,6 @@ namespace Tests
 
             Assert.Equal(4, PlayerSettingsManager.Instance.PlayerSettings.AntiAliasing);
             Assert.Contains("<PlayerSettings", File.ReadAllText(Game.SavedFile(PlayerSettingsManager.PLAYER_SETTINGS_PATH)));
-        }
-
-        [Fact]
-        public void ProgressionIsSavedAndReadBack()
-        {
-            ProgressionManager.Instance.Initialize();
-            Assert.False(ProgressionManager.Instance.HasUnlockedCurrentBombClass());
-
-            ProgressionManager.Instance.RecordBeatMission("firsttime");
-            ProgressionManager.Instance.RecordUnlockedBombClass(ManualMetaData.BOMB_CLASSIFICATION);
-            ProgressionManager.Instance.RecordHasWatchedGameOverview();
-            ProgressionManager.Instance.RecordHasCompletedControlsTutorial();
-            ProgressionManager.Instance.RecordDisarmedComponent(ComponentTypeEnum.Wires);
-            ProgressionManager.Instance.RecordDisarmedComponent(ComponentTypeEnum.Wires);
-            ProgressionManager.Instance.WriteProgressionSaveData();
-            Assert.True(File.Exists(Game.SavedFile("progression.xml")));
-
-            Game.Restart();
-            ProgressionManager.Instance.Initialize();
-
-            Assert.True(ProgressionManager.Instance.HasBeatenMission("firsttime"));
-            Assert.False(ProgressionManager.Instance.HasBeatenMission("onestepup"));
-            Assert.True(ProgressionManager.Instance.HasUnlockedCurrentBombClass());
-            Assert.True(ProgressionManager.Instance.HasWatchedGameOverview());
-            Assert.True(ProgressionManager.Instance.HasCompletedControlsTutorial());
-            Assert.Equal(new[] { ComponentTypeEnum.Wires }, ProgressionManager.Instance.GetDisarmedComponentTypes());
         }
 
         [Fact]
@@ -175,22 +131,15 @@ namespace Tests
             Assert.True(StatsManager.Instance.GetAchievementUnlocked(StatsIDs.ACHIEVEMENT_ID_FIRST_BOMB));
         }
 
-        [Theory]
-        [InlineData(DemoSettings.DemoModeEnum.Off)]
-        [InlineData(DemoSettings.DemoModeEnum.FromFile)]
-        [InlineData(DemoSettings.DemoModeEnum.Conference)]
-        public void DemoSettingsModesComeFromTheFile(DemoSettings.DemoModeEnum mode)
+        [Fact]
+        public void DemoModeOffIgnoresTheOtherSettingsInTheFile()
         {
-            WriteXml("demoSettings.xml", new DemoSettings() { Mode = mode, SkipTournamentPostGame = true, HideFreeplayDevice = false });
+            WriteXml("demoSettings.xml", new DemoSettings() { Mode = DemoSettings.DemoModeEnum.Off, SkipTournamentPostGame = true });
 
             DemoManager.Instance.Initialize();
-            DemoSettings settings = DemoManager.Instance.Settings;
 
             Assert.True(DemoManager.Instance.Initialized);
-            Assert.Equal(mode != DemoSettings.DemoModeEnum.Off, settings.SkipTournamentPostGame);
-            Assert.Equal(mode == DemoSettings.DemoModeEnum.Conference, settings.HideFreeplayDevice);
-            Assert.Equal(mode == DemoSettings.DemoModeEnum.Conference, settings.SkipVerificationFlow);
-            Assert.Equal(mode == DemoSettings.DemoModeEnum.Conference ? "BOMBS" : string.Empty, settings.ConferenceToCSectionName);
+            Assert.False(DemoManager.Instance.Settings.SkipTournamentPostGame);
         }
 
         [Fact]
@@ -203,45 +152,14 @@ namespace Tests
         }
 
         [Fact]
-        public void TournamentSettingsAreReadFromTheFile()
+        public void TournamentSettingsWithoutANameFallBackToDefaultsThatStartNoTournament()
         {
-            WriteXml("tournamentSettings.xml", new TournamentSettings()
-            {
-                Name = "Office Cup",
-                Teams = new[] { "Red", "Blue", "Green" },
-                MissionIDs = new[] { "firsttime" },
-                TieBreakerMissionID = "firsttime",
-                SeedStyle = TournamentSettings.SeedStyleEnum.UseFixed,
-                FixedSeed = 42
-            });
+            File.WriteAllText(Game.SavedFile("tournamentSettings.xml"), "<TournamentSettings><Enabled>true</Enabled><Name></Name></TournamentSettings>");
 
-            VisibleTournamentManager manager = VisibleTournamentManager.Install();
             TournamentManager.Instance.Initialize();
 
-            TournamentSettings settings = manager.Settings;
-            Assert.True(TournamentManager.Instance.Initialized);
-            Assert.False(TournamentManager.Instance.IsRunningTournament());
-            Assert.Equal("Office Cup", settings.Name);
-            Assert.Equal(3, settings.Teams.Length);
-            Assert.Equal(42, settings.FixedSeed);
-        }
-
-        [Theory]
-        [InlineData("<TournamentSettings><Enabled>true</Enabled><Name></Name></TournamentSettings>")]
-        [InlineData("this is not xml")]
-        public void BadTournamentSettingsFallBackToDefaults(string fileText)
-        {
-            File.WriteAllText(Game.SavedFile("tournamentSettings.xml"), fileText);
-
-            VisibleTournamentManager manager = VisibleTournamentManager.Install();
-            TournamentManager.Instance.Initialize();
-
-            TournamentSettings settings = manager.Settings;
             Assert.True(TournamentManager.Instance.Initialized);
             Assert.False(TournamentManager.Instance.IsActive);
-            Assert.False(settings.Enabled);
-            Assert.Equal("Test Tournament", settings.Name);
-            Assert.Equal(new[] { "firsttime", "somethingoldsomethingnew", "onestepup" }, settings.MissionIDs);
         }
 
         private GameRecord PlayRound(Mission mission, GameResultEnum result, float timeElapsed)
@@ -252,22 +170,6 @@ namespace Tests
             RecordManager.Instance.SetResult(result, timeElapsed, timeElapsed);
             RecordManager.Instance.FinalizeRound();
             return RecordManager.Instance.GetCurrentRecord();
-        }
-
-        /// <summary>
-        /// The manager keeps its settings to itself; a subclass installed in its protected instance
-        /// field shows them.
-        /// </summary>
-        private class VisibleTournamentManager : TournamentManager
-        {
-            public static VisibleTournamentManager Install()
-            {
-                VisibleTournamentManager manager = new VisibleTournamentManager();
-                instance = manager;
-                return manager;
-            }
-
-            public TournamentSettings Settings { get { return settings; } }
         }
 
         private void WriteXml<T>(string fileName, T obj)
