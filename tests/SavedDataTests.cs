@@ -19,7 +19,8 @@ namespace Tests
 {
     /// <summary>
     /// What the game saves, without a scene: player settings, progression, records, stats, demo and
-    /// tournament settings, each through the game's own managers and the files they write.
+    /// tournament settings, each through the game's own managers and the files they write; and the
+    /// saved best times a start through the Host's scenes submits to the leaderboard.
     /// </summary>
     public class SavedDataTests
     {
@@ -160,6 +161,26 @@ namespace Tests
 
             Assert.True(TournamentManager.Instance.Initialized);
             Assert.False(TournamentManager.Instance.IsActive);
+        }
+
+        [Fact]
+        public void AStartSubmitsTheBestTimesNotYetOnTheLeaderboard()
+        {
+            ProgressionManager.Instance.Initialize();
+            StatsManager.Instance.Initialize();
+            RecordManager.Instance.Initialize();
+            LoadMissions();
+            GameRecord unreported = PlayRound(MissionManager.Instance.GetMission("firsttime"), GameResultEnum.Defused, 100f);
+            PlayRound(MissionManager.Instance.GetMission("somethingoldsomethingnew"), GameResultEnum.Defused, 100f);
+            RecordManager.Instance.RecordLeaderboardRank("somethingoldsomethingnew", 5);
+            RecordManager.Instance.WriteRecordsSaveData();
+            Assert.False(unreported.SubmittedToLeaderboard);
+
+            // The leaderboard service ranks the only score it holds first; the one already ranked
+            // is not sent again.
+            Game.StartInSetupRoom();
+            Assert.Equal(1, RecordManager.Instance.GetBestRecordForMission("firsttime").LeaderboardRank);
+            Assert.Equal(5, RecordManager.Instance.GetBestRecordForMission("somethingoldsomethingnew").LeaderboardRank);
         }
 
         private GameRecord PlayRound(Mission mission, GameResultEnum result, float timeElapsed)
