@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.YieldInstruction, Coroutine, WaitForSeconds, WaitForEndOfFrame and
 // AsyncOperation. A coroutine runs its enumerator to the first yield when started; the engine loop
-// resumes it after the frame's Update for null or a number (next frame), WaitForSeconds (scaled
+// resumes it after the frame's Update for null or a number (next frame), WaitForSeconds (game
 // time), a Coroutine (once that one has finished) or an AsyncOperation (once done), and at the end of
 // the frame for WaitForEndOfFrame. A yielded IEnumerator runs as a nested routine.
 using System;

@@ -68,9 +68,6 @@ namespace UnityEngine
         // Taken into Input.mousePosition at the start of each frame.
         public static Vector3 MousePosition { get; set; }
 
-        // Taken into Input.mouseScrollDelta at the start of the next frame, then set back to zero.
-        public static Vector2 MouseScrollDelta { get; set; }
-
         internal static bool InPrefabScope
         {
             get { return prefabScopes > 0; }
@@ -154,7 +151,6 @@ namespace UnityEngine
             fixedTime = 0;
             QuitRequested = false;
             MousePosition = Vector3.zero;
-            MouseScrollDelta = Vector2.zero;
             Time.Reset();
             Input.Reset();
             Raise(OnReset);

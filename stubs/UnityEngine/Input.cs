@@ -1,7 +1,7 @@
-// Stand-in for UnityEngine.Input: the key, mouse button, mouse position and scroll state the host
-// sets through EngineLoop, taken in at the start of each frame; GetKeyDown/Up and
-// GetMouseButtonDown/Up come from the change since the previous frame. There are no touches and no
-// named buttons here.
+// Stand-in for UnityEngine.Input: the key, mouse button and mouse position state the host sets
+// through EngineLoop, taken in at the start of each frame; GetKeyDown/Up and GetMouseButtonDown/Up
+// come from the change since the previous frame. There is no scroll wheel, no touches and no named
+// buttons here.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -13,7 +13,6 @@ namespace UnityEngine
         private static HashSet<KeyCode> now = new HashSet<KeyCode>();
         private static HashSet<KeyCode> before = new HashSet<KeyCode>();
         private static Vector3 mouse;
-        private static Vector2 scroll;
 
         public static Vector3 mousePosition
         {
@@ -22,7 +21,7 @@ namespace UnityEngine
 
         public static Vector2 mouseScrollDelta
         {
-            get { return scroll; }
+            get { return Vector2.zero; }
         }
 
         public static int touchCount
@@ -105,8 +104,6 @@ namespace UnityEngine
             now.UnionWith(pressed);
             pressed.Clear();
             mouse = EngineLoop.MousePosition;
-            scroll = EngineLoop.MouseScrollDelta;
-            EngineLoop.MouseScrollDelta = Vector2.zero;
         }
 
         internal static void Reset()
@@ -116,7 +113,6 @@ namespace UnityEngine
             now.Clear();
             before.Clear();
             mouse = Vector3.zero;
-            scroll = Vector2.zero;
         }
     }
 }

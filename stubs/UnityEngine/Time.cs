@@ -1,12 +1,11 @@
 // Stand-in for UnityEngine.Time: frame time that advances only when the host steps a frame
-// (EngineLoop.Step), so tests can run time fast and the Host in real time. timeScale scales
-// deltaTime, time and WaitForSeconds; realtimeSinceStartup sums the unscaled frame times.
+// (EngineLoop.Step), so tests can run time fast and the Host in real time. There is no time scale:
+// realtimeSinceStartup and time both sum the frame times.
 namespace UnityEngine
 {
     public static class Time
     {
         internal static double now;
-        internal static double realNow;
         internal static double levelLoadTime;
         internal static float delta;
         internal static int frame;
@@ -30,28 +29,24 @@ namespace UnityEngine
 
         public static float realtimeSinceStartup
         {
-            get { return (float)realNow; }
+            get { return (float)now; }
         }
-
-        public static float timeScale { get; set; } = 1f;
 
         public static float fixedDeltaTime { get; set; } = 0.02f;
 
-        internal static void Advance(float unscaledDelta)
+        internal static void Advance(float frameDelta)
         {
             frame++;
-            delta = unscaledDelta * timeScale;
+            delta = frameDelta;
             now += delta;
-            realNow += unscaledDelta;
         }
 
         internal static void Reset()
         {
-            now = realNow = levelLoadTime = 0;
+            now = levelLoadTime = 0;
             delta = 0f;
             frame = 0;
             inFixedStep = false;
-            timeScale = 1f;
             fixedDeltaTime = 0.02f;
         }
     }

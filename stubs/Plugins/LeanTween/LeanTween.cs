@@ -1,5 +1,5 @@
 // Stand-in for LeanTween (the tweening plug-in): value, move, rotate and scale tweens that run over
-// scaled time after the behaviours' Update each frame, with the easing curves the game names, update
+// game time after the behaviours' Update each frame, with the easing curves the game names, update
 // and completion callbacks, delays, pause/resume and cancelling.
 using System;
 using System.Collections.Generic;
