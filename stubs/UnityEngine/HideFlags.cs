@@ -4,7 +4,7 @@ namespace UnityEngine
 {
     public enum HideFlags
     {
-        None = 0,
-        HideAndDontSave = 61,
+        None,
+        HideAndDontSave,
     }
 }

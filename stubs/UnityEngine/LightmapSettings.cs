@@ -4,7 +4,7 @@ namespace UnityEngine
 {
     public enum LightmapsMode
     {
-        NonDirectional = 0
+        NonDirectional
     }
 
     public sealed class LightProbes : Object

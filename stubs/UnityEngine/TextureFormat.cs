@@ -3,8 +3,8 @@ namespace UnityEngine
 {
     public enum TextureFormat
     {
-        RGB24 = 3,
-        ARGB32 = 5,
-        RGBA32 = 4
+        RGB24,
+        ARGB32,
+        RGBA32
     }
 }

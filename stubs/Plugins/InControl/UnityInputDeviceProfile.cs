@@ -52,11 +52,8 @@ namespace InControl
 
     public class UnityKeyCodeSource : InputControlSource
     {
-        public readonly KeyCode[] KeyCodes;
-
         public UnityKeyCodeSource(params KeyCode[] keyCodes) : base(string.Join(" + ", keyCodes))
         {
-            KeyCodes = keyCodes;
         }
     }
 }

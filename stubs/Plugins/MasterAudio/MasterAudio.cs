@@ -1,8 +1,7 @@
 // Stand-in for DarkTonic.MasterAudio.MasterAudio (the audio manager plug-in): a component whose
 // child objects are its sound groups (MasterAudioGroup, each with SoundGroupVariation children). The
 // static API works on the live instance. There is no sound device: a play marks a variation of the
-// group as playing and counts the play; the master volume is kept for reading back, and muting a bus
-// has nothing to silence.
+// group as playing; the master volume is kept, and muting a bus has nothing to silence.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

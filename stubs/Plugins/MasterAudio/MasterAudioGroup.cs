@@ -9,11 +9,6 @@ namespace DarkTonic.MasterAudio
         internal bool removed;
 
         /// <summary>
-        /// For the host and tests: how many times a sound of this group was played.
-        /// </summary>
-        public int PlayCount { get; private set; }
-
-        /// <summary>
         /// Plays the named variation, or else the first one not playing, or else the first one again.
         /// </summary>
         internal SoundGroupVariation Play(string variationName)
@@ -33,7 +28,6 @@ namespace DarkTonic.MasterAudio
             }
             if (chosen != null)
             {
-                PlayCount++;
                 chosen.Play();
             }
             return chosen;

@@ -1,7 +1,6 @@
 // Stand-in for DarkTonic.MasterAudio's PlaylistController: a music player component holding its
 // playlists. No sound device: it keeps the current playlist, the song playing (a song plays until
-// another is played or the playlist stops), a queued song and the volume with its fades.
-using System;
+// another is played or the playlist stops), a queued song and the volume, which a fade sets at once.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -16,10 +15,8 @@ namespace DarkTonic.MasterAudio
 
         public List<MasterAudio.Playlist> Playlists = new List<MasterAudio.Playlist>();
 
-        private float playlistVolume = 1f;
-        private float fadeTarget;
-        private float fadeSpeed;
-        private bool fading;
+        private MusicSetting currentSong;
+        private MusicSetting queuedSong;
 
         public MasterAudio.Playlist CurrentPlaylist { get; private set; }
 
@@ -28,28 +25,7 @@ namespace DarkTonic.MasterAudio
             get { return CurrentPlaylist != null; }
         }
 
-        /// <summary>
-        /// For the host and tests: the song playing, or null when stopped.
-        /// </summary>
-        public MusicSetting CurrentSong { get; private set; }
-
-        /// <summary>
-        /// For the host and tests: the song QueuePlaylistClip put next, or null.
-        /// </summary>
-        public MusicSetting QueuedSong { get; private set; }
-
-        /// <summary>
-        /// Setting it ends a running fade.
-        /// </summary>
-        public float PlaylistVolume
-        {
-            get { return playlistVolume; }
-            set
-            {
-                playlistVolume = value;
-                fading = false;
-            }
-        }
+        public float PlaylistVolume { get; set; } = 1f;
 
         /// <summary>
         /// Switches to the named playlist (an unknown name changes nothing), stopping the song playing,
@@ -66,14 +42,14 @@ namespace DarkTonic.MasterAudio
             StopPlaylist();
             if (playFirstClip && playlist.MusicSettings.Count > 0)
             {
-                CurrentSong = playlist.MusicSettings[0];
+                currentSong = playlist.MusicSettings[0];
             }
         }
 
         public void PlaySong(MusicSetting setting, AudioPlayType playType)
         {
-            CurrentSong = setting;
-            QueuedSong = null;
+            currentSong = setting;
+            queuedSong = null;
         }
 
         /// <summary>
@@ -82,13 +58,13 @@ namespace DarkTonic.MasterAudio
         /// </summary>
         public void PlayNextSong()
         {
-            if (QueuedSong != null)
+            if (queuedSong != null)
             {
-                PlaySong(QueuedSong, AudioPlayType.PlayNow);
+                PlaySong(queuedSong, AudioPlayType.PlayNow);
             }
             else if (CurrentPlaylist != null && CurrentPlaylist.MusicSettings.Count > 0)
             {
-                int next = (CurrentPlaylist.MusicSettings.IndexOf(CurrentSong) + 1) % CurrentPlaylist.MusicSettings.Count;
+                int next = (CurrentPlaylist.MusicSettings.IndexOf(currentSong) + 1) % CurrentPlaylist.MusicSettings.Count;
                 PlaySong(CurrentPlaylist.MusicSettings[next], AudioPlayType.PlayNow);
             }
         }
@@ -104,7 +80,7 @@ namespace DarkTonic.MasterAudio
             {
                 return;
             }
-            if (CurrentSong == null)
+            if (currentSong == null)
             {
                 if (startPlaylistIfNotStarted)
                 {
@@ -113,46 +89,22 @@ namespace DarkTonic.MasterAudio
             }
             else
             {
-                QueuedSong = song;
+                queuedSong = song;
             }
         }
 
         public void StopPlaylist()
         {
-            CurrentSong = null;
-            QueuedSong = null;
+            currentSong = null;
+            queuedSong = null;
         }
 
         /// <summary>
-        /// Moves the volume to the target at an even rate over the fade time.
+        /// With no sound to fade, the volume is the target at once.
         /// </summary>
         public void FadeToVolume(float targetVolume, float fadeTime)
         {
-            if (fadeTime <= 0f)
-            {
-                PlaylistVolume = targetVolume;
-                return;
-            }
-            fadeTarget = targetVolume;
-            fadeSpeed = Math.Abs(targetVolume - playlistVolume) / fadeTime;
-            fading = true;
-        }
-
-        protected void Update()
-        {
-            if (fading)
-            {
-                float step = fadeSpeed * Time.deltaTime;
-                if (Math.Abs(fadeTarget - playlistVolume) <= step)
-                {
-                    playlistVolume = fadeTarget;
-                    fading = false;
-                }
-                else
-                {
-                    playlistVolume += Math.Sign(fadeTarget - playlistVolume) * step;
-                }
-            }
+            PlaylistVolume = targetVolume;
         }
     }
 }

@@ -152,27 +152,27 @@ namespace Steamworks
 
     public enum EResult
     {
-        k_EResultOK = 1
+        k_EResultOK
     }
 
     public enum ELeaderboardDataRequest
     {
-        k_ELeaderboardDataRequestGlobalAroundUser = 1,
-        k_ELeaderboardDataRequestFriends = 2
+        k_ELeaderboardDataRequestGlobalAroundUser,
+        k_ELeaderboardDataRequestFriends
     }
 
     public enum ELeaderboardSortMethod
     {
-        k_ELeaderboardSortMethodDescending = 2
+        k_ELeaderboardSortMethodDescending
     }
 
     public enum ELeaderboardDisplayType
     {
-        k_ELeaderboardDisplayTypeTimeMilliSeconds = 3
+        k_ELeaderboardDisplayTypeTimeMilliSeconds
     }
 
     public enum ELeaderboardUploadScoreMethod
     {
-        k_ELeaderboardUploadScoreMethodKeepBest = 1
+        k_ELeaderboardUploadScoreMethodKeepBest
     }
 }

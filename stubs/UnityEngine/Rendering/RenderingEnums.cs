@@ -3,12 +3,12 @@ namespace UnityEngine.Rendering
 {
     public enum AmbientMode
     {
-        Flat = 3
+        Flat
     }
 
     public enum ShadowCastingMode
     {
-        Off = 0,
-        On = 1
+        Off,
+        On
     }
 }
