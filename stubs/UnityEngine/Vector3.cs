@@ -109,30 +109,38 @@ namespace UnityEngine
             return dir * (magA + (magB - magA) * t);
         }
 
-        /// <summary>Critically damped spring towards target (the usual game-gems smoothing).</summary>
+        /// <summary>
+        /// Eases current toward target like a spring that neither bounces nor overshoots: from rest it
+        /// is within about 4% of the target after smoothTime. The velocity carries over between calls
+        /// in currentVelocity, and no step is faster than maxSpeed.
+        /// </summary>
         public static Vector3 SmoothDamp(Vector3 current, Vector3 target, ref Vector3 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
         {
-            smoothTime = Math.Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime;
-            float k = omega * deltaTime;
-            float exp = 1f / (1f + k + 0.48f * k * k + 0.235f * k * k * k);
-            Vector3 originalTarget = target;
-            Vector3 change = current - target;
-            float maxChange = maxSpeed * smoothTime;
-            if (change.sqrMagnitude > maxChange * maxChange)
+            // The offset from the target follows (offset + (velocity + rate * offset) * t) * e^(-rate * t),
+            // which is solved exactly for the step, so long frames stay steady.
+            float rate = 5f / Math.Max(smoothTime, 1e-4f);
+            float decay = (float)Math.Exp(-rate * deltaTime);
+            Vector3 offset = current - target;
+            Vector3 drift = currentVelocity + offset * rate;
+            Vector3 step = (offset + drift * deltaTime) * decay - offset;
+            Vector3 velocity = (currentVelocity - drift * (rate * deltaTime)) * decay;
+            float maxStep = maxSpeed * deltaTime;
+            if (step.sqrMagnitude > maxStep * maxStep)
             {
-                change = change.normalized * maxChange;
+                step = step.normalized * maxStep;
             }
-            target = current - change;
-            Vector3 temp = (currentVelocity + change * omega) * deltaTime;
-            currentVelocity = (currentVelocity - temp * omega) * exp;
-            Vector3 output = target + (change + temp) * exp;
-            if (Dot(originalTarget - current, output - originalTarget) > 0f)
+            if (velocity.sqrMagnitude > maxSpeed * maxSpeed)
             {
-                output = originalTarget;
+                velocity = velocity.normalized * maxSpeed;
+            }
+            if (Dot(offset + step, offset) < 0f)
+            {
+                // Carried past the target: stop on it.
                 currentVelocity = zero;
+                return target;
             }
-            return output;
+            currentVelocity = velocity;
+            return current + step;
         }
 
         public static Vector3 Min(Vector3 a, Vector3 b)
