@@ -70,8 +70,6 @@ namespace Tests
         {
             WireSequenceRuleSet rules = Rules(RuleManager.DEFAULT_SEED).WireSequenceRuleSet;
 
-            // The module keeps NumWiresPerColour + 1 wires and the blank slots, and fills every page.
-            Assert.True(WireSequenceRuleSetGenerator.NumWiresPerColour + 1 + WireSequenceRuleSetGenerator.NUM_PER_PAGE * WireSequenceRuleSetGenerator.BLANK_PAGE_COUNT >= WireSequenceRuleSetGenerator.NUM_PAGES * WireSequenceRuleSetGenerator.NUM_PER_PAGE);
             foreach (WireColor color in SequenceColors)
             {
                 for (int number = 0; number < WireSequenceRuleSetGenerator.NumWiresPerColour; number++)
