@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using Assets.Scripts.Components.VennWire;
 using Assets.Scripts.Manual;
 using Assets.Scripts.Rules;
 using BombGame;
+using TMPro;
 using Xunit;
 
 namespace Tests
@@ -51,6 +53,43 @@ namespace Tests
             return Enumerable.Range(0, 16).Select(i => new VennWireState((i & 1) != 0, (i & 2) != 0, (i & 4) != 0, (i & 8) != 0));
         }
 
+        /// <summary>
+        /// A module or a part of one, not woken, holding the given values (member name, value, ...)
+        /// as the module would hold them.
+        /// </summary>
+        private static T Part<T>(params object[] shown) where T : UnityEngine.Component
+        {
+            UnityEngine.GameObject part = new UnityEngine.GameObject(typeof(T).Name);
+            part.SetActive(false);
+            T component = part.AddComponent<T>();
+            for (int i = 0; i < shown.Length; i += 2)
+            {
+                FieldInfo field = typeof(T).GetField((string)shown[i], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (field != null)
+                {
+                    field.SetValue(component, shown[i + 1]);
+                }
+                else
+                {
+                    typeof(T).GetProperty((string)shown[i]).SetValue(component, shown[i + 1]);
+                }
+            }
+            return component;
+        }
+
+        private static KeypadButton[] Labelled(params string[] labels)
+        {
+            return labels.Select(label => Part<KeypadButton>("Text", Part<TextMeshPro>("text", label))).ToArray();
+        }
+
+        /// <summary>
+        /// The answer of the first rule that applies, as the manual is read.
+        /// </summary>
+        private static int Answer(List<Rule> rules, BombComponent module)
+        {
+            return rules.First(rule => rule.IsMet(module)).GetSolution(module);
+        }
+
         [Fact]
         public void TheSameSeedGivesTheSameRulesAndAnotherSeedOthers()
         {
@@ -63,6 +102,82 @@ namespace Tests
             {
                 Assert.NotEqual(first[i], other[i]);
             }
+        }
+
+        /// <summary>
+        /// Answers worked out by hand from the rules the default seed gives the manual, quoted in
+        /// the comments: the modules' rule lists asked of a module showing the given state.
+        /// </summary>
+        [Fact]
+        public void TheModulesAnswerAsTheDefaultManualReadsByHand()
+        {
+            RuleManager rules = Rules(RuleManager.DEFAULT_SEED);
+
+            // Six wires: "If there is more than one black wire, cut the first black wire. If there is
+            // more than one yellow wire, cut the first yellow wire." One black and two yellow: the second.
+            WireColor[] colours = { WireColor.red, WireColor.yellow, WireColor.white, WireColor.yellow, WireColor.black, WireColor.white };
+            Assert.Equal(1, rules.WireRuleSet.GetSolutionIndex(Part<WireSetComponent>("wires", colours.Select(colour => Part<SnippableWire>("color", colour)).ToList())));
+
+            // "If the button is blue and says "DETONATE", press and immediately release the button. If
+            // the button is yellow, press and immediately release the button. If none of the above
+            // apply, hold the button": a yellow HOLD is tapped, a blue PRESS is held; a yellow strip's digit is 2.
+            Assert.True(rules.ButtonRuleSet.ButtonReleased(Part<ButtonComponent>("ButtonColor", ButtonColor.Yellow, "ButtonInstruction", ButtonInstruction.Hold)));
+            Assert.False(rules.ButtonRuleSet.ButtonReleased(Part<ButtonComponent>("ButtonColor", ButtonColor.Blue, "ButtonInstruction", ButtonInstruction.Press)));
+            Assert.Equal(2, rules.ButtonRuleSet.ReleaseDigits[BigButtonLEDColor.Yellow]);
+
+            // Keys ҈ Ω Ψ Ѧ: only the first column, Ѧ Ϙ Ψ ѯ ѣ ҈ Ω, holds all four, so Ѧ comes before Ψ.
+            KeypadButton[] keys = Labelled("҈", "Ω", "Ψ", "Ѧ");
+            Assert.False(rules.KeypadRuleSet.ButtonPushed(0, 2, keys));
+            Assert.True(rules.KeypadRuleSet.ButtonPushed(0, 3, keys));
+
+            // Memory, stage 1: "If the display is 3, press the button labeled "2"."; stage 2: "If the
+            // display is 4, press the button in the same position as you pressed in stage 1."
+            Assert.Equal(3, Answer(rules.MemoryRuleSet.RulesDictionary[0], Part<MemoryComponent>("Buttons", Labelled("3", "1", "4", "2"), "DisplaySequence", "34")));
+            Assert.Equal(3, Answer(rules.MemoryRuleSet.RulesDictionary[1], Part<MemoryComponent>("Buttons", Labelled("2", "4", "1", "3"), "DisplaySequence", "34", "currentStage", 1, "buttonIndicesPressed", new List<int> { 3 })));
+
+            // Simon (red, blue, green, yellow) asks whether the serial number has a vowel. With one and
+            // no strikes a blue flash asks for green, without one for red; with one and a strike, red asks for green.
+            SerialNumber vowel = Part<SerialNumber>("SerialNumberString", "AB3XY4");
+            Assert.Equal(2, rules.SimonRuleSet.GetSolutionMap(vowel, 0)[1]);
+            Assert.Equal(0, rules.SimonRuleSet.GetSolutionMap(Part<SerialNumber>("SerialNumberString", "BC3XY4"), 0)[1]);
+            Assert.Equal(2, rules.SimonRuleSet.GetSolutionMap(vowel, 1)[0]);
+
+            // The needy knob's LEDs on, off, off, off, on, off, off, off, off, on, on, on: up.
+            Assert.Equal(Direction.Up, rules.NeedyKnobRuleSet.GetSolution(Part<NeedyKnobComponent>("LEDConfiguration", "X...X....XXX".Select(led => led == 'X').ToArray())));
+        }
+
+        /// <summary>
+        /// Answers read by hand off the tables the default seed gives the manual.
+        /// </summary>
+        [Fact]
+        public void TheRuleTablesAnswerAsTheDefaultManualReadsByHand()
+        {
+            RuleManager rules = Rules(RuleManager.DEFAULT_SEED);
+
+            // Wire sequence: the second blue wire is cut to A or C, the fourth only to B.
+            Assert.True(rules.WireSequenceRuleSet.ShouldBeSnipped(WireColor.blue, 1, 2));
+            Assert.False(rules.WireSequenceRuleSet.ShouldBeSnipped(WireColor.blue, 3, 2));
+
+            // Morse: "jolly" is answered on 3.545 MHz.
+            Assert.Equal("jolly", rules.MorseCodeRuleSet.WordDict[545]);
+
+            // The maze marked in column 4, row 2 and column 1, row 3: from the top left corner the
+            // way goes down, and right is a wall.
+            Maze maze = rules.MazeRuleSet.GetMazes().Single(m => m.GetCell(3, 1).IsIdentifier && m.GetCell(0, 2).IsIdentifier);
+            Assert.False(MazeCell.WallBetween(maze.GetCell(0, 0), maze.GetCell(0, 1), false));
+            Assert.True(MazeCell.WallBetween(maze.GetCell(0, 0), maze.GetCell(1, 0), false));
+
+            // Complicated wires: a red wire with its LED on is cut if there is a parallel port ("P").
+            Assert.Equal(CutInstruction.CutIfParallelPortPresent, rules.VennWireRuleSet.RuleDict[new VennWireState(true, false, false, true)]);
+
+            // Who's on first: "FOUR" reads the second button; on "HEAR" look for ERR, HIRE, HIGHER first.
+            Assert.Equal(1, rules.WhosOnFirstRuleSet.displayWordToButtonIndexMap["FOUR"]);
+            Assert.Equal(new[] { "ERR", "HIRE", "HIGHER" }, rules.WhosOnFirstRuleSet.precedenceMap["HEAR"].Take(3));
+
+            // Rhythm: once two fuses have come, the fifth part is left: wire, fuse, fuse and switch
+            // are played, the knob after them is not.
+            Assert.True(rules.RhythmHeavenRuleSet.ShouldInteract(4, 1, 2, 1, 0));
+            Assert.False(rules.RhythmHeavenRuleSet.ShouldInteract(5, 1, 2, 1, 1));
         }
 
         [Fact]
