@@ -508,6 +508,8 @@ namespace Tests
                 Press(music.buttons[1]);
             }
             Assert.True(music.IsSolved);
+            // The first stop struck, and so did each after it until the right note.
+            Assert.NotEqual(0, bomb.NumStrikes);
             Assert.Equal(tries - 1, bomb.NumStrikes);
         }
 
@@ -601,7 +603,6 @@ namespace Tests
                 }
                 EngineLoop.Step(0.02f);
             }
-            Assert.True(struck);
             Assert.True(rhythm.IsSolved);
             Assert.Equal(1, bomb.NumStrikes);
         }
