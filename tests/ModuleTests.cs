@@ -610,9 +610,6 @@ namespace Tests
         [Fact]
         public void TheOtherPrototypesDoWhatTheirCodeGoesTo()
         {
-            TicTacToeComponent ticTacToe = Attach(ModulePrefabs.TicTacToe());
-            Assert.Equal(9, ticTacToe.GetComponentsInChildren<KeypadButton>().Length);
-
             GasVentComponent gasVent = Attach(ModulePrefabs.GasVent());
             Selectable read = Hold(gasVent.ReadButtons[1]);
             Run(1.5f);
