@@ -92,10 +92,14 @@ public class Bomb : MonoBehaviour
 
 	/// <summary>
 	/// Returns whether this pass solved the bomb. Needy components pass too, but only solvable
-	/// components decide when the bomb is solved.
+	/// components count in the round's record and decide when the bomb is solved.
 	/// </summary>
 	public bool OnPass(BombComponent source)
 	{
+		if (!HasDetonated && !hasBeenSolved && source != null && source.IsSolvable)
+		{
+			RecordManager.Instance.RecordModulePass();
+		}
 		if (HasDetonated || hasBeenSolved || !IsSolved())
 		{
 			return false;

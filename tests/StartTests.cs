@@ -217,7 +217,7 @@ namespace Tests
             Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
             Assert.True(ProgressionManager.Instance.HasBeatenMission("firsttime"));
             Assert.True(ProgressionManager.Instance.CanPlayFreeplay());
-            Assert.NotNull(RecordManager.Instance.GetBestRecordForMission("firsttime"));
+            Assert.Equal(3, RecordManager.Instance.GetBestRecordForMission("firsttime").ModuleSolveCount);
         }
 
         [Fact]
