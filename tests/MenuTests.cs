@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using Assets.Scripts;
 using Assets.Scripts.DemoRecorder;
 using Assets.Scripts.DossierMenu;
@@ -180,7 +181,8 @@ namespace Tests
             Type("a");
             Assert.Equal("PreviousButton | Previous", Selected());
             MissionTableOfContentsMissionEntry locked = Entry("onestepup");
-            Assert.Equal("Section 3: Needy", ShownPage().GetComponentInChildren<MissionTableOfContentsHeaderEntry>().HeaderText.text);
+            Assert.Equal("Section 3: Needy / 3.1 / Section 4: Challenging / 4.1 / Section 5: Extreme / 5.1 / Section 6: Exotic / 6.1", Lines(ShownPage()));
+            Assert.Equal("One Step Up / Giant Leap / Fiendish / One With Everything", string.Join(" / ", ShownPage().GetComponentsInChildren<MissionTableOfContentsMissionEntry>().Select(e => e.EntryText.text)));
             Assert.False(locked.EntryText.gameObject.activeSelf);
             Assert.True(locked.RedactedStrips[0].gameObject.activeSelf);
             Assert.False(locked.IsSelectable());
@@ -200,6 +202,16 @@ namespace Tests
 
             Type("b");
             Assert.Equal("MissionEntry(Clone) | Something Old, Something New | 2.1", Selected());
+        }
+
+        [Fact]
+        public void AConferenceDemosBinderListsItsMissions()
+        {
+            File.WriteAllText(SavedFile("demoSettings.xml"),
+                "<DemoSettings><Mode>FromFile</Mode><CustomToC>Conference</CustomToC><ConferenceToCSectionName>BOMBS</ConferenceToCSectionName></DemoSettings>");
+            StartInSetupRoom();
+            Type("a");
+            Assert.Equal("Section 1: BOMBS / The First Bomb / 1.1 / One Step Up / 1.2 / Giant Leap / 1.3 / Fiendish / 1.4 / One With Everything / 1.5", Lines(ShownPage()));
         }
 
         private static void TypeTimes(int times, string word)

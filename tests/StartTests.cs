@@ -1,11 +1,14 @@
 using System.Collections.Generic;
 using System.Linq;
+using Assets.Scripts.Logging;
 using Assets.Scripts.Manual;
 using Assets.Scripts.Progression;
 using Assets.Scripts.Records;
 using Assets.Scripts.Rules;
 using Host;
 using InControl;
+using log4net;
+using log4net.Core;
 using UnityEngine;
 using Xunit;
 using static Tests.Game;
@@ -211,6 +214,8 @@ namespace Tests
             Press("a", 3f);
             Assert.Equal("mainScene", GameHost.SceneName);
             Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+            // The game's own log of the round holds no error.
+            Assert.Empty(LogManager.GetRepository(typeof(Bomb).Assembly).GetAppenders().OfType<SaveOnRequestAppender>().Single().GetEvents().Where(e => e.Level >= Level.Error).Select(e => e.RenderedMessage));
 
             Restart();
             StartToMainScene();
