@@ -40,6 +40,7 @@ public class TitleScreen : MonoBehaviour
                 {
                     KTInputManager.Instance.SetCurrentDevice(InControl.InputManager.ActiveDevice);
                 }
+                LoadingOverlay.Instance.Enable();
                 ScreenFaderUtil.StateChangeFader.FadeToBlack(FadeOutTime, true, () => Application.LoadLevel("mainScene"));
             }
         }
