@@ -7,7 +7,7 @@ public class ModSelectable : Selectable
 {
 	/// <summary>
 	/// Each child is the ModSelectable beside the KMSelectable child, and a press is passed on to
-	/// the mod's OnInteract.
+	/// the mod's OnInteract; without one it is handled as on a Selectable without a handler.
 	/// </summary>
 	public void CopySettingsFromProxy()
 	{
@@ -28,7 +28,7 @@ public class ModSelectable : Selectable
 		}
 		OnInteract += delegate
 		{
-			return proxy.OnInteract != null && proxy.OnInteract();
+			return proxy.OnInteract == null || proxy.OnInteract();
 		};
 	}
 }

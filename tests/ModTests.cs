@@ -293,6 +293,58 @@ namespace Tests
             Assert.Equal(42, SceneManager.Instance.GameplayState.Bomb.Seed);
         }
 
+        /// <summary>
+        /// A mod's module as Mod.LoadBundle leaves it: the kit parts with the game's proxies beside
+        /// them, a button inside; the mod has set no handler on either.
+        /// </summary>
+        private static GameObject ModModule()
+        {
+            using (EngineLoop.Prefabs())
+            {
+                GameObject module = new GameObject("TwoBits");
+                KMBombModule kit = module.AddComponent<KMBombModule>();
+                kit.ModuleType = "TwoBits";
+                kit.ModuleDisplayName = "Two Bits";
+                GameObject button = new GameObject("Button");
+                button.transform.parent = module.transform;
+                button.AddComponent<KMSelectable>();
+                button.AddComponent<ModSelectable>();
+                module.AddComponent<KMSelectable>().Children = new[] { button.GetComponent<KMSelectable>() };
+                module.AddComponent<ModSelectable>();
+                module.AddComponent<ModBombComponent>().OnLoadFromBundle();
+                return module;
+            }
+        }
+
+        [Fact]
+        public void AModModuleOnTheBombCanBeEntered()
+        {
+            string workshop = Path.Combine(DataFolder, "workshop");
+            WriteMod(Path.Combine(workshop, "1"), "mod" + Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("STEAM_WORKSHOP_PATH", workshop);
+            PlayerSettingsManager.Instance.Initialize();
+            PlayerSettingsManager.Instance.PlayerSettings.UseModsAlways = true;
+            PlayerSettingsManager.Instance.SavePlayerSettings();
+            FinishFirstLaunch("firsttime");
+
+            // The game loads the mod at boot; the stand-in's bundle holds no assets, so its module
+            // is put in as the bundle would give it.
+            GameHost.Start();
+            Run(1f);
+            var mods = (List<Mod>)typeof(ModManager).GetField("loadedMods", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ModManager.Instance);
+            mods.Single().ModObjects.Add(ModModule());
+            Press("a", 3f);
+
+            // A freeplay round of mod modules only, on a bomb whose first module is one.
+            GameplayState.BombSeedToUse = 1;
+            Type("left", "a", "down", "down", "down", "down", "right", "a", "left", "a");
+            Run(15f);
+            Press("a");
+            Assert.Equal("[gameplayScene] selected: TwoBits(Clone)", GameHost.Describe());
+            Press("a");
+            Assert.Equal("[gameplayScene] selected: Button", GameHost.Describe());
+        }
+
         [Fact]
         public void ModGamepadReadsThePlayersPad()
         {
