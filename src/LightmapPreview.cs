@@ -10,7 +10,6 @@ public class LightmapPreview : MonoBehaviour
     public Shader NormalShader;
     public Shader PreviewShader;
     public Shader NoLightmapShader;
-    [Tooltip("Warning: This will cause a null exception when activated if the scene manager isn't present. Just temporarily change the EmergencyLight script to fix it.")]
     public EmergencyLight EmergencyLight;
 
     protected enum ShaderEnum

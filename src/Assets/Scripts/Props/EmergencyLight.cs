@@ -4,8 +4,8 @@ using UnityEngine;
 namespace Assets.Scripts.Props
 {
 	/// <summary>
-	/// The red light of the last minute: its lamp objects come on and the current room switches to
-	/// its emergency lighting config. Needs the SceneManager to find the room.
+	/// The red light of the last minute: its lamp objects come on and the room it stands in switches
+	/// to its emergency lighting config.
 	/// </summary>
 	public class EmergencyLight : MonoBehaviour
 	{
@@ -48,7 +48,7 @@ namespace Assets.Scripts.Props
 
 		protected void SetRoomConfig(string configName)
 		{
-			LightmapRoom lightmapRoom = SceneManager.Instance.CurrentRoom.GetComponent<LightmapRoom>();
+			LightmapRoom lightmapRoom = GetComponentInParent<LightmapRoom>();
 			if (lightmapRoom != null)
 			{
 				lightmapRoom.SetConfig(configName);
