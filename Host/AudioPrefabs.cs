@@ -16,9 +16,9 @@ namespace Host
         private static readonly string[] SoundGroups =
         {
             "GameOver_Fanfare", "elevatorstart", "elevatording", "CorrectDigitalChime", "SlideProjector",
-            "Stamp", "TypewriterKey", "alarmclock", "briefcase_latch_close", "briefcase_latch_open",
-            "capacitorpop", "dossieroptionpressed", "emergencyalarm", "lightswitch", "lightbuzz",
-            "lightbuzzshort", "menubuttonpressed", "needy_activated", "needy_warning", "pageturnbinder",
+            "Stamp", "TypewriterKey", "briefcase_latch_close", "briefcase_latch_open",
+            "capacitorpop", "dossieroptionpressed", "emergencyalarm", "lightswitch",
+            "menubuttonpressed", "needy_activated", "needy_warning", "pageturnbinder",
             "press-in", "press-release", "snip", "strike", "switch", "titlemenupressed", "wiresequence",
             "bb-press-in", "bb-press-release", "alarm_clock_beep", "alarm_clock_snooze", "bomb_defused",
             "bomb_explode", "doublebeep", "doublebeep_1.25", "singlebeep", "light_buzz", "light_buzz_short",

@@ -122,6 +122,10 @@ namespace Host
                 global::FacilityRoom.LIGHTS_EMERGENCY_NAME, global::FacilityRoom.LIGHTS_BUZZ_NAME);
             room.BombSpawnPosition = Spawn(room.gameObject, "BombSpawn", new Vector3(0f, 0.8f, 0.5f), 1);
             room.CeilingLight = Add<Assets.Scripts.Props.CeilingLight>(room.gameObject, "CeilingLight");
+            // Off until the last minute.
+            Assets.Scripts.Props.EmergencyLight emergencyLight = Add<Assets.Scripts.Props.EmergencyLight>(room.gameObject, "EmergencyLight");
+            emergencyLight.LampObjects = new[] { Child(emergencyLight.gameObject, "Lamp") };
+            emergencyLight.LampObjects[0].SetActive(false);
             room.DossierMenuPrefab = MenuPrefabs.Dossier();
             room.DossierSpawn = Spawn(room.gameObject, "DossierSpawn", new Vector3(0.3f, 0.8f, 0.5f), 3);
             room.AlarmClockPrefab = Prefab("AlarmClock", () =>
@@ -129,6 +133,7 @@ namespace Host
                 Assets.Scripts.Props.AlarmClock clock = Add<Assets.Scripts.Props.AlarmClock>(null, "AlarmClock");
                 Holdable(clock.gameObject, new Vector3(0.15f, 0.1f, 0.1f));
                 clock.RingingIndicator = Child(clock.gameObject, "Ringing");
+                clock.RingingIndicator.SetActive(false);
                 return clock.gameObject;
             });
             room.AlarmClockSpawn = Spawn(room.gameObject, "AlarmClockSpawn", new Vector3(-0.3f, 0.8f, 0.5f), 4);

@@ -44,6 +44,8 @@ namespace Tests
             GameplayState.MissionToLoad = null;
             GameplayState.BombSeedToUse = -1;
             GameplayState.FreeplaySettings = null;
+            SetupState.LastBombBinderTOCIndex = 0;
+            SetupState.LastBombBinderTOCPage = 0;
             MainMenu.SHOW_DEMO_OPTIONS = false;
             foreach (Type type in typeof(Assets.Scripts.Settings.PlayerSettings).Assembly.GetTypes())
             {

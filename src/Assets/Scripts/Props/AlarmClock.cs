@@ -5,8 +5,9 @@ using UnityEngine;
 namespace Assets.Scripts.Props
 {
 	/// <summary>
-	/// The room's alarm clock, a distraction that rings until turned off. Demo settings can silence
-	/// it; listeners still hear of the change.
+	/// The room's alarm clock, a distraction that rings until the player turns it off by
+	/// interacting with it, or the round ends. Demo settings can silence it; listeners still hear
+	/// of the change.
 	/// </summary>
 	public class AlarmClock : MonoBehaviour
 	{
@@ -15,6 +16,21 @@ namespace Assets.Scripts.Props
 		protected PlaySoundResult alarmSound;
 
 		protected bool isOn;
+
+		protected void Awake()
+		{
+			GetComponent<Selectable>().OnInteract += Snooze;
+		}
+
+		protected bool Snooze()
+		{
+			if (isOn)
+			{
+				TurnOff();
+				MasterAudio.PlaySound3DAtTransformAndForget("alarm_clock_snooze", transform);
+			}
+			return true;
+		}
 
 		public void TurnOn()
 		{
@@ -30,7 +46,7 @@ namespace Assets.Scripts.Props
 			}
 			if (DemoManager.Instance.Settings == null || !DemoManager.Instance.Settings.DisableAlarmClockSound)
 			{
-				alarmSound = MasterAudio.PlaySound3DAtTransform("alarmclock", transform);
+				alarmSound = MasterAudio.PlaySound3DAtTransform("alarm_clock_beep", transform);
 			}
 			if (EnvironmentEvents.OnAlarmClockChange != null)
 			{

@@ -17,7 +17,7 @@ namespace Assets.Scripts.Props
 		{
 			SetConfig(FacilityRoom.LIGHTS_NORMAL_NAME);
 			// Lights coming back after a cut buzz back on; the round's first switch-on clicks.
-			MasterAudio.PlaySound3DAtTransformAndForget(isPacingEvent ? "lightbuzz" : "lightswitch", transform);
+			MasterAudio.PlaySound3DAtTransformAndForget(isPacingEvent ? "light_buzz" : "lightswitch", transform);
 		}
 
 		public virtual void TurnOff(bool playSwitchSound)
@@ -32,7 +32,7 @@ namespace Assets.Scripts.Props
 		public virtual void BuzzLights(bool fullSound)
 		{
 			SetConfig(FacilityRoom.LIGHTS_BUZZ_NAME);
-			MasterAudio.PlaySound3DAtTransformAndForget(fullSound ? "lightbuzz" : "lightbuzzshort", transform);
+			MasterAudio.PlaySound3DAtTransformAndForget(fullSound ? "light_buzz" : "light_buzz_short", transform);
 		}
 
 		/// <summary>
