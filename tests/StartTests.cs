@@ -1,11 +1,14 @@
 using System.Collections.Generic;
 using System.Linq;
+using Assets.Scripts.Logging;
 using Assets.Scripts.Manual;
 using Assets.Scripts.Progression;
 using Assets.Scripts.Records;
 using Assets.Scripts.Rules;
 using Host;
 using InControl;
+using log4net;
+using log4net.Core;
 using UnityEngine;
 using Xunit;
 using static Tests.Game;
@@ -62,6 +65,10 @@ namespace Tests
             Assert.True(ProgressionManager.Instance.HasCompletedControlsTutorial());
             Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
             Assert.StartsWith("[mainScene] selected: BombBinder", GameHost.Describe());
+
+            // Space gives the second screen's manual to the keyboard on this first visit.
+            Press("space");
+            Assert.True(SecondScreenManager.Instance.SecondScreenInteractiveManual.InteractiveManual.gameObject.activeInHierarchy);
         }
 
         [Fact]
@@ -211,13 +218,15 @@ namespace Tests
             Press("a", 3f);
             Assert.Equal("mainScene", GameHost.SceneName);
             Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+            // The game's own log of the round holds no error.
+            Assert.Empty(LogManager.GetRepository(typeof(Bomb).Assembly).GetAppenders().OfType<SaveOnRequestAppender>().Single().GetEvents().Where(e => e.Level >= Level.Error).Select(e => e.RenderedMessage));
 
             Restart();
             StartToMainScene();
             Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
             Assert.True(ProgressionManager.Instance.HasBeatenMission("firsttime"));
             Assert.True(ProgressionManager.Instance.CanPlayFreeplay());
-            Assert.NotNull(RecordManager.Instance.GetBestRecordForMission("firsttime"));
+            Assert.Equal(3, RecordManager.Instance.GetBestRecordForMission("firsttime").ModuleSolveCount);
         }
 
         [Fact]
