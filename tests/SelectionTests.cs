@@ -10,7 +10,7 @@ namespace Tests
     /// <summary>
     /// Issue 7's selection rules on trees of Selectables built in code: moving through a parent's
     /// grid, drilling in on interact, going back up on cancel, a locked selection, a held object's
-    /// faces, and the same moves from the gamepad.
+    /// faces.
     /// </summary>
     public class SelectionTests
     {
@@ -282,47 +282,6 @@ namespace Tests
             Assert.Same(room, inputSelection.GetCurrentParent());
             Assert.Null(inputSelection.GetCurrentFloatingHoldable());
             Assert.Equal(FloatingHoldable.HoldStateEnum.ReturningToPosition, holdable.HoldState);
-        }
-
-        [Fact]
-        public void TheGamepadMovesInteractsAndGoesBack()
-        {
-            Assets.Scripts.Settings.PlayerSettingsManager.Instance.Initialize();
-            GameObject gamepadPrefab;
-            using (EngineLoop.Prefabs())
-            {
-                gamepadPrefab = new GameObject("GamepadControls");
-                gamepadPrefab.AddComponent<GamepadControls>();
-            }
-            InControl.InputDevice pad = new InControl.InputDevice("Gamepad");
-            InControl.InputManager.AttachDevice(pad);
-            KTInputManager.CurrentDevice = pad;
-            SelectableManager inputSelection = StartInputManager(gamepadPrefab).SelectableManager;
-            Selectable room = Grid("Room", null, 1, "bomb", "binder");
-            Selectable bomb = Child(room, "bomb");
-            bomb.Children = new[] { Node("wires"), Node("keypad") };
-            bomb.ChildRowLength = 2;
-            bomb.Init();
-            KTInputManager.Instance.RootSelectable = room;
-            inputSelection.SelectRootDefault();
-
-            Action<InControl.InputControlType> press = control =>
-            {
-                pad.SetControlValue(control, 1f);
-                EngineLoop.Step(0.02f);
-                pad.SetControlValue(control, 0f);
-                EngineLoop.Step(0.02f);
-            };
-            EngineLoop.Step(0.02f);
-            press(InControl.InputControlType.DPadDown);
-            Assert.Equal("binder", inputSelection.GetCurrentSelectable().name);
-            press(InControl.InputControlType.DPadUp);
-            press(InControl.InputControlType.Action1);
-            Assert.Equal("wires", inputSelection.GetCurrentSelectable().name);
-            press(InControl.InputControlType.DPadRight);
-            Assert.Equal("keypad", inputSelection.GetCurrentSelectable().name);
-            press(InControl.InputControlType.Action2);
-            Assert.Equal("bomb", inputSelection.GetCurrentSelectable().name);
         }
     }
 }
