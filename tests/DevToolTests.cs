@@ -130,7 +130,7 @@ namespace Tests
             },
             ["TestSceneBootstrap"] = () =>
             {
-                StartInputManager();
+                Object.Instantiate(Host.InputPrefabs.InputManager());
                 GlobalPrefabs globals;
                 using (EngineLoop.Prefabs())
                 {
@@ -164,10 +164,8 @@ namespace Tests
             },
             ["TestFpsObjects"] = () =>
             {
-                Assets.Scripts.Settings.PlayerSettingsManager.Instance.Initialize();
-                Host.InputPrefabs.RegisterResources();
-                StartInputManager();
-                AbstractPlatformUtil.Instance.Initialize();
+                Host.GameHost.Start();
+                Run(1f);
                 TestFpsObjects objects = Make<TestFpsObjects>();
                 Run(0.04f);
                 Assert.Same(AbstractPlatformUtil.Instance.PlayerController.CameraRig.transform, objects.transform.parent);

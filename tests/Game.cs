@@ -138,27 +138,6 @@ namespace Tests
         }
 
         /// <summary>
-        /// An input manager with its selectable manager (and the gamepad's controls when given), as
-        /// the menus, missions and held objects reach it through KTInputManager.Instance.
-        /// </summary>
-        public static KTInputManager StartInputManager(GameObject gamepadControlsPrefab = null)
-        {
-            GameObject selectableManagerPrefab;
-            using (EngineLoop.Prefabs())
-            {
-                selectableManagerPrefab = new GameObject("SelectableManager");
-                selectableManagerPrefab.AddComponent<SelectableManager>();
-            }
-            GameObject inputObject = new GameObject("KTInputManager");
-            inputObject.SetActive(false);
-            KTInputManager input = inputObject.AddComponent<KTInputManager>();
-            input.SelectableManagerPrefab = selectableManagerPrefab;
-            input.GamepadControlsPrefab = gamepadControlsPrefab;
-            inputObject.SetActive(true);
-            return input;
-        }
-
-        /// <summary>
         /// A component on the bomb, as the generator places it.
         /// </summary>
         public static T Place<T>(Bomb bomb, T component) where T : BombComponent

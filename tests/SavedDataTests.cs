@@ -215,7 +215,7 @@ namespace Tests
         /// </summary>
         private static void LoadMissions()
         {
-            Game.StartInputManager();
+            Object.Instantiate(Host.InputPrefabs.InputManager());
             MissionManager.Instance.Initialize();
         }
     }

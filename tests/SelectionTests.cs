@@ -230,7 +230,8 @@ namespace Tests
         [Fact]
         public void AHeldObjectIsNavigatedFaceByFaceAndPutDownOnCancel()
         {
-            SelectableManager inputSelection = StartInputManager().SelectableManager;
+            // The input manager as the boot makes it from the Host's prefab.
+            SelectableManager inputSelection = UnityEngine.Object.Instantiate(Host.InputPrefabs.InputManager()).SelectableManager;
             Selectable room = Grid("Room", null, 1, "bomb");
             Selectable bomb = Child(room, "bomb");
             Selectable front = Grid("FrontFace", bomb, 2, "wires", "button");
