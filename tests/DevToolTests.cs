@@ -78,13 +78,20 @@ namespace Tests
             },
             ["LightmapPreview"] = () =>
             {
-                LightmapRoom room = Make<LightmapRoom>(r => r.LightingConfigs = new[] { Config("On"), Config("Off"), Config("Emergency") });
-                Make<LightmapPreview>();
+                LightmapRoom room = Make<LightmapRoom>(r => r.LightingConfigs = new[] { Config(FacilityRoom.LIGHTS_NORMAL_NAME), Config(FacilityRoom.LIGHTS_OFF_NAME), Config(FacilityRoom.LIGHTS_EMERGENCY_NAME) });
+                GameObject light = new GameObject("EmergencyLight");
+                light.transform.parent = room.transform;
+                LightmapPreview preview = Make<LightmapPreview>(p => p.EmergencyLight = light.AddComponent<Assets.Scripts.Props.EmergencyLight>());
+                // The editor's context menu item, with no scene manager.
+                preview.ToggleEmeergency();
+                Assert.Equal(FacilityRoom.LIGHTS_EMERGENCY_NAME, room.CurrentLightingConfig.Name);
+                preview.ToggleEmeergency();
+                Assert.Equal(FacilityRoom.LIGHTS_NORMAL_NAME, room.CurrentLightingConfig.Name);
                 Press(InputControlType.RightBumper);
-                Assert.Equal("Off", room.CurrentLightingConfig.Name);
+                Assert.Equal(FacilityRoom.LIGHTS_OFF_NAME, room.CurrentLightingConfig.Name);
                 Press(InputControlType.LeftTrigger);
                 Press(InputControlType.LeftBumper);
-                Assert.Equal("Emergency", room.CurrentLightingConfig.Name);
+                Assert.Equal(FacilityRoom.LIGHTS_EMERGENCY_NAME, room.CurrentLightingConfig.Name);
             },
             ["LightmapTestManager"] = () =>
             {
