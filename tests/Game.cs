@@ -181,29 +181,4 @@ namespace Tests
             }
         }
     }
-
-    /// <summary>
-    /// The scene manager as SceneManager.Instance, on an object that never wakes, holding a round
-    /// with the given bomb: for the parts that only ask it for these.
-    /// </summary>
-    internal class SceneAccess : GameplayState
-    {
-        private class Manager : SceneManager
-        {
-            public void Use(GameplayState round)
-            {
-                Instance = this;
-                GameplayState = round;
-            }
-        }
-
-        public static void Install(Bomb bomb = null)
-        {
-            GameObject states = new GameObject("SceneManager");
-            states.SetActive(false);
-            SceneAccess round = states.AddComponent<SceneAccess>();
-            round.Bomb = bomb;
-            states.AddComponent<Manager>().Use(round);
-        }
-    }
 }

@@ -176,121 +176,82 @@ namespace Tests
         }
 
         /// <summary>
-        /// A bomb as the generator leaves it: a timer, solvable, needy and empty components, a mod
-        /// module, and a port widget and a serial number on its edge.
+        /// A mission a mod starts from the setup room with a seed, played until its timer shows the
+        /// given time.
         /// </summary>
-        private static Bomb BuildBomb(float time)
+        private static Bomb Play(string missionId, string seed, float timeShown)
         {
-            Bomb bomb = new GameObject("Bomb").AddComponent<Bomb>();
-            bomb.WidgetManager = new WidgetManager();
-            AddComponent<TimerComponent>(bomb, ComponentTypeEnum.Timer, false);
-            AddComponent<BombComponent>(bomb, ComponentTypeEnum.Wires, true).IsSolved = true;
-            AddComponent<BombComponent>(bomb, ComponentTypeEnum.Keypad, true);
-            AddComponent<BombComponent>(bomb, ComponentTypeEnum.NeedyKnob, false);
-            AddComponent<BombComponent>(bomb, ComponentTypeEnum.Empty, false);
-            GameObject modModule = new GameObject("TwoBits");
-            modModule.AddComponent<KMBombModule>().ModuleDisplayName = "Two Bits";
-            Place(bomb, modModule.AddComponent<ModBombComponent>()).OnLoadFromBundle();
-
-            GameObject ports = new GameObject("PortWidget");
-            ports.SetActive(false);
-            ports.AddComponent<PortWidget>().PortGroups = new List<GameObject> { new GameObject("NoPorts") };
-            ports.SetActive(true);
-            foreach (Widget widget in new Widget[] { ports.GetComponent<PortWidget>(), new GameObject("Serial").AddComponent<SerialNumber>() })
-            {
-                widget.InitWidget(bomb.WidgetManager);
-                bomb.WidgetManager.AddWidget(widget);
-            }
-            bomb.SetTotalTime(time);
-            return bomb;
-        }
-
-        private static T AddComponent<T>(Bomb bomb, ComponentTypeEnum type, bool solvable) where T : BombComponent
-        {
-            T component = new GameObject(type.ToString()).AddComponent<T>();
-            component.ComponentType = type;
-            component.IsSolvable = solvable;
-            return Place(bomb, component);
+            ModPart<KMGameCommands, ModGameCommands>().OnStartMission(missionId, seed);
+            Func<Bomb> bomb = () => GameHost.SceneName == "gameplayScene" ? SceneManager.Instance.GameplayState.Bomb : null;
+            Run(40f, () => bomb() != null && bomb().GetTimer().TimeRemaining <= timeShown);
+            Assert.Equal(SceneManager.State.Gameplay, SceneManager.Instance.CurrentState);
+            return bomb();
         }
 
         [Fact]
-        public void ModBombInfoAnswersFromTheBombInPlay()
+        public void AModStartsAMissionWithASeedThenReadsAndStrikesItsBomb()
         {
+            StartInSetupRoom();
             KMBombInfo info = ModPart<KMBombInfo, ModBombInfo>();
             Assert.False(info.IsBombPresentHandler());
             Assert.Equal(0f, info.TimeHandler());
             Assert.Empty(info.ModuleNamesHandler());
 
-            Bomb bomb = BuildBomb(125f);
-            SceneAccess.Install(bomb);
-            bomb.GetTimer().StartTimer();
-            Run(1.5f);
-            bomb.OnStrike(null);
+            Bomb bomb = Play("onestepup", "42", 229.5f);
+            Assert.Equal("onestepup", SceneManager.Instance.GameplayState.Mission.ID);
+            Assert.Equal(42, bomb.Seed);
+            info = ModPart<KMBombInfo, ModBombInfo>();
+            ModPart<KMGameCommands, ModGameCommands>().OnCauseStrike("Wrong bit");
 
-            Assert.True(info.IsBombPresentHandler());
-            Assert.Equal(123.5f, info.TimeHandler(), 2);
-            Assert.Equal("02:03", info.FormattedTimeHandler());
-            Assert.Equal(1, info.StrikesHandler());
-            Assert.Equal(new[] { "Wires", "Keypad", "Needy Knob", "Two Bits" }, info.ModuleNamesHandler());
-            Assert.Equal(new[] { "Wires", "Keypad", "Two Bits" }, info.SolvableModuleNamesHandler());
-            Assert.Equal(new[] { "Wires" }, info.SolvedModuleNamesHandler());
-            // The serial number has no answer to a ports query and is left out.
-            Assert.Equal(new[] { "{\"presentPorts\":[]}" }, info.WidgetQueryResponsesHandler(KMBombInfo.QUERYKEY_GET_PORTS, null));
-        }
-
-        [Fact]
-        public void ABombsDefusalAndDetonationReachTheModsBombInfoUntilItIsGone()
-        {
-            KMBombInfo info = ModPart<KMBombInfo, ModBombInfo>();
-            var heard = new List<string>();
-            info.OnBombSolved = () => heard.Add("solved");
-            info.OnBombExploded = () => heard.Add("exploded");
-
-            Bomb defused = BuildBomb(60f);
-            foreach (BombComponent component in defused.BombComponents)
-            {
-                component.IsSolved = component.IsSolvable;
-            }
-            defused.OnPass(defused.BombComponents[1]);
-            BuildBomb(60f).Detonate(GameResultEnum.ExplodedDueToStrikes);
-            UnityEngine.Object.DestroyImmediate(info.gameObject);
-            BuildBomb(60f).Detonate(GameResultEnum.ExplodedDueToTime);
-
-            Assert.Equal(new[] { "solved", "exploded" }, heard);
-        }
-
-        [Fact]
-        public void AModsStrikeCountsOnTheBombAndIsRecordedAsTheMods()
-        {
-            KMGameCommands commands = ModPart<KMGameCommands, ModGameCommands>();
-            Bomb bomb = BuildBomb(300f);
-            SceneAccess.Install(bomb);
-            Mission mission = ScriptableObject.CreateInstance<Mission>();
-            mission.GeneratorSetting.NumStrikes = 3;
-            RecordManager.Instance.Initialize();
-            RecordManager.Instance.StartNewRound(mission, bomb);
-            bomb.GetTimer().TimeRemaining = 290f;
-
-            commands.OnCauseStrike("Wrong bit");
-
-            Assert.Equal(1, bomb.NumStrikes);
             StrikeSource strike = RecordManager.Instance.GetCurrentRecord().Strikes[0];
             Assert.Equal(ComponentTypeEnum.Mod, strike.ComponentType);
             Assert.Equal("Wrong bit", strike.GetComponentName());
-            Assert.Equal(10f, strike.Time);
+            Assert.Equal(10.5f, strike.Time, 1);
+            Assert.True(info.IsBombPresentHandler());
+            Assert.Equal(1, info.StrikesHandler());
+            Assert.Equal(229.5f, info.TimeHandler(), 1);
+            Assert.Equal("03:49", info.FormattedTimeHandler());
+            Assert.Equal(new[] { "Simon Says", "Wires", "The Button", "Morse Code", "Simon Says", "Needy Knob" }, info.ModuleNamesHandler());
+            Assert.Equal(new[] { "Simon Says", "Wires", "The Button", "Morse Code", "Simon Says" }, info.SolvableModuleNamesHandler());
+            Assert.Empty(info.SolvedModuleNamesHandler());
+            // The ports the generator logs for this seed; the serial number has no answer and is left out.
+            Assert.Equal(new[] { "{\"presentPorts\":[\"PS2\",\"RJ45\",\"StereoRCA\"]}", "{\"presentPorts\":[\"StereoRCA\"]}", "{\"presentPorts\":[\"Parallel\",\"Serial\"]}", "{\"presentPorts\":[\"Parallel\"]}", "{\"presentPorts\":[]}" },
+                info.WidgetQueryResponsesHandler(KMBombInfo.QUERYKEY_GET_PORTS, null));
+        }
+
+        /// <summary>
+        /// A mod's bomb info that tells what it hears.
+        /// </summary>
+        private static KMBombInfo Listen(List<string> heard, string name)
+        {
+            KMBombInfo info = ModPart<KMBombInfo, ModBombInfo>();
+            info.OnBombSolved = () => heard.Add(name + " solved");
+            info.OnBombExploded = () => heard.Add(name + " exploded");
+            return info;
         }
 
         [Fact]
-        public void AModStartsAMissionWithASeed()
+        public void ABombsDetonationAndDefusalReachTheModsBombInfoWhileItIsInTheScene()
         {
             StartInSetupRoom();
+            var heard = new List<string>();
+            Play("firsttime", "1", 299f);
+            Listen(heard, "first");
+            KMGameCommands commands = ModPart<KMGameCommands, ModGameCommands>();
+            commands.OnCauseStrike("one");
+            commands.OnCauseStrike("two");
+            commands.OnCauseStrike("three");
+            Assert.Equal(new[] { "first exploded" }, heard);
 
-            ModPart<KMGameCommands, ModGameCommands>().OnStartMission("firsttime", "42");
-            Run(15f);
+            // Retry reloads the scene, and the first round's mod objects go with it.
+            Run(10f);
+            Press("a", 10f);
+            Assert.Equal(SceneManager.State.Gameplay, SceneManager.Instance.CurrentState);
+            KMBombInfo info = Listen(heard, "second");
+            PassEveryModule(SceneManager.Instance.GameplayState.Bomb);
 
-            Assert.Equal("gameplayScene", GameHost.SceneName);
-            Assert.Equal("firsttime", SceneManager.Instance.GameplayState.Mission.ID);
-            Assert.Equal(42, SceneManager.Instance.GameplayState.Bomb.Seed);
+            Assert.Equal(new[] { "first exploded", "second solved" }, heard);
+            Assert.Equal(new[] { "Wires", "The Button", "Keypad" }, info.SolvedModuleNamesHandler());
         }
 
         /// <summary>
