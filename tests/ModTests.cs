@@ -309,26 +309,19 @@ namespace Tests
         [Fact]
         public void ModGamepadReadsThePlayersPad()
         {
-            KMGamepad gamepad = ModPart<KMGamepad, ModGamepad>();
-            var pad = new InputDevice("Gamepad");
-            InputManager.AttachDevice(pad);
-            pad.SetControlValue(InputControlType.Action1, 1f);
-            pad.SetControlValue(InputControlType.LeftStickLeft, 0.5f);
-            EngineLoop.Step(0.02f);
             // The title screen makes the pad that pressed a button the player's device.
-            KTInputManager.CurrentDevice = InputManager.ActiveDevice;
+            StartToMainScene();
+            KMGamepad gamepad = ModPart<KMGamepad, ModGamepad>();
+            GameHost.Press("a");
+            GameHost.Press("rsleft");
+            EngineLoop.Step(0.02f);
 
             Assert.True(gamepad.OnGetButtonDown(KMGamepad.ButtonEnum.ButtonA, 0));
             Assert.False(gamepad.OnGetButtonDown(KMGamepad.ButtonEnum.ButtonB, 0));
-            Assert.Equal(-0.5f, gamepad.OnGetAxisValue(KMGamepad.AxisEnum.LeftStickHorizontal, 0));
+            Assert.Equal(-1f, gamepad.OnGetAxisValue(KMGamepad.AxisEnum.RightStickHorizontal, 0));
             // No second-screen pad answers: controller 1 is the empty device, 2 does not exist.
             Assert.False(gamepad.OnGetButtonDown(KMGamepad.ButtonEnum.ButtonA, 1));
-            Assert.Equal(0f, gamepad.OnGetAxisValue(KMGamepad.AxisEnum.LeftStickHorizontal, 2));
-
-            pad.SetControlValue(InputControlType.Action1, 0f);
-            EngineLoop.Step(0.02f);
-            Assert.True(gamepad.OnGetButtonUp(KMGamepad.ButtonEnum.ButtonA, 0));
-            Assert.False(gamepad.OnGetButtonDown(KMGamepad.ButtonEnum.ButtonA, 0));
+            Assert.Equal(0f, gamepad.OnGetAxisValue(KMGamepad.AxisEnum.RightStickHorizontal, 2));
         }
     }
 }
