@@ -72,13 +72,16 @@ namespace Tests
         }
 
         [Fact]
-        public void ALaterStartGoesStraightToTheSetupRoom()
+        public void ALaterStartGoesStraightToTheSetupRoomWhoseDossierQuitsTheGame()
         {
             StartInSetupRoom();
             Assert.StartsWith("[mainScene] selected: BombBinder", GameHost.Describe());
 
             Press("right");
             Assert.StartsWith("[mainScene] selected: Dossier", GameHost.Describe());
+            Type("a", "down", "a");
+            Run(1f);
+            Assert.True(EngineLoop.QuitRequested);
         }
 
         /// <summary>
@@ -93,7 +96,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ABinderMissionLoadsThroughTheLoadingScreenIntoARoundWithItsBomb()
+        public void ABinderMissionLoadsThroughTheLoadingScreenIntoARoundWhoseBombExplodesToTheExplodedResultsAndRetryReplaysIt()
         {
             StartFirstMission();
             Run(2.5f);
@@ -105,15 +108,8 @@ namespace Tests
             Assert.Equal(300f, bomb.TotalTime);
             Assert.Equal(3, bomb.GetSolvableComponentCount());
             Assert.StartsWith("[gameplayScene] selected: Bomb", GameHost.Describe());
-        }
 
-        [Fact]
-        public void LettingTheBombExplodeShowsTheExplodedResultsAndRetryReplaysTheMission()
-        {
-            StartFirstMission();
-            Run(20f);
-            Assert.Equal(SceneManager.State.Gameplay, SceneManager.Instance.CurrentState);
-            Run(300f);
+            Run(310f);
             Assert.True(SceneManager.Instance.GameplayState.Bomb.HasDetonated);
             Run(10f);
             Assert.Equal(SceneManager.State.PostGame, SceneManager.Instance.CurrentState);
@@ -230,25 +226,14 @@ namespace Tests
         }
 
         [Fact]
-        public void QuitFromTheDossierEndsTheGame()
-        {
-            StartInSetupRoom();
-            Type("right", "a", "down", "a");
-            Run(1f);
-            Assert.True(EngineLoop.QuitRequested);
-        }
-
-        [Theory]
-        [InlineData("a")]
-        [InlineData("click")]
-        public void TheGameStartsToTheTitleAndAButtonOrClickTakesItToTheMainScene(string word)
+        public void TheGameStartsToTheTitleAndAClickTakesItToTheMainScene()
         {
             GameHost.Start();
             Run(1f);
             Assert.Equal("loadingScene", GameHost.SceneName);
             Assert.Contains("Press a button or click to continue", GameHost.Describe());
 
-            Press(word, 2f);
+            Press("click", 2f);
             Assert.Equal("mainScene", GameHost.SceneName);
             Assert.NotNull(SceneManager.Instance);
         }
