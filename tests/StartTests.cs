@@ -123,6 +123,28 @@ namespace Tests
             Assert.False(SceneManager.Instance.GameplayState.Bomb.HasDetonated);
         }
 
+        [Fact]
+        public void TheDossierDuringARoundReturnsToTheSetupRoomOrQuitsTheGame()
+        {
+            StartFirstMission();
+            Run(20f);
+            Press("right");
+            Assert.Same(SceneManager.Instance.GameplayState.Room.MainMenu.Selectable, GameHost.CurrentSelectable());
+            Type("a", "down");
+            Assert.Equal("ReturnToSetup", GameHost.CurrentSelectable().name);
+            Press("a", 3f);
+            Assert.Equal("mainScene", GameHost.SceneName);
+            Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+
+            Type("a", "down", "down", "a", "a");
+            Run(20f);
+            Assert.Equal(SceneManager.State.Gameplay, SceneManager.Instance.CurrentState);
+            Type("right", "a", "down", "down");
+            Assert.Equal("QuitGame", GameHost.CurrentSelectable().name);
+            Press("a", 1f);
+            Assert.True(EngineLoop.QuitRequested);
+        }
+
         /// <summary>
         /// Moves the selection across its parent's grid to the target with the pad's d-pad.
         /// </summary>
