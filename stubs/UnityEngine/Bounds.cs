@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Bounds: an axis-aligned box (center and extents); the colliders' ray test
-// uses its corners.
+// uses its min and max.
 namespace UnityEngine
 {
     public struct Bounds

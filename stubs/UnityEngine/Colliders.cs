@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine.Collider, BoxCollider, SphereCollider, CapsuleCollider, MeshCollider and
-// Collision: colliders hold their shape for Physics.Raycast, which tests the axis-aligned world box
-// around it (a box collider's center and size, the engine's default sphere and capsule sizes, a mesh
-// collider's MeshFilter mesh bounds); disabled colliders are not hit. There is no simulation, so no
-// Collision is ever made.
+// Collision: colliders hold their shape for Physics.Raycast, which tests it as a box in the
+// collider's own space, turned and scaled with it (a box collider's center and size, the engine's
+// default sphere and capsule sizes, a mesh collider's MeshFilter mesh bounds); disabled colliders
+// are not hit. There is no simulation, so no Collision is ever made.
 using System;
 
 namespace UnityEngine
@@ -20,20 +20,15 @@ namespace UnityEngine
             get { return new Bounds(Vector3.zero, Vector3.one); }
         }
 
+        // The ray taken into the collider's own space, where its box is axis-aligned; a point at
+        // distance t along the ray is at t along the taken ray, so the distance found is the world's.
         internal bool Intersects(Ray ray, out float distance)
         {
             Bounds local = LocalBounds;
-            Vector3 e = local.extents;
-            Vector3 min = Vector3.zero, max = Vector3.zero;
-            for (int i = 0; i < 8; i++)
-            {
-                Vector3 corner = local.center + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z);
-                Vector3 world = transform.TransformPoint(corner);
-                min = i == 0 ? world : Vector3.Min(min, world);
-                max = i == 0 ? world : Vector3.Max(max, world);
-            }
+            Vector3 min = local.min, max = local.max;
+            Vector3 o = transform.InverseTransformPoint(ray.origin);
+            Vector3 d = transform.InverseTransformPoint(ray.origin + ray.direction) - o;
             float near = float.NegativeInfinity, far = float.PositiveInfinity;
-            Vector3 o = ray.origin, d = ray.direction;
             distance = 0f;
             if (!Slab(o.x, d.x, min.x, max.x, ref near, ref far) || !Slab(o.y, d.y, min.y, max.y, ref near, ref far)
                 || !Slab(o.z, d.z, min.z, max.z, ref near, ref far) || near < 0f)

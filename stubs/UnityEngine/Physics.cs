@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine.Physics and UnityEngine.RaycastHit: no simulation; Raycast tests the ray
-// against the world-space box of every enabled collider on an active scene object in the layer mask
-// (triggers included) and reports the nearest hit. A ray starting inside a box does not hit it.
+// against the box of every enabled collider on an active scene object in the layer mask (triggers
+// included), in the collider's own space, and reports the nearest hit. A ray starting inside a box
+// does not hit it.
 namespace UnityEngine
 {
     public static class Physics
