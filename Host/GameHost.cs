@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
+using Assets.Scripts.DossierMenu;
+using Assets.Scripts.Platform;
 using InControl;
 using TMPro;
 using UnityEngine;
@@ -38,6 +40,11 @@ namespace Host
 
         private const int StickFrames = 15;
 
+        /// <summary>
+        /// The frames left of a control held by "hold": it stays down until "release".
+        /// </summary>
+        private const int UntilReleased = int.MaxValue;
+
         private static readonly Dictionary<string, KeyCode> keyWords = new Dictionary<string, KeyCode>
         {
             { "esc", KeyCode.Escape }, { "enter", KeyCode.Return }, { "space", KeyCode.Space },
@@ -53,6 +60,11 @@ namespace Host
         private static bool hooked;
         private static Selectable changesRoot;
         private static readonly Dictionary<TextMeshPro, string> shownTexts = new Dictionary<TextMeshPro, string>();
+        private static Component page;
+        private static string pageTexts;
+        private static float pageSince;
+        private static bool pageShown;
+        private static string manualShown;
 
         /// <summary>
         /// The one gamepad the player holds.
@@ -76,6 +88,8 @@ namespace Host
             held.Clear();
             shownTexts.Clear();
             changesRoot = null;
+            page = null;
+            manualShown = null;
             SceneName = null;
             Scenes.Register();
             InputPrefabs.RegisterResources();
@@ -86,14 +100,40 @@ namespace Host
         }
 
         /// <summary>
+        /// Whether a pad control is held down by "hold".
+        /// </summary>
+        public static bool Holding
+        {
+            get { return held.Values.Contains(UntilReleased); }
+        }
+
+        /// <summary>
         /// A pad control, key or "click" (the left mouse button), down for the next frame and
-        /// released after it; false for a word that is none of them.
+        /// released after it; "hold" and "release" before a pad control keep it down until
+        /// released; "point" and a name put the pointer over the object of that name or label.
+        /// False for a word that is none of them.
         /// </summary>
         public static bool Press(string word)
         {
             word = word.Trim().ToLowerInvariant();
             InputControlType control;
             KeyCode key;
+            if (word.StartsWith("point "))
+            {
+                return Point(word.Substring(6).Trim());
+            }
+            if (word.StartsWith("hold ") && padWords.TryGetValue(word.Substring(5).Trim(), out control))
+            {
+                Pad.SetControlValue(control, 1f);
+                held[control] = UntilReleased;
+                return true;
+            }
+            if (word.StartsWith("release ") && padWords.TryGetValue(word.Substring(8).Trim(), out control))
+            {
+                Pad.SetControlValue(control, 0f);
+                held.Remove(control);
+                return true;
+            }
             if (padWords.TryGetValue(word, out control) || stickWords.TryGetValue(word, out control))
             {
                 Pad.SetControlValue(control, 1f);
@@ -127,11 +167,44 @@ namespace Host
             return false;
         }
 
+        /// <summary>
+        /// The pointer on the screen where the player's camera shows the middle of the named
+        /// object's pointer box: among the shown selectables, one of those the pointer can reach
+        /// now (the current parent's children) before the others.
+        /// </summary>
+        private static bool Point(string name)
+        {
+            Selectable parent = KTInputManager.Instance == null ? null : KTInputManager.Instance.SelectableManager.GetCurrentParent();
+            Selectable target = Object.FindObjectsOfType<Selectable>()
+                .Where(s => s.gameObject.activeInHierarchy && Named(s, name))
+                .OrderBy(s => s.Parent == parent ? 0 : 1).FirstOrDefault();
+            Camera camera = AbstractPlatformUtil.Instance.PlayerController == null ? null : AbstractPlatformUtil.Instance.PlayerController.GetMainCamera();
+            if (target == null || camera == null)
+            {
+                return false;
+            }
+            BoxCollider box = target.SelectableArea == null ? null : target.SelectableArea.GetComponent<BoxCollider>();
+            Vector3 point = box == null ? target.transform.position : box.transform.TransformPoint(box.center);
+            // The camera's projection undone: its ray through this screen point passes the point.
+            Vector3 local = Quaternion.Inverse(camera.transform.rotation) * (point - camera.transform.position);
+            float tan = (float)Math.Tan(camera.fieldOfView * Math.PI / 360.0);
+            float aspect = (float)Screen.width / Screen.height;
+            EngineLoop.MousePosition = new Vector3((local.x / local.z / tan / aspect + 1f) / 2f * Screen.width, (local.y / local.z / tan + 1f) / 2f * Screen.height, 0f);
+            return true;
+        }
+
+        private static bool Named(Selectable selectable, string name)
+        {
+            TextMeshPro label = selectable.GetComponentInChildren<TextMeshPro>();
+            return selectable.name.Replace("(Clone)", string.Empty).ToLowerInvariant() == name
+                || (label != null && label.text.ToLowerInvariant() == name);
+        }
+
         private static void Release()
         {
             foreach (InputControlType control in held.Keys.ToList())
             {
-                if (--held[control] <= 0)
+                if (held[control] != UntilReleased && --held[control] <= 0)
                 {
                     Pad.SetControlValue(control, 0f);
                     held.Remove(control);
@@ -150,13 +223,8 @@ namespace Host
             Selectable selected = CurrentSelectable();
             if (selected != null)
             {
-                text.AppendFormat(" selected: {0}", selected.name);
-                SnippableWire wire = selected.GetComponent<SnippableWire>();
-                if (wire != null)
-                {
-                    text.AppendFormat(" ({0}{1})", wire.GetColor(), wire.Snipped ? ", cut" : string.Empty);
-                }
-                AppendTexts(text, selected.gameObject);
+                text.Append(" selected: ");
+                AppendSelectable(text, selected);
                 // Instructions shown beside the selection (the controls tutorial's lines).
                 foreach (TextMesh shown in Object.FindObjectsOfType<TextMesh>().Where(t => t.gameObject.activeInHierarchy && t.color.a > 0.5f && t.text.Length > 0))
                 {
@@ -170,7 +238,49 @@ namespace Host
                     AppendText(text, shown.text);
                 }
             }
+            Selectable pointed = Pointed();
+            if (pointed != null && pointed != selected)
+            {
+                text.Append("  pointer: ");
+                AppendSelectable(text, pointed);
+            }
             return text.ToString();
+        }
+
+        /// <summary>
+        /// A selectable's name, the colours the rules read on it (a wire's, the big button's and,
+        /// while it is held, its strip's) and its texts.
+        /// </summary>
+        private static void AppendSelectable(StringBuilder text, Selectable selectable)
+        {
+            text.Append(selectable.name);
+            SnippableWire wire = selectable.GetComponent<SnippableWire>();
+            if (wire != null)
+            {
+                text.AppendFormat(" ({0}{1})", wire.GetColor(), wire.Snipped ? ", cut" : string.Empty);
+            }
+            ButtonComponent button = selectable.GetComponentInParent<ButtonComponent>();
+            if (button != null)
+            {
+                text.AppendFormat(" ({0}{1})", button.ButtonColor.ToString().ToLowerInvariant(), button.IsHolding ? ", strip " + button.IndicatorColor.ToString().ToLowerInvariant() : string.Empty);
+            }
+            AppendTexts(text, selectable.gameObject);
+        }
+
+        /// <summary>
+        /// With the mouse in control, the selectable under the pointer, as the mouse controls'
+        /// ray finds it.
+        /// </summary>
+        private static Selectable Pointed()
+        {
+            if (KTInputManager.Instance == null || KTInputManager.Instance.CurrentControlType != Assets.Scripts.Input.ControlType.Mouse)
+            {
+                return null;
+            }
+            RaycastHit hit;
+            Ray ray = AbstractPlatformUtil.Instance.PlayerController.GetMainCamera().ScreenPointToRay(EngineLoop.MousePosition);
+            SelectableArea area = Physics.Raycast(ray, out hit, 1000f, 1 << 11) ? hit.collider.GetComponent<SelectableArea>() : null;
+            return area == null ? null : area.Selectable;
         }
 
         /// <summary>
@@ -193,7 +303,9 @@ namespace Host
             {
                 return string.Empty;
             }
-            foreach (TextMeshPro shown in root.GetComponentsInChildren<TextMeshPro>())
+            // The root's children kept elsewhere (the round's bomb) with it.
+            IEnumerable<Selectable> parts = new[] { root }.Concat((root.Children ?? new Selectable[0]).Where(child => child != null && !Under(child.transform, root.transform)));
+            foreach (TextMeshPro shown in parts.SelectMany(part => part.GetComponentsInChildren<TextMeshPro>()))
             {
                 string before;
                 if (!shownTexts.TryGetValue(shown, out before) || before != shown.text)
@@ -206,6 +318,66 @@ namespace Host
                 }
             }
             return text.ToString();
+        }
+
+        /// <summary>
+        /// The texts of the page or screen the selection is on (the outermost menu screen, dossier
+        /// or binder page, result page or whiteboard around it), once they have stayed the same for
+        /// half a second, as a typed page has finished typing; empty before and after that.
+        /// </summary>
+        public static string Page()
+        {
+            Component shown = null;
+            for (Transform at = CurrentSelectable() == null ? null : CurrentSelectable().transform; at != null; at = at.parent)
+            {
+                shown = at.GetComponents<MonoBehaviour>().FirstOrDefault(part => part is MenuScreen || part is MenuPage || part is DetailPage
+                    || part is ResultPage || part is MissionTableOfContentsPage || part is LeaderboardPage || part is TournamentWhiteboard) ?? shown;
+            }
+            if (shown == null)
+            {
+                return string.Empty;
+            }
+            StringBuilder text = new StringBuilder();
+            foreach (TextMeshPro label in shown.GetComponentsInChildren<TextMeshPro>())
+            {
+                AppendText(text, label.text);
+            }
+            if (shown != page || text.ToString() != pageTexts)
+            {
+                page = shown;
+                pageTexts = text.ToString();
+                pageSince = Time.time;
+                pageShown = false;
+            }
+            else if (!pageShown && Time.time - pageSince >= 0.5f)
+            {
+                pageShown = true;
+                return pageTexts;
+            }
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// What the second screen's manual shows, when it has changed: the grid with its selected
+        /// page's name, or the open page or pages.
+        /// </summary>
+        public static string Manual()
+        {
+            InteractiveManual manual = SecondScreenManager.Instance == null ? null : SecondScreenManager.Instance.SecondScreenInteractiveManual.InteractiveManual;
+            string shown = string.Empty;
+            if (manual != null && manual.gameObject.activeInHierarchy)
+            {
+                InteractiveManualLargePageView pages = manual.LargePageView;
+                shown = manual.CurrentView == InteractiveManual.ViewEnum.GridView ? "manual grid: " + manual.GridView.PageNameLabel.text
+                    : "manual page: " + string.Join(" | ", new Renderer[] { pages.PageSingle, pages.PageLeft, pages.PageRight }
+                        .Where(page => page.gameObject.activeInHierarchy && page.enabled && page.sharedMaterial != null).Select(page => page.sharedMaterial.name));
+            }
+            if (shown == manualShown)
+            {
+                return string.Empty;
+            }
+            manualShown = shown;
+            return shown;
         }
 
         private static bool Under(Transform child, Transform ancestor)
@@ -241,7 +413,8 @@ namespace Host
         {
             if (!string.IsNullOrEmpty(shown))
             {
-                text.AppendFormat(" | {0}", shown.Replace("\n", " "));
+                // Plain: the rich-text tags dropped.
+                text.AppendFormat(" | {0}", System.Text.RegularExpressions.Regex.Replace(shown, "<[^>]*>", string.Empty).Replace("\n", " "));
             }
         }
 

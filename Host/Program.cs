@@ -8,8 +8,8 @@ namespace Host
 {
     /// <summary>
     /// The start: plays the engine's part. Loads the first scene and runs frames in real time;
-    /// each typed line is a gamepad control or key for one frame, and after it the program prints
-    /// what the player sees.
+    /// each typed line is a gamepad control or key for one frame (or held until released), or
+    /// puts the pointer on an object, and after it the program prints what the player sees.
     /// </summary>
     public static class Program
     {
@@ -27,6 +27,12 @@ namespace Host
         /// Seconds the boot takes to bring up the title; input waits for them.
         /// </summary>
         private const double TitleAfterSeconds = 1.0;
+
+        /// <summary>
+        /// Seconds between the looks at what changed while a control is held: each second the
+        /// timer shows is seen.
+        /// </summary>
+        private const double HeldShowSeconds = 0.25;
 
         public static int Main(string[] args)
         {
@@ -50,6 +56,8 @@ namespace Host
             string pressed = null;
             double pressedAt = 0;
             Selectable shown = null;
+            string described = null;
+            double heldShownAt = 0;
             bool titleShown = false;
             while (!EngineLoop.QuitRequested && clock.Elapsed.TotalSeconds < endAt)
             {
@@ -88,15 +96,42 @@ namespace Host
                 if (pressed != null && now - pressedAt >= ShowAfterSeconds)
                 {
                     string changes = GameHost.Changes();
-                    Console.WriteLine("> " + pressed + "  " + GameHost.Describe() + (changes.Length > 0 ? "  ~ changed" + changes : string.Empty));
+                    described = GameHost.Describe();
+                    Console.WriteLine("> " + pressed + "  " + described + (changes.Length > 0 ? "  ~ changed" + changes : string.Empty));
                     pressed = null;
                     shown = GameHost.CurrentSelectable();
+                    heldShownAt = now;
                 }
                 else if (pressed == null && GameHost.CurrentSelectable() != shown)
                 {
                     // The game moved the selection by itself (a screen came up, a round began).
                     shown = GameHost.CurrentSelectable();
-                    Console.WriteLine("  " + GameHost.Describe());
+                    described = GameHost.Describe();
+                    Console.WriteLine("  " + described);
+                }
+                else if (pressed == null && GameHost.Holding && now - heldShownAt >= HeldShowSeconds)
+                {
+                    // While a control is held the game goes on: what it shows anew, and the timer.
+                    heldShownAt = now;
+                    string description = GameHost.Describe();
+                    string changes = GameHost.Changes();
+                    string shownAnew = (description != described ? description : string.Empty) + (changes.Length > 0 ? "  ~ changed" + changes : string.Empty);
+                    if (shownAnew.Length > 0)
+                    {
+                        Console.WriteLine("  " + shownAnew.TrimStart());
+                    }
+                    described = description;
+                }
+                // After the press's line: the page come up, what the manual shows.
+                string page = pressed == null ? GameHost.Page() : string.Empty;
+                if (page.Length > 0)
+                {
+                    Console.WriteLine("  page" + page);
+                }
+                string manual = pressed == null ? GameHost.Manual() : string.Empty;
+                if (manual.Length > 0)
+                {
+                    Console.WriteLine("  " + manual);
                 }
             }
             return 0;
