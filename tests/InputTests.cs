@@ -14,8 +14,9 @@ namespace Tests
     /// <summary>
     /// Issue 7's pointer and manual jobs: the mouse hovers, clicks and backs out through a ray from
     /// the player's camera, and in the Host's setup room picks up the binder and starts a mission;
-    /// the interactive manual goes from its grid to its page view and turns pages from the
-    /// keyboard; the binding display names the controls bound to the manual's actions.
+    /// the Host's second-screen manual goes from its grid to its page view and turns pages from
+    /// the keyboard, as the Host prints it; the binding display names the controls bound to the
+    /// manual's actions.
     /// </summary>
     public class InputTests
     {
@@ -38,14 +39,6 @@ namespace Tests
         private static Material Mat(string name)
         {
             return new Material(Shader.Find("Standard")) { name = name };
-        }
-
-        private static void Press(KeyCode key)
-        {
-            EngineLoop.SetKey(key, true);
-            EngineLoop.Step(0.02f);
-            EngineLoop.SetKey(key, false);
-            EngineLoop.Step(0.02f);
         }
 
         /// <summary>
@@ -196,98 +189,34 @@ namespace Tests
             Assert.Equal("gameplayLoadingScene", Host.GameHost.SceneName);
         }
 
-        /// <summary>
-        /// The manual as its test bootstrap joins it to its own selectable manager and controls: a
-        /// grid of thumbnails and a page view, for pages named after the given names.
-        /// </summary>
-        private static InteractiveManual StartManual(params string[] pageNames)
-        {
-            ManualPageThumbnail thumbnailPrefab;
-            using (EngineLoop.Prefabs())
-            {
-                thumbnailPrefab = new GameObject("Thumbnail").AddComponent<ManualPageThumbnail>();
-                thumbnailPrefab.gameObject.AddComponent<MeshRenderer>();
-                thumbnailPrefab.gameObject.AddComponent<Selectable>();
-            }
-            new GameObject("LoadingOverlay").AddComponent<LoadingOverlay>();
-            GameObject root = new GameObject("InteractiveManualTest");
-            root.SetActive(false);
-            InteractiveManualTestBootstrap bootstrap = root.AddComponent<InteractiveManualTestBootstrap>();
-            bootstrap.SelectableManager = Child<SelectableManager>(root, "SelectableManager");
-            bootstrap.InteractiveManualControls = Child<InteractiveManualControls>(root, "Controls");
-            InteractiveManual manual = bootstrap.InteractiveManual = Child<InteractiveManual>(root, "Manual");
-            manual.HelpHUD = Child<InteractiveManualHelp>(manual.gameObject, "HelpHUD");
-            manual.HelpOverlay = Child<InteractiveManualHelp>(manual.gameObject, "HelpOverlay");
-
-            InteractiveManualGridView grid = manual.GridView = Child<InteractiveManualGridView>(manual.gameObject, "GridView");
-            grid.gameObject.AddComponent<Selectable>();
-            grid.ThumbnailPrefab = thumbnailPrefab;
-            grid.ThumbnailsParent = new GameObject("Thumbnails");
-            grid.ThumbnailsParent.transform.parent = grid.transform;
-            grid.PageNameLabel = Child<TextMeshPro>(grid.gameObject, "PageName");
-            grid.PageNames = new System.Collections.Generic.List<string>(pageNames);
-            grid.ThumbnailMaterialsPC = Array.ConvertAll(pageNames, name => Mat("Thumbnail " + name));
-            manual.ManualPageMaterials.AddRange(Array.ConvertAll(pageNames, name => Mat("Page " + name)));
-
-            InteractiveManualLargePageView pages = manual.LargePageView = Child<InteractiveManualLargePageView>(manual.gameObject, "LargePageView");
-            pages.ParentSelectable = Child<Selectable>(pages.gameObject, "Pages");
-            pages.Selectable = Child<Selectable>(pages.ParentSelectable.gameObject, "Page");
-            pages.ParentSelectable.Children = new[] { pages.Selectable };
-            pages.PageSingleScalePivot = new GameObject("SinglePivot");
-            pages.PageSingleScalePivot.transform.parent = pages.transform;
-            pages.PageSingle = Child<MeshRenderer>(pages.PageSingleScalePivot, "PageSingle");
-            pages.PageLeftPivot = new GameObject("LeftPivot");
-            pages.PageLeftPivot.transform.parent = pages.transform;
-            pages.PageLeft = Child<MeshRenderer>(pages.PageLeftPivot, "PageLeft");
-            pages.PageRightPivot = new GameObject("RightPivot");
-            pages.PageRightPivot.transform.parent = pages.transform;
-            pages.PageRight = Child<MeshRenderer>(pages.PageRightPivot, "PageRight");
-            root.SetActive(true);
-            EngineLoop.Step(0.02f);
-            return manual;
-        }
-
-        private static string Shown(Renderer page)
-        {
-            return page.gameObject.activeInHierarchy && page.enabled ? page.sharedMaterial.name : null;
-        }
-
         [Fact]
         public void TheManualOpensAPageFromTheGridAndTurnsPagesFromTheKeyboard()
         {
-            InteractiveManual manual = StartManual("Intro", "Wires", "Button", "Keypad");
-            SelectableManager manager = manual.SelectableManager;
-            // As the second screen does once a player claims it.
-            manager.Select(manual.GridView.GetComponent<Selectable>());
-            EngineLoop.Step(0.02f);
-            Assert.Equal("Intro", manual.GridView.PageNameLabel.text);
+            // The second screen takes a reader from the first loading screen on; space takes it
+            // for the keyboard.
+            StartInSetupRoom();
+            Type("a", "down", "down", "a", "a");
+            Run(3f);
+            Press("space");
+            Assert.Equal("manual grid: Introduction", Host.GameHost.Manual());
+            Run(20f);
 
-            Press(KeyCode.RightArrow);
-            Assert.Equal("Wires", manual.GridView.PageNameLabel.text);
-            Press(KeyCode.Space);
-            Assert.Equal(InteractiveManual.ViewEnum.LargePages, manual.CurrentView);
-            Assert.Equal("Page Wires", Shown(manual.LargePageView.PageSingle));
-
-            Press(KeyCode.RightArrow);
-            Assert.Equal("Page Button", Shown(manual.LargePageView.PageSingle));
-            Press(KeyCode.RightArrow);
-            Press(KeyCode.RightArrow);
-            Assert.Equal("Page Keypad", Shown(manual.LargePageView.PageSingle));
+            Press("rightarrow");
+            Assert.Equal("manual grid: The Button", Host.GameHost.Manual());
+            Press("space");
+            Assert.Equal("manual page: The Button", Host.GameHost.Manual());
+            Press("rightarrow");
+            Assert.Equal("manual page: Maze", Host.GameHost.Manual());
 
             // Two pages side by side start on an even page and turn two at a time.
-            Press(KeyCode.T);
-            Assert.Equal("Page Button", Shown(manual.LargePageView.PageLeft));
-            Assert.Equal("Page Keypad", Shown(manual.LargePageView.PageRight));
-            Assert.Null(Shown(manual.LargePageView.PageSingle));
-            Press(KeyCode.LeftArrow);
-            Assert.Equal("Page Intro", Shown(manual.LargePageView.PageLeft));
-            Assert.Equal("Page Wires", Shown(manual.LargePageView.PageRight));
+            Press("t");
+            Assert.Equal("manual page: Maze | Keypad", Host.GameHost.Manual());
+            Press("leftarrow");
+            Assert.Equal("manual page: Introduction | The Button", Host.GameHost.Manual());
 
             // Back to the grid on the page that was open.
-            Press(KeyCode.Backspace);
-            Assert.Equal(InteractiveManual.ViewEnum.GridView, manual.CurrentView);
-            Assert.Equal("Intro", manual.GridView.PageNameLabel.text);
-            Assert.Equal("Thumbnail (Intro)", manager.GetCurrentSelectable().name);
+            Press("backspace");
+            Assert.Equal("manual grid: Introduction", Host.GameHost.Manual());
         }
 
         /// <summary>
