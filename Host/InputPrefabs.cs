@@ -4,7 +4,7 @@ using static Host.GameHost;
 namespace Host
 {
     /// <summary>
-    /// The player: the controller and camera rig the platform loads by path, and the input manager
+    /// The player: the controller, camera rig and demo camera the game loads by path, and the input manager
     /// with its selectable manager and the controls of the types this platform supports.
     /// </summary>
     public static class InputPrefabs
@@ -13,6 +13,7 @@ namespace Host
         {
             EngineLoop.RegisterResource("All/Prefabs/KTPlayerController", PlayerController);
             EngineLoop.RegisterResource("All/Prefabs/FixedCameraRig", FixedCameraRig);
+            EngineLoop.RegisterResource("All/Prefabs/DemoCamera", () => Add<Camera>(null, "DemoCamera").gameObject);
         }
 
         private static Object PlayerController()
@@ -29,7 +30,8 @@ namespace Host
             rig.YawControl = Child(rig.gameObject, "Yaw").transform;
             rig.PitchControl = Child(rig.YawControl.gameObject, "Pitch").transform;
             rig.AnimationRotationControl = Child(rig.PitchControl.gameObject, "AnimationRotation").transform;
-            rig.CenterCamera = Add<Camera>(rig.AnimationRotationControl.gameObject, "CenterCamera");
+            // A demo's playback finds the camera by this name outside VR.
+            rig.CenterCamera = Add<Camera>(rig.AnimationRotationControl.gameObject, "FixedCam");
             rig.CenterCamera.gameObject.tag = "MainCamera";
             rig.CenterCamera.gameObject.AddComponent<ScreenFader>();
             rig.NonVROrthoCameraPrefab = Add<Camera>(null, "NonVROrthoCamera");

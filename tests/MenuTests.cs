@@ -16,8 +16,9 @@ using static Tests.Game;
 namespace Tests
 {
     /// <summary>
-    /// Issue 8's jobs that run on objects built in code: the demo recorder records a named object's
-    /// motion into a demo project and plays it back, and refuses to record over recorded data.
+    /// Issue 8's demo jobs on the player the Host's resources hold: the demo recorder records the
+    /// fixed camera's glance into a demo project and plays it back onto it through the demo camera,
+    /// and refuses to record over recorded data.
     /// </summary>
     public class MenuTests
     {
@@ -28,15 +29,12 @@ namespace Tests
         {
             NewInstall();
             PlayerSettingsManager.Instance.Initialize();
-            // The platform's player controller comes from the Host's prefabs; one built here keeps
-            // the demo manager's platform start from loading them.
-            AbstractPlatformUtil.Instance.PlayerController = new GameObject("PlayerController").AddComponent<PlayerController>();
+            // The player with its camera rig, which the manager's platform start makes, and the
+            // demo camera that playback loads.
+            InputPrefabs.RegisterResources();
             using (EngineLoop.Prefabs())
             {
                 emptyPrefab = new GameObject("Empty");
-                GameObject demoCamera = new GameObject("DemoCamera");
-                demoCamera.AddComponent<Camera>();
-                EngineLoop.RegisterResource("All/Prefabs/DemoCamera", () => demoCamera);
             }
 
             Mission mission = ScriptableObject.CreateInstance<Mission>();
@@ -44,9 +42,13 @@ namespace Tests
             project = ScriptableObject.CreateInstance<DemoProject>();
             project.Mission = mission;
             project.Seed = 7;
-            project.Targets = new[] { new DemoProject.Target { DataType = DemoRecorderData.DataTypeEnum.HMD, ObjectName = "Head" } };
+            project.Targets = new[] { new DemoProject.Target { DataType = DemoRecorderData.DataTypeEnum.HMD, ObjectName = "FixedCam" } };
         }
 
+        /// <summary>
+        /// The manager as a demo scene holds it; the scene manager, second screen and loading
+        /// overlay it makes are left empty here.
+        /// </summary>
         private DemoRecorderManager StartManager(DemoRecorderManager.DemoStateEnum state)
         {
             GameObject managerObject = new GameObject("DemoRecorderManager");
@@ -62,37 +64,39 @@ namespace Tests
         }
 
         [Fact]
-        public void RecordsANamedObjectsMotionAndPlaysItBack()
+        public void RecordsTheFixedCamerasGlanceAndPlaysItBackThroughTheDemoCamera()
         {
-            GameObject head = new GameObject("Head");
             DemoRecorderManager recorderManager = StartManager(DemoRecorderManager.DemoStateEnum.Recording);
             Assert.Equal("demomission", GameplayState.MissionToLoad);
             Assert.Equal(7, GameplayState.BombSeedToUse);
 
+            // The player glances right, a tenth further each step.
+            PlayerController player = AbstractPlatformUtil.Instance.PlayerController;
+            Transform fixedCam = player.GetMainCamera().transform;
             for (int i = 1; i <= 10; i++)
             {
-                head.transform.position = new Vector3(i, 0, 0);
-                head.transform.rotation = Quaternion.Euler(0, 9 * i, 0);
+                player.RotateCamera(i / 10f, 0f);
                 EngineLoop.Step(0.02f);
             }
-            DemoRecorder recorder = head.GetComponent<DemoRecorder>();
+            DemoRecorder recorder = fixedCam.GetComponent<DemoRecorder>();
             Assert.NotNull(recorder);
             recorder.Stop();
             List<TransformTick> ticks = recorder.Data.Ticks;
-            Assert.True(ticks.Count >= 9, "one tick per fixed step");
+            Assert.True(ticks.Count >= 10, "one tick per fixed step");
             for (int t = 1; t < ticks.Count; t++)
             {
-                Assert.Equal(ticks[t - 1].Position.x + 1, ticks[t].Position.x, 3);
+                // Sixty fixed steps a second: a frame holds one or two.
+                float step = ticks[t].Rotation.eulerAngles.y - ticks[t - 1].Rotation.eulerAngles.y;
+                Assert.True(Mathf.Abs(step) < 0.001f || Mathf.Abs(step - 4.5f) < 0.001f, "the glance a frame made");
             }
-            Vector3 last = ticks[ticks.Count - 1].Position;
-            Assert.Equal(new Vector3(10, 0, 0), last);
+            Quaternion last = ticks[ticks.Count - 1].Rotation;
+            Assert.True(Quaternion.Angle(Quaternion.Euler(0f, 45f, 0f), last) < 0.01f);
 
-            // The project keeps the recorded track, as the demo editor stores it; playback goes
-            // outside VR onto the fixed camera.
+            // The project keeps the recorded track, as the demo editor stores it; the player looks
+            // ahead again, and playback outside VR turns the fixed camera through the demo camera.
             project.Data = new[] { recorder.Data };
             UnityEngine.Object.Destroy(recorderManager.gameObject);
-            UnityEngine.Object.Destroy(head);
-            GameObject fixedCam = new GameObject("FixedCam");
+            player.RotateCamera(0f, 0f);
             EngineLoop.Step(0.02f);
 
             StartManager(DemoRecorderManager.DemoStateEnum.Playback);
@@ -100,14 +104,14 @@ namespace Tests
             for (int i = 0; i < ticks.Count + 5; i++)
             {
                 EngineLoop.Step(0.02f);
-                seen.Add(fixedCam.transform.position.x);
+                seen.Add(fixedCam.rotation.eulerAngles.y);
             }
 
-            Assert.Equal("DemoCamera", fixedCam.GetComponentInChildren<Camera>().name);
+            Assert.Equal("DemoCamera", player.GetMainCamera().name);
+            Assert.Same(fixedCam, player.GetMainCamera().transform.parent);
             Assert.Equal(DemoPlaybackController.PlaybackStateEnum.Playing, fixedCam.GetComponent<DemoPlaybackController>().State);
-            Assert.Contains(ticks[ticks.Count / 2].Position.x, seen);
-            Assert.Equal(last, fixedCam.transform.position);
-            Assert.True(Quaternion.Angle(ticks[ticks.Count - 1].Rotation, fixedCam.transform.rotation) < 0.01f);
+            Assert.Contains(ticks[ticks.Count / 2].Rotation.eulerAngles.y, seen);
+            Assert.True(Quaternion.Angle(last, fixedCam.rotation) < 0.01f);
             for (int i = 1; i < seen.Count; i++)
             {
                 Assert.True(seen[i] >= seen[i - 1], "playback runs forward");
@@ -120,14 +124,13 @@ namespace Tests
             DemoRecorderData recorded = ScriptableObject.CreateInstance<DemoRecorderData>();
             recorded.Ticks.Add(new TransformTick { Position = Vector3.one, Rotation = Quaternion.identity });
             project.Data = new[] { recorded };
-            GameObject head = new GameObject("Head");
             DemoRecorderManager manager = StartManager(DemoRecorderManager.DemoStateEnum.None);
             EngineLoop.Step(0.02f);
 
             Assert.ThrowsAny<Exception>(() => manager.EnterState(DemoRecorderManager.DemoStateEnum.Recording));
             Assert.Same(recorded, project.Data[0]);
             Assert.Single(recorded.Ticks);
-            Assert.Null(head.GetComponent<DemoRecorder>());
+            Assert.Null(AbstractPlatformUtil.Instance.PlayerController.GetMainCamera().GetComponent<DemoRecorder>());
         }
     }
 
