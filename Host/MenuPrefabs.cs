@@ -188,6 +188,9 @@ namespace Host
             page.ErrorText = Text(page.ErrorObjects, "ErrorText");
             page.Button = Button(page.gameObject, "Button", "Friends");
             page.ButtonLabel = page.Button.GetComponentInChildren<TextMeshPro>();
+            // The open binder's left-hand page, beside the result pages.
+            Paper(page.gameObject, page.Button);
+            page.transform.localPosition = new Vector3(-0.25f, 0f, 0f);
             page.Highlights = new GameObject[0];
             page.AnimationRoot = Child(page.gameObject, "AnimationRoot");
             return page;
@@ -256,7 +259,10 @@ namespace Host
                 CreditsMenuPage credits = Add<CreditsMenuPage>(null, "CreditsMenuPage");
                 credits.BackEntry = Entry(credits.gameObject, "Back", "Back");
                 credits.ToggleEntry = Entry(credits.gameObject, "Toggle", "Licenses");
+                Line(credits.BackEntry, 0, -0.06f);
+                Line(credits.ToggleEntry, 0, 0.06f);
                 credits.TextScroller = Add<TextScroller>(credits.gameObject, "Scroller");
+                Line(credits.TextScroller, 1);
                 credits.CreditsText = Text(credits.TextScroller.gameObject, "Credits", "Credits");
                 credits.LicenseText = Text(credits.TextScroller.gameObject, "Licenses", "Licenses");
                 credits.TextScroller.Text = credits.CreditsText;
@@ -270,6 +276,13 @@ namespace Host
                 sound.SfxValue = Text(sound.gameObject, "SfxValue");
                 sound.SfxEntryRight = Entry(sound.gameObject, "SfxUp", "+");
                 sound.BackEntryTransform = Child(sound.gameObject, "BackEntryPlace").transform;
+                Line(sound.MusicEntryLeft, 0, -0.06f);
+                Line(sound.MusicValue, 0);
+                Line(sound.MusicEntryRight, 0, 0.06f);
+                Line(sound.SfxEntryLeft, 1, -0.06f);
+                Line(sound.SfxValue, 1);
+                Line(sound.SfxEntryRight, 1, 0.06f);
+                Line(sound.BackEntryTransform, 2);
                 menu.SoundMenuPagePrefab = sound;
 
                 menu.GraphicsMenuPagePrefab = Add<GraphicsMenuPage>(null, "GraphicsMenuPage");
@@ -278,8 +291,10 @@ namespace Host
                 for (int i = 0; i < accessibility.Vetos.Length; i++)
                 {
                     accessibility.Vetos[i] = PlusMinus(accessibility.gameObject, "Veto" + i);
+                    Line(accessibility.Vetos[i], i);
                 }
                 accessibility.BackEntryTransform = Child(accessibility.gameObject, "BackEntryPlace").transform;
+                Line(accessibility.BackEntryTransform, accessibility.Vetos.Length);
                 menu.AccessibilityMenuPagePrefab = accessibility;
                 return menu;
             });
@@ -292,6 +307,16 @@ namespace Host
             // A line of the dossier's menu: the pages stack them 2.5 cm apart.
             Area(entry, new Vector3(0.1f, 0.02f, 0.005f));
             return entry;
+        }
+
+        /// <summary>
+        /// A line a dossier page places itself: on the dossier's face as the entry anchor lays the
+        /// others, the given row down from its top (2.5 cm a row), across by x.
+        /// </summary>
+        private static void Line(Component line, int row, float x = 0f)
+        {
+            line.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
+            line.transform.localPosition = new Vector3(x, 0f, -0.025f * (row + 0.5f));
         }
 
         private static MenuEntryPlusMinus PlusMinus(GameObject parent, string name)
@@ -403,6 +428,11 @@ namespace Host
                 page.TextModuleCount = Text(page.gameObject, "ModuleCount");
                 page.TextStrikes = Text(page.gameObject, "Strikes");
                 page.StartButton = Button(page.gameObject, "StartButton", "Start");
+                // The board stands behind the desk facing the player, in units of two
+                // centimetres, the start button at the foot of its page.
+                page.transform.localPosition = new Vector3(0f, 1.2f, 1f);
+                page.transform.localScale = Vector3.one * 0.02f;
+                page.StartButton.transform.localPosition = new Vector3(0f, -9.5f, 0f);
                 board.TournamentDetailPage = page;
                 return board;
             });

@@ -308,8 +308,14 @@ namespace Host
                 WireSequenceComponent module = Module<WireSequenceComponent>("WireSequence", ComponentTypeEnum.WireSequence);
                 module.StageIndicator = Add<StageIndicatorBar>(module.gameObject, "StageIndicator");
                 module.StageIndicator.NumStages = WireSequenceRuleSetGenerator.NUM_PAGES;
+                // The page buttons at the face's right edge, clear of the wires.
                 module.UpButton = Add<InteractiveObject>(module.gameObject, "Up").gameObject.AddComponent<Selectable>();
                 module.DownButton = Add<InteractiveObject>(module.gameObject, "Down").gameObject.AddComponent<Selectable>();
+                foreach (Selectable button in new[] { module.UpButton, module.DownButton })
+                {
+                    button.transform.localPosition = new Vector3(0.065f, 0.01f, button == module.UpButton ? 0.04f : -0.04f);
+                    Area(button, new Vector3(0.025f, 0.02f, 0.03f));
+                }
                 module.PageAnchor = Child(module.gameObject, "PageAnchor");
                 module.PagePrefab = Prefab("WireSequencePage", () =>
                 {
@@ -318,11 +324,17 @@ namespace Host
                     page.TwoText = Add<TextMeshPro>(page.gameObject, "Two");
                     page.ThreeText = Add<TextMeshPro>(page.gameObject, "Three");
                     // One wire for each label and target; InitPage keeps the ones its page uses.
+                    // Labels down the left of the face, targets down the right (rows 4 cm apart
+                    // from its top), each wire a thin box from one to the other.
                     page.Wires = new List<WireSequenceWire>();
-                    for (int i = 0; i < WireSequenceRuleSetGenerator.NUM_PER_PAGE * WireSequenceRuleSetGenerator.NUM_PER_PAGE; i++)
+                    int perPage = WireSequenceRuleSetGenerator.NUM_PER_PAGE;
+                    for (int i = 0; i < perPage * perPage; i++)
                     {
-                        WireSequenceWire wire = Add<WireSequenceWire>(page.gameObject, string.Format("Wire{0}To{1}", i / WireSequenceRuleSetGenerator.NUM_PER_PAGE + 1, (char)('A' + i % WireSequenceRuleSetGenerator.NUM_PER_PAGE)));
-                        wire.gameObject.AddComponent<Selectable>();
+                        WireSequenceWire wire = Add<WireSequenceWire>(page.gameObject, string.Format("Wire{0}To{1}", i / perPage + 1, (char)('A' + i % perPage)));
+                        float from = 0.04f * (1 - i / perPage), to = 0.04f * (1 - i % perPage);
+                        wire.transform.localPosition = new Vector3(0f, 0.01f, (from + to) / 2f);
+                        wire.transform.localRotation = Quaternion.Euler(0f, (float)(Math.Atan2(from - to, 0.1) * 180.0 / Math.PI), 0f);
+                        Area(wire.gameObject.AddComponent<Selectable>(), new Vector3((float)Math.Sqrt(0.01 + (to - from) * (to - from)), 0.01f, 0.008f));
                         wire.UnsnippedModel = Child(wire.gameObject, "Unsnipped");
                         wire.SnippedModel = Add<Highlightable>(wire.gameObject, "Snipped").gameObject;
                         wire.SnippedModel.SetActive(false);
@@ -426,7 +438,12 @@ namespace Host
             return Prefab("TicTacToe", () =>
             {
                 TicTacToeComponent module = Module<TicTacToeComponent>("TicTacToe", null);
-                module.ButtonPrefab = Prefab("TicTacToeButton", () => Button<KeypadButton>(null, "TicTacToeButton"));
+                module.ButtonPrefab = Prefab("TicTacToeButton", () =>
+                {
+                    KeypadButton button = Button<KeypadButton>(null, "TicTacToeButton");
+                    Area(button.GetComponent<Selectable>(), new Vector3(0.027f, 0.01f, 0.027f));
+                    return button;
+                });
                 module.ButtonScale = 1f;
                 module.ButtonAnchors = new GameObject[9];
                 for (int i = 0; i < module.ButtonAnchors.Length; i++)
