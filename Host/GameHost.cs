@@ -321,17 +321,18 @@ namespace Host
         }
 
         /// <summary>
-        /// The texts of the page or screen the selection is on (the outermost menu screen, dossier
-        /// or binder page, result page or whiteboard around it), once they have stayed the same for
-        /// half a second, as a typed page has finished typing; empty before and after that.
+        /// The texts of the page or screen the selection has come onto (the menu screen, dossier or
+        /// binder page, result page or whiteboard it is on), once they have stayed the same for
+        /// half a second, as a typed page has finished typing; empty before that and until the
+        /// selection comes onto another page.
         /// </summary>
         public static string Page()
         {
             Component shown = null;
-            for (Transform at = CurrentSelectable() == null ? null : CurrentSelectable().transform; at != null; at = at.parent)
+            for (Transform at = CurrentSelectable() == null ? null : CurrentSelectable().transform; at != null && shown == null; at = at.parent)
             {
                 shown = at.GetComponents<MonoBehaviour>().FirstOrDefault(part => part is MenuScreen || part is MenuPage || part is DetailPage
-                    || part is ResultPage || part is MissionTableOfContentsPage || part is LeaderboardPage || part is TournamentWhiteboard) ?? shown;
+                    || part is ResultPage || part is MissionTableOfContentsPage || part is LeaderboardPage || part is TournamentWhiteboard);
             }
             if (shown == null)
             {
@@ -342,12 +343,12 @@ namespace Host
             {
                 AppendText(text, label.text);
             }
-            if (shown != page || text.ToString() != pageTexts)
+            if (shown != page || (!pageShown && text.ToString() != pageTexts))
             {
+                pageShown = pageShown && shown == page;
                 page = shown;
                 pageTexts = text.ToString();
                 pageSince = Time.time;
-                pageShown = false;
             }
             else if (!pageShown && Time.time - pageSince >= 0.5f)
             {
