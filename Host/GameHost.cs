@@ -371,7 +371,7 @@ namespace Host
                 InteractiveManualLargePageView pages = manual.LargePageView;
                 shown = manual.CurrentView == InteractiveManual.ViewEnum.GridView ? "manual grid: " + manual.GridView.PageNameLabel.text
                     : "manual page: " + string.Join(" | ", new Renderer[] { pages.PageSingle, pages.PageLeft, pages.PageRight }
-                        .Where(page => page.gameObject.activeInHierarchy && page.enabled && page.sharedMaterial != null).Select(page => page.sharedMaterial.name));
+                        .Where(side => side.gameObject.activeInHierarchy && side.enabled && side.sharedMaterial != null).Select(side => side.sharedMaterial.name));
             }
             if (shown == manualShown)
             {
