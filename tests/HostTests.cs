@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Assets.Scripts.Rules;
@@ -106,7 +107,7 @@ namespace Tests
             KeypadComponent keypad = bomb.BombComponents.OfType<KeypadComponent>().Single();
             Walk(keypad);
             Press("a");
-            System.Collections.Generic.List<string> column = RuleManager.Instance.KeypadRuleSet.PrecedenceLists.First(list => keypad.buttons.All(key => list.Contains(key.GetText())));
+            List<string> column = RuleManager.Instance.KeypadRuleSet.PrecedenceLists.First(list => keypad.buttons.All(key => list.Contains(key.GetText())));
             foreach (KeypadButton key in keypad.buttons.OrderBy(key => column.IndexOf(key.GetText())))
             {
                 Walk(key);
@@ -122,6 +123,7 @@ namespace Tests
             Press("hold a", 1f);
             string held = Selected();
             Assert.Matches(@"^Button \(\w+, strip (red|blue|yellow|white)\)", held);
+            // The manual's release digits: 2 for a yellow strip, 6 for the others.
             string digit = held.Contains("strip yellow") ? "2" : "6";
             GameHost.Changes();
             Run(20f, () => GameHost.Changes().Contains(digit));
