@@ -1,8 +1,13 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Assets.Scripts.Logging;
+using Assets.Scripts.Progression;
+using Assets.Scripts.Records;
 using Assets.Scripts.Rules;
 using Host;
+using log4net;
+using log4net.Core;
 using UnityEngine;
 using Xunit;
 using static Tests.Game;
@@ -11,9 +16,10 @@ namespace Tests
 {
     /// <summary>
     /// Issue 14's jobs played with the Host's typed words and read from what it prints: the first
-    /// mission defused with the big button held by its printed colours, a round exploded by strikes
-    /// and its results page, the whiteboard after a tournament turn, and a binder mission started
-    /// and a module picked on a turned bomb with the pointer word.
+    /// mission defused with the big button held by its printed colours (its results, progress and
+    /// record kept over a restart), a round exploded by strikes and its results page, the whiteboard
+    /// after a tournament turn, and a binder mission started and a module picked on a turned bomb
+    /// with the pointer word.
     /// </summary>
     public class HostTests
     {
@@ -93,7 +99,7 @@ namespace Tests
         }
 
         [Fact]
-        public void TheFirstMissionIsDefusedFromTypedWordsWithTheBigButtonHeldByItsPrintedColours()
+        public void TheFirstMissionIsDefusedFromTypedWordsWithTheBigButtonHeldByItsPrintedColoursAndKeptOverARestart()
         {
             StartInSetupRoom();
             Bomb bomb = StartFirstMission();
@@ -131,6 +137,20 @@ namespace Tests
 
             Assert.Equal(0, bomb.NumStrikes);
             Assert.True(bomb.IsSolved());
+
+            // The defused results; Continue goes back to the setup room, and the round's log holds
+            // no error. What was won is there on the next start.
+            Run(15f);
+            Assert.True(SceneManager.Instance.PostGameState.Room.BombBinder.ResultDefusedPage.gameObject.activeInHierarchy);
+            Type("left", "a");
+            Run(3f);
+            Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
+            Assert.Empty(LogManager.GetRepository(typeof(Bomb).Assembly).GetAppenders().OfType<SaveOnRequestAppender>().Single().GetEvents().Where(e => e.Level >= Level.Error).Select(e => e.RenderedMessage));
+            Restart();
+            StartToMainScene();
+            Assert.True(ProgressionManager.Instance.HasBeatenMission("firsttime"));
+            Assert.True(ProgressionManager.Instance.CanPlayFreeplay());
+            Assert.Equal(3, RecordManager.Instance.GetBestRecordForMission("firsttime").ModuleSolveCount);
         }
 
         /// <summary>

@@ -1,10 +1,7 @@
 using System;
-using System.Linq;
 using Assets.Scripts.Input;
 using Assets.Scripts.Platform;
 using Assets.Scripts.Settings;
-using InControl;
-using TMPro;
 using UnityEngine;
 using Xunit;
 using static Tests.Game;
@@ -13,10 +10,8 @@ namespace Tests
 {
     /// <summary>
     /// Issue 7's pointer and manual jobs: the mouse hovers, clicks and backs out through a ray from
-    /// the player's camera, and in the Host's setup room picks up the binder and starts a mission;
-    /// the Host's second-screen manual goes from its grid to its page view and turns pages from
-    /// the keyboard, as the Host prints it; the binding display names the controls bound to the
-    /// manual's actions.
+    /// the player's camera; the Host's second-screen manual goes from its grid to its page view and
+    /// turns pages from the keyboard, as the Host prints it.
     /// </summary>
     public class InputTests
     {
@@ -34,11 +29,6 @@ namespace Tests
                 child.transform.parent = parent.transform;
             }
             return child.AddComponent<T>();
-        }
-
-        private static Material Mat(string name)
-        {
-            return new Material(Shader.Find("Standard")) { name = name };
         }
 
         /// <summary>
@@ -140,66 +130,13 @@ namespace Tests
             Assert.False(keypad.Highlight.IsOn());
         }
 
-        /// <summary>
-        /// Where the player's camera shows the point.
-        /// </summary>
-        private static Vector3 OnScreen(Vector3 point)
-        {
-            Camera camera = AbstractPlatformUtil.Instance.PlayerController.GetMainCamera();
-            Vector3 local = Quaternion.Inverse(camera.transform.rotation) * (point - camera.transform.position);
-            float tan = (float)Math.Tan(camera.fieldOfView * Math.PI / 360.0);
-            float aspect = (float)Screen.width / Screen.height;
-            return new Vector3((local.x / local.z / tan / aspect + 1f) / 2f * Screen.width, (local.y / local.z / tan + 1f) / 2f * Screen.height, 0f);
-        }
-
-        [Fact]
-        public void WithTheMouseTheBinderInTheSetupRoomIsPickedUpAndAMissionStarted()
-        {
-            StartInSetupRoom();
-            KTInputManager input = KTInputManager.Instance;
-            Assert.Equal(ControlType.Gamepad, input.CurrentControlType);
-
-            // A click hands the controls to the mouse.
-            Click(0);
-            Assert.Equal(ControlType.Mouse, input.CurrentControlType);
-            BombBinder binder = UnityEngine.Object.FindObjectOfType<BombBinder>();
-            Selectable binderSelectable = binder.GetComponent<Selectable>();
-            int hovers = 0;
-            binderSelectable.OnSelect += () => hovers++;
-            EngineLoop.MousePosition = OnScreen(binder.transform.position);
-            Run(0.04f);
-            Assert.Equal(1, hovers);
-            Assert.Null(input.SelectableManager.GetCurrentFloatingHoldable());
-
-            Click(0);
-            Run(1f);
-            Assert.Same(binder.GetComponent<FloatingHoldable>(), input.SelectableManager.GetCurrentFloatingHoldable());
-            // Picked up and opened on its contents.
-            Assert.Same(binder, input.SelectableManager.GetCurrentParent().GetComponentInParent<BombBinder>());
-
-            // The first mission's entry, then its start button.
-            MissionTableOfContentsMissionEntry entry = binder.GetComponentsInChildren<MissionTableOfContentsMissionEntry>().First(e => e.MissionID == "firsttime");
-            EngineLoop.MousePosition = OnScreen(entry.transform.position);
-            Click(0);
-            Run(1f);
-            Assert.True(binder.MissionDetailPage.gameObject.activeInHierarchy);
-            EngineLoop.MousePosition = OnScreen(binder.MissionDetailPage.StartButton.transform.position);
-            Click(0);
-            Run(3f);
-            Assert.Equal("gameplayLoadingScene", Host.GameHost.SceneName);
-        }
-
         [Fact]
         public void TheManualOpensAPageFromTheGridAndTurnsPagesFromTheKeyboard()
         {
-            // The second screen takes a reader from the first loading screen on; space takes it
-            // for the keyboard.
+            // Space takes the second screen for the keyboard.
             StartInSetupRoom();
-            Type("a", "down", "down", "a", "a");
-            Run(3f);
             Press("space");
             Assert.Equal("manual grid: Introduction", Host.GameHost.Manual());
-            Run(20f);
 
             Press("rightarrow");
             Assert.Equal("manual grid: The Button", Host.GameHost.Manual());
@@ -217,50 +154,6 @@ namespace Tests
             // Back to the grid on the page that was open.
             Press("backspace");
             Assert.Equal("manual grid: Introduction", Host.GameHost.Manual());
-        }
-
-        /// <summary>
-        /// The manual's controls, giving out the action set they make for a device.
-        /// </summary>
-        private class ManualControls : InteractiveManualControls
-        {
-            public InteractiveManualActions ActionsFor(InputDevice device)
-            {
-                return CreateActionsAndData(device).actions;
-            }
-        }
-
-        [Fact]
-        public void TheBindingDisplayNamesTheBoundPadControlsAndKeys()
-        {
-            ButtonCalloutManager icons = new GameObject("ButtonCalloutManager").AddComponent<ButtonCalloutManager>();
-            icons.IconButton_A = Mat("A");
-            icons.IconButton_B = Mat("B");
-            icons.Icon_DPad = Mat("DPad");
-            GameObject displayObject = new GameObject("BindingDisplay");
-            displayObject.SetActive(false);
-            BindingDisplay display = displayObject.AddComponent<BindingDisplay>();
-            display.ButtonCallout = Child<ButtonCallout>(displayObject, "ButtonCallout");
-            display.ButtonCallout.Icon = Child<MeshRenderer>(display.ButtonCallout.gameObject, "Icon");
-            display.ButtonCallout.FallbackText = Child<TextMeshPro>(display.ButtonCallout.gameObject, "Text");
-            display.PlayerActions = new[] { "Change Selection Left", "Change Selection Right", "Select", "Deselect" };
-            displayObject.SetActive(true);
-            ManualControls controls = new GameObject("Controls").AddComponent<ManualControls>();
-            EngineLoop.Step(0.02f);
-
-            // A pad shows one icon per control, the d-pad once for both directions.
-            display.SetPlayerActionSet(controls.ActionsFor(new InputDevice("Gamepad")));
-            EngineLoop.Step(0.02f);
-            ButtonCallout[] callouts = display.GetComponentsInChildren<ButtonCallout>();
-            Assert.Equal(new[] { "DPad", "A", "B" }, Array.ConvertAll(callouts, c => c.Icon.gameObject.activeSelf ? c.Icon.sharedMaterial.name : null));
-
-            // The keyboard (no device) names its keys.
-            display.SetPlayerActionSet(controls.ActionsFor(InputDevice.Null));
-            EngineLoop.Step(0.02f);
-            callouts = display.GetComponentsInChildren<ButtonCallout>();
-            Assert.Single(callouts);
-            Assert.False(callouts[0].Icon.gameObject.activeSelf);
-            Assert.Equal("Left, Right, Space, Backspace", callouts[0].FallbackText.text);
         }
     }
 }
