@@ -133,7 +133,8 @@ namespace Tests
         [Fact]
         public void TheManualOpensAPageFromTheGridAndTurnsPagesFromTheKeyboard()
         {
-            // Space takes the second screen for the keyboard.
+            // Space takes the second screen for the keyboard, already on the first visit to the
+            // setup room.
             StartInSetupRoom();
             Press("space");
             Assert.Equal("manual grid: Introduction", Host.GameHost.Manual());

@@ -58,10 +58,6 @@ namespace Tests
             Assert.True(ProgressionManager.Instance.HasCompletedControlsTutorial());
             Assert.Equal(SceneManager.State.Setup, SceneManager.Instance.CurrentState);
             Assert.StartsWith("[mainScene] selected: BombBinder", GameHost.Describe());
-
-            // Space gives the second screen's manual to the keyboard on this first visit.
-            Press("space");
-            Assert.True(SecondScreenManager.Instance.SecondScreenInteractiveManual.InteractiveManual.gameObject.activeInHierarchy);
         }
 
         [Fact]
