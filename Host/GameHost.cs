@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using Assets.Scripts.DossierMenu;
 using Assets.Scripts.Platform;
@@ -65,6 +66,9 @@ namespace Host
         private static float pageSince;
         private static bool pageShown;
         private static string manualShown;
+        private static BombComponent signalsModule;
+        private static bool lightOn;
+        private static float lightSince;
 
         /// <summary>
         /// The one gamepad the player holds.
@@ -90,6 +94,7 @@ namespace Host
             changesRoot = null;
             page = null;
             manualShown = null;
+            signalsModule = null;
             SceneName = null;
             Scenes.Register();
             InputPrefabs.RegisterResources();
@@ -248,8 +253,10 @@ namespace Host
         }
 
         /// <summary>
-        /// A selectable's name, the colours the rules read on it (a wire's, the big button's and,
-        /// while it is held, its strip's) and its texts.
+        /// A selectable's name, what the rules read on it (a wire's colour, the big button's and,
+        /// while it is held, its strip's; a Simon button's colour; the maze's light, goal and
+        /// circles by column and row from the top left; the needy knob's direction and, while it
+        /// is active, its lit LEDs in their order) and its texts.
         /// </summary>
         private static void AppendSelectable(StringBuilder text, Selectable selectable)
         {
@@ -259,12 +266,83 @@ namespace Host
             {
                 text.AppendFormat(" ({0}{1})", wire.GetColor(), wire.Snipped ? ", cut" : string.Empty);
             }
+            WireSequenceWire sequenceWire = selectable.GetComponent<WireSequenceWire>();
+            if (sequenceWire != null)
+            {
+                text.AppendFormat(" ({0}{1})", sequenceWire.GetColor(), sequenceWire.Snipped ? ", cut" : string.Empty);
+            }
             ButtonComponent button = selectable.GetComponentInParent<ButtonComponent>();
             if (button != null)
             {
                 text.AppendFormat(" ({0}{1})", button.ButtonColor.ToString().ToLowerInvariant(), button.IsHolding ? ", strip " + button.IndicatorColor.ToString().ToLowerInvariant() : string.Empty);
             }
+            SimonButton simonButton = selectable.GetComponent<SimonButton>();
+            if (simonButton != null)
+            {
+                text.AppendFormat(" ({0})", SimonColor(simonButton));
+            }
+            InvisibleWallsComponent maze = selectable.GetComponentInParent<InvisibleWallsComponent>();
+            if (maze != null && maze.IsActive && !maze.IsSolved)
+            {
+                Func<Func<InvisibleMazeCell, GameObject>, string> cells = shown => string.Join(" and ", maze.Cells.SelectMany((column, x) => column.Select((cell, y) => new { cell, x, y }))
+                    .Where(at => shown(at.cell) != null && shown(at.cell).activeSelf).Select(at => string.Format("{0},{1}", at.x + 1, at.y + 1)));
+                text.AppendFormat(" (light {0}, goal {1}, circles {2} and {3})", cells(cell => cell.PlayerIndicator), cells(cell => cell.Goal), cells(cell => cell.Identifier1), cells(cell => cell.Identifier2));
+            }
+            PointingKnob knob = selectable.GetComponent<PointingKnob>();
+            NeedyKnobComponent needyKnob = selectable.GetComponentInParent<NeedyKnobComponent>();
+            if (knob != null && needyKnob != null)
+            {
+                text.AppendFormat(" (points {0}{1})", knob.CurrentRotation.ToString().ToLowerInvariant(),
+                    needyKnob.LEDConfiguration == null ? string.Empty : ", LEDs " + string.Concat(needyKnob.LEDConfiguration.Select(lit => lit ? 'X' : '.')));
+            }
             AppendTexts(text, selectable.gameObject);
+        }
+
+        /// <summary>
+        /// A Simon button's colour: the module's own colour for the button's index.
+        /// </summary>
+        private static string SimonColor(SimonButton button)
+        {
+            Color color = ((Color[])typeof(SimonComponent).GetField("colors", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(button.GetComponentInParent<SimonComponent>()))[button.ButtonIndex];
+            return typeof(Color).GetProperties(BindingFlags.Static | BindingFlags.Public).First(named => named.GetValue(null).Equals(color)).Name;
+        }
+
+        /// <summary>
+        /// What the selected module (or the module of the selected button) shows as it happens,
+        /// looked at each frame: Simon's flashes by colour, and the Morse light going on or off
+        /// with how long it was off or on before. What was shown before the module was selected
+        /// is taken in without listing.
+        /// </summary>
+        public static string Signals()
+        {
+            Selectable selected = CurrentSelectable();
+            BombComponent module = selected == null ? null : selected.GetComponentInParent<BombComponent>();
+            bool newModule = module != signalsModule;
+            signalsModule = module;
+            StringBuilder text = new StringBuilder();
+            SimonComponent simon = module as SimonComponent;
+            foreach (SimonButton button in simon == null ? new SimonButton[0] : simon.buttons)
+            {
+                Animator animator = button.GetComponent<Animator>();
+                if (animator.GetBool("Flash"))
+                {
+                    // The trigger taken, as the flash animation takes it.
+                    animator.ResetTrigger("Flash");
+                    text.Append(newModule ? string.Empty : " | flash " + SimonColor(button));
+                }
+            }
+            MorseCodeComponent morse = module as MorseCodeComponent;
+            if (morse != null && (newModule || morse.LEDLit.activeSelf != lightOn))
+            {
+                if (!newModule)
+                {
+                    text.AppendFormat(" | light {0}{1}", morse.LEDLit.activeSelf ? "on" : "off",
+                        lightSince < 0f ? string.Empty : string.Format(" ({0} {1:0.00} s)", lightOn ? "on" : "off", Time.time - lightSince));
+                }
+                lightSince = newModule ? -1f : Time.time;
+                lightOn = morse.LEDLit.activeSelf;
+            }
+            return text.ToString();
         }
 
         /// <summary>

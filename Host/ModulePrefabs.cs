@@ -375,7 +375,7 @@ namespace Host
                     return wall;
                 });
                 // The arrows by ButtonDown's index: up, left, right, down.
-                KeypadButton[] arrows = Buttons<KeypadButton>(module, 4);
+                KeypadButton[] arrows = new[] { "Up", "Left", "Right", "Down" }.Select(direction => Button<KeypadButton>(module.gameObject, direction)).ToArray();
                 module.Buttons = arrows.ToList();
                 Grid(module, 3, null, arrows[0], null, arrows[1], null, arrows[2], null, arrows[3], null);
                 return module;

@@ -59,6 +59,7 @@ namespace Host
             string described = null;
             double heldShownAt = 0;
             bool titleShown = false;
+            string signals = string.Empty;
             while (!EngineLoop.QuitRequested && clock.Elapsed.TotalSeconds < endAt)
             {
                 string line;
@@ -121,6 +122,14 @@ namespace Host
                         Console.WriteLine("  " + shownAnew.TrimStart());
                     }
                     described = description;
+                }
+                // What the selected module flashes or blinks, looked at each frame so that each on
+                // and off is timed; printed after the press's line.
+                signals += GameHost.Signals();
+                if (pressed == null && signals.Length > 0)
+                {
+                    Console.WriteLine("  module" + signals);
+                    signals = string.Empty;
                 }
                 // After the press's line: the page come up, what the manual shows.
                 string page = pressed == null ? GameHost.Page() : string.Empty;

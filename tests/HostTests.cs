@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Assets.Scripts.Logging;
 using Assets.Scripts.Progression;
 using Assets.Scripts.Records;
@@ -15,11 +16,12 @@ using static Tests.Game;
 namespace Tests
 {
     /// <summary>
-    /// Issue 14's jobs played with the Host's typed words and read from what it prints: the first
+    /// Jobs played with the Host's typed words and read from what it prints: the first
     /// mission defused with the big button held by its printed colours (its results, progress and
     /// record kept over a restart), a round exploded by strikes and its results page, the whiteboard
     /// after a tournament turn, and a binder mission started and a module picked on a turned bomb
-    /// with the pointer word.
+    /// with the pointer word; and Simon in the second mission solved from its printed colours and
+    /// flashes.
     /// </summary>
     public class HostTests
     {
@@ -220,6 +222,48 @@ namespace Tests
             Assert.Equal("[gameplayScene] selected: Wire0 (white)  pointer: Wire1 (blue)", GameHost.Describe());
             Type("point Wire0", "click");
             Assert.Equal("[gameplayScene] selected: Wire0 (white, cut)", GameHost.Describe());
+        }
+
+        [Fact]
+        public void SimonInTheSecondMissionIsSolvedFromThePrintedColoursAndFlashes()
+        {
+            StartInSetupRoom("firsttime");
+            GameplayState.BombSeedToUse = 2;
+            Type("a", "down", "down", "down", "a", "a");
+            Run(20f);
+            // The manual asks whether the serial number, printed on the bomb, has a vowel. It has,
+            // and with no strike red asks for yellow, blue for green, green for blue, yellow for red.
+            Assert.Matches("[AEIOU]", Selected().Split('|')[1]);
+            Dictionary<string, string> answers = new Dictionary<string, string> { { "red", "yellow" }, { "blue", "green" }, { "green", "blue" }, { "yellow", "red" } };
+            Press("a");
+            Bomb bomb = SceneManager.Instance.GameplayState.Bomb;
+            SimonComponent simon = bomb.BombComponents.OfType<SimonComponent>().Single();
+            Walk(simon);
+            Press("a");
+            // Each button by the colour printed with it.
+            Dictionary<string, SimonButton> buttons = simon.buttons.ToDictionary(button =>
+            {
+                Walk(button);
+                return Regex.Match(Selected(), @"^Button\d \((\w+)\)$").Groups[1].Value;
+            });
+            for (int flashed = 1; !simon.IsSolved; flashed++)
+            {
+                // The flashes printed from now on, the last press's own taken before.
+                GameHost.Signals();
+                List<string> flashes = new List<string>();
+                Run(10f, () =>
+                {
+                    flashes.AddRange(Regex.Matches(GameHost.Signals(), @"flash (\w+)").Select(match => match.Groups[1].Value));
+                    return flashes.Count == flashed;
+                });
+                Assert.Equal(flashed, flashes.Count);
+                foreach (string flash in flashes)
+                {
+                    Walk(buttons[answers[flash]]);
+                    Press("a");
+                }
+            }
+            Assert.Equal(0, bomb.NumStrikes);
         }
     }
 }

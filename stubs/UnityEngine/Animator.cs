@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Animator: keeps the parameters, the state src asks to play and the speed;
-// nothing animates.
+// nothing animates, so a trigger stays set until the host takes it.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -25,6 +25,20 @@ namespace UnityEngine
         public void SetTrigger(string name)
         {
             parameters[name] = true;
+        }
+
+        /// <summary>
+        /// A bool's value, or whether a trigger is set and not yet taken.
+        /// </summary>
+        public bool GetBool(string name)
+        {
+            object value;
+            return parameters.TryGetValue(name, out value) && (bool)value;
+        }
+
+        public void ResetTrigger(string name)
+        {
+            parameters[name] = false;
         }
 
         public void Play(string stateName)
