@@ -284,9 +284,8 @@ namespace Host
             InvisibleWallsComponent maze = selectable.GetComponentInParent<InvisibleWallsComponent>();
             if (maze != null && maze.IsActive && !maze.IsSolved)
             {
-                Func<Func<InvisibleMazeCell, GameObject>, string> cells = shown => string.Join(" and ", maze.Cells.SelectMany((column, x) => column.Select((cell, y) => new { cell, x, y }))
-                    .Where(at => shown(at.cell) != null && shown(at.cell).activeSelf).Select(at => string.Format("{0},{1}", at.x + 1, at.y + 1)));
-                text.AppendFormat(" (light {0}, goal {1}, circles {2} and {3})", cells(cell => cell.PlayerIndicator), cells(cell => cell.Goal), cells(cell => cell.Identifier1), cells(cell => cell.Identifier2));
+                text.AppendFormat(" (light {0}, goal {1}, circles {2} and {3})", Cells(maze, cell => cell.PlayerIndicator), Cells(maze, cell => cell.Goal),
+                    Cells(maze, cell => cell.Identifier1), Cells(maze, cell => cell.Identifier2));
             }
             PointingKnob knob = selectable.GetComponent<PointingKnob>();
             NeedyKnobComponent needyKnob = selectable.GetComponentInParent<NeedyKnobComponent>();
@@ -296,6 +295,15 @@ namespace Host
                     needyKnob.LEDConfiguration == null ? string.Empty : ", LEDs " + string.Concat(needyKnob.LEDConfiguration.Select(lit => lit ? 'X' : '.')));
             }
             AppendTexts(text, selectable.gameObject);
+        }
+
+        /// <summary>
+        /// The maze's cells, as column,row from the top left, where the given marker is shown.
+        /// </summary>
+        private static string Cells(InvisibleWallsComponent maze, Func<InvisibleMazeCell, GameObject> marker)
+        {
+            return string.Join(" and ", maze.Cells.SelectMany((column, x) => column.Select((cell, y) => new { shown = marker(cell), x, y }))
+                .Where(at => at.shown != null && at.shown.activeSelf).Select(at => string.Format("{0},{1}", at.x + 1, at.y + 1)));
         }
 
         /// <summary>
@@ -321,14 +329,17 @@ namespace Host
             signalsModule = module;
             StringBuilder text = new StringBuilder();
             SimonComponent simon = module as SimonComponent;
-            foreach (SimonButton button in simon == null ? new SimonButton[0] : simon.buttons)
+            if (simon != null)
             {
-                Animator animator = button.GetComponent<Animator>();
-                if (animator.GetBool("Flash"))
+                foreach (SimonButton button in simon.buttons)
                 {
-                    // The trigger taken, as the flash animation takes it.
-                    animator.ResetTrigger("Flash");
-                    text.Append(newModule ? string.Empty : " | flash " + SimonColor(button));
+                    Animator animator = button.GetComponent<Animator>();
+                    if (animator.GetBool("Flash"))
+                    {
+                        // The trigger taken, as the flash animation takes it.
+                        animator.ResetTrigger("Flash");
+                        text.Append(newModule ? string.Empty : " | flash " + SimonColor(button));
+                    }
                 }
             }
             MorseCodeComponent morse = module as MorseCodeComponent;
