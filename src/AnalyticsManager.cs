@@ -132,7 +132,7 @@ public class AnalyticsManager
         {
             // Fields are written unquoted, so none may contain a comma or newline. Value goes last
             // to match the header.
-            analyticsFileWriter.WriteLine(string.Format("{0},{1},{2},{3},{4},{5}", SessionID, type, objectId, timeFocused, timeTotal, value));
+            analyticsFileWriter.WriteLine(string.Format(System.Globalization.CultureInfo.InvariantCulture, "{0},{1},{2},{3},{4},{5}", SessionID, type, objectId, timeFocused, timeTotal, value));
             // Flushing each row puts it in the file even if Stop is never called.
             analyticsFileWriter.Flush();
         }
