@@ -608,7 +608,7 @@ namespace Assets.Scripts
             if (SceneManager.Instance != null && SceneManager.Instance.CurrentRoom != null &&
                 SceneManager.Instance.CurrentRoom.MainMenu != null)
             {
-                ForceGrab(SceneManager.Instance.CurrentRoom.MainMenu.gameObject, true, true);
+                ForceGrab(SceneManager.Instance.CurrentRoom.MainMenu.gameObject, true, false);
             }
         }
 
