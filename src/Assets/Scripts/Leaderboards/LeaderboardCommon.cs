@@ -25,10 +25,10 @@ namespace Assets.Scripts.Leaderboards {
 					return result;
 				}
 
-				if (a.IsMe) {
+				if (a.IsMe && !b.IsMe) {
 					return -1;
 				}
-				else if (b.IsMe) {
+				else if (b.IsMe && !a.IsMe) {
 					return 1;
 				}
 
