@@ -49,15 +49,20 @@ namespace Assets.Scripts.Pacing {
             logger.DebugFormat("Next idle action in {0} seconds.", secondsUntilNextIdleAction);
             PopulatePacingActions();
 
-            // Handlers are added on every StartRound and never removed here, so starting a second
-            // round on the same instance subscribes them again.
+            // Handlers are removed before being added, so starting a second round on the same
+            // instance subscribes them only once.
+            SceneManager.Instance.GameplayState.Bomb.GetTimer().TimerTick -= OnTimerTick;
             SceneManager.Instance.GameplayState.Bomb.GetTimer().TimerTick += OnTimerTick;
 
+            BombComponentEvents.OnComponentStrike -= OnComponentStrike;
+            BombComponentEvents.OnComponentPass -= OnComponentPass;
             BombComponentEvents.OnComponentStrike += OnComponentStrike;
             BombComponentEvents.OnComponentPass += OnComponentPass;
         }
 
         private void OnDestroy() {
+            BombComponentEvents.OnComponentStrike -= OnComponentStrike;
+            BombComponentEvents.OnComponentPass -= OnComponentPass;
             actions.Clear();
             tempActionList.Clear();
             lastAction = null;
