@@ -109,14 +109,18 @@ namespace Assets.Scripts.Platform.Common.IO
             bool success = false;
             try
             {
-                // false overwrites any existing file instead of appending to it; 1024 sets the
-                // write buffer size.
-                using (StreamWriter stream = new StreamWriter(fullPath, false, System.Text.Encoding.UTF8, 1024))
+                // The object is serialized in memory first and only then overwrites any existing
+                // file; 1024 sets the write buffer size.
+                using (MemoryStream buffer = new MemoryStream())
                 {
-                    // Uses the runtime type of obj, so a subclass is written as its own type. A
-                    // null obj throws here and is reported as a failed save.
-                    XmlSerializer serializer = new XmlSerializer(obj.GetType());
-                    serializer.Serialize(stream, obj);
+                    using (StreamWriter stream = new StreamWriter(buffer, System.Text.Encoding.UTF8, 1024))
+                    {
+                        // Uses the runtime type of obj, so a subclass is written as its own type. A
+                        // null obj throws here and is reported as a failed save.
+                        XmlSerializer serializer = new XmlSerializer(obj.GetType());
+                        serializer.Serialize(stream, obj);
+                    }
+                    File.WriteAllBytes(fullPath, buffer.ToArray());
                 }
 
                 success = true;
@@ -200,10 +204,14 @@ namespace Assets.Scripts.Platform.Common.IO
             logger.InfoFormat("Attempting to save \"{0}\"...", fullPath);
             try
             {
-                using (StreamWriter stream = new StreamWriter(fullPath, false, System.Text.Encoding.UTF8, 1024))
+                using (MemoryStream buffer = new MemoryStream())
                 {
-                    XmlSerializer serializer = new XmlSerializer(obj.GetType());
-                    serializer.Serialize(stream, obj);
+                    using (StreamWriter stream = new StreamWriter(buffer, System.Text.Encoding.UTF8, 1024))
+                    {
+                        XmlSerializer serializer = new XmlSerializer(obj.GetType());
+                        serializer.Serialize(stream, obj);
+                    }
+                    File.WriteAllBytes(fullPath, buffer.ToArray());
                 }
 
                 logger.InfoFormat("Successfully saved \"{0}\".", fullPath);
