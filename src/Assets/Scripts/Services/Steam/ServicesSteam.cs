@@ -156,7 +156,7 @@ namespace Assets.Scripts.Services.Steam
 							// This branch is also taken when Steam does not know the id at all.
 							// Re-recording an unlock that is already local resends it to Steam
 							// through AchievementUnlockedEvent.
-							if (isUnlockedRemote == false || foundAchievement == false)
+							if ((isUnlockedRemote == false || foundAchievement == false) && StatsIDs.AchievementInfo[kvp.Key].Type != AchievementType.StatProgress)
 							{
 								logger.InfoFormat("Steam achievement id {0} was unlocked locally but might not be unlocked remotely. Recording unlock again just to make sure Steam is synced up...", kvp.Key);
 								// If we unlocked an achievement locally earlier, but Steam doesn't have it for some reason, simulate an unlock
