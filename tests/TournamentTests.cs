@@ -160,10 +160,11 @@ namespace Tests
             StrikeOut();
             Continue();
 
-            // Both scored 0: the board starts over on the tie-breaker's mission with Reds.
+            // Both scored 0: the tie-breaker's mission is added as a round after the first, with
+            // Reds up.
             TournamentWhiteboard board = Object.FindObjectOfType<TournamentWhiteboard>();
             Assert.Equal("Next up:\nReds / The First Bomb", board.NextRoundText.text + " / " + board.TournamentDetailPage.TextTitle.Text);
-            Assert.Equal("Team Round 1 Total / Reds - 0 / Blues - 0", Rows(board.ScoreboardTable));
+            Assert.Equal("Team Round 1 Round 2 Total / Reds X - 0 / Blues X - 0", Rows(board.ScoreboardTable));
             Type("a");
             Run(20f);
             Assert.Equal("firsttime", SceneManager.Instance.GameplayState.Mission.ID);

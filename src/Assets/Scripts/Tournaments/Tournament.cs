@@ -166,14 +166,14 @@ namespace Assets.Scripts.Tournaments {
                 List<TournamentTeam> winningTeams = GetWinningTeams();
                 //if tie, go to tiebreaker  next up...
                 if( winningTeams == null || winningTeams.Count > 1 ) {
-                    Rounds = new List<TournamentRound>();
                     Rounds.Add( new TournamentRound( Settings.TieBreakerMissionID, this ) );
-                    // Reset so Start does not log a restart; Start re-enters UpdateState, which
-                    // sets InProgress for the new round.
+                    // Reset before the tie-breaker round begins; NextRound re-enters UpdateState,
+                    // which sets InProgress for the new round.
                     State = TournamentStateEnum.NotStarted;
                     IsTieBreaker = true;
 
-                    Start();
+                    CurrentRoundIndex = Rounds.Count - 2;
+                    NextRound();
                 }
                 else {
                     State = TournamentStateEnum.Complete;
