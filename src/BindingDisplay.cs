@@ -123,9 +123,9 @@ public class BindingDisplay : MonoBehaviour
                 {
                     ButtonCallout buttonCalloutInstance = Instantiate(ButtonCallout);
                     buttonCalloutInstance.transform.parent = transform;
-                    // Each copy gets the same offset of one callout width plus HorzSpacing from
-                    // the original, so with three or more icons the copies overlap.
-                    buttonCalloutInstance.transform.localPosition = ButtonCallout.transform.localPosition + new Vector3(ButtonCallout.GetSize().x, 0f, 0f) + new Vector3(HorzSpacing, 0f, 0f);
+                    // Each copy is offset from the original by its index times one callout width
+                    // plus HorzSpacing, so the icons run left to right.
+                    buttonCalloutInstance.transform.localPosition = ButtonCallout.transform.localPosition + new Vector3((ButtonCallout.GetSize().x + HorzSpacing) * i, 0f, 0f);
                     buttonCalloutInstance.Set(combinedIcons[i]);
 
                     buttonCallouts.Add(buttonCalloutInstance);
