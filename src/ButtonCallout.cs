@@ -308,7 +308,7 @@ public class ButtonCallout : MonoBehaviour
         {
             MeshRenderer renderer = Icon.GetComponent< MeshRenderer >();
 
-            Bounds bounds = renderer.bounds;
+            Bounds bounds = renderer.GetComponent< MeshFilter >().sharedMesh.bounds;
             result = bounds.size;
             result.Scale( Icon.transform.lossyScale );
         }
