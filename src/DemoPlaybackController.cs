@@ -36,6 +36,8 @@ public class DemoPlaybackController : MonoBehaviour
 	public void StartPlayback( DemoRecorderManager manager )
 	{
 		this.manager = manager;
+		targetPosition = transform.position;
+		targetRotation = transform.rotation;
 		switch (Data.DataType)
 		{
 			case Assets.Scripts.DemoRecorder.DemoRecorderData.DataTypeEnum.HMD:
@@ -141,7 +143,7 @@ public class DemoPlaybackController : MonoBehaviour
 	/// </summary>
 	public void Update()
 	{
-		if (SmoothingSettings.SmoothingEnabled)
+		if (State == PlaybackStateEnum.Playing && SmoothingSettings.SmoothingEnabled)
 		{
 			transform.position = Vector3.SmoothDamp(transform.position, targetPosition, ref velocity, SmoothingSettings.SmoothingTime, 10f, Time.deltaTime);
 			// The slerp factor scales with frame time, so a SlerpAmount of 10 at 0.01 s per frame
