@@ -91,7 +91,7 @@ public class DemoRecorderManager : MonoBehaviour
 		DemoRecorder[] demoscripts = FindObjectsOfType<DemoRecorder>();
 		foreach (DemoRecorder script in demoscripts)
 		{
-			Destroy(script);
+			DestroyImmediate(script);
 		}
 	}
 
@@ -111,9 +111,9 @@ public class DemoRecorderManager : MonoBehaviour
 		// starts at the current tick.
 		UpdateTrackedObjects();
 
-		// In playback the counter stops at numTicks - 1, holding the last frame. numTicks stays 0
-		// while recording, so the counter never moves there.
-		if (CurrentTick < numTicks - 1)
+		// In playback the counter stops at numTicks - 1, holding the last frame. While recording
+		// the counter advances every fixed step.
+		if (InitialState == DemoStateEnum.Recording || CurrentTick < numTicks - 1)
 		{
 			CurrentTick++;
 		}
