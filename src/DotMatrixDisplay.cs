@@ -100,6 +100,10 @@ public class DotMatrixDisplay : MonoBehaviour
             // it.
             MeasureTextBounds();
             ResetTextOffset();
+            if (on == true && scroll == false)
+            {
+                CenterText();
+            }
         }
     }
 
