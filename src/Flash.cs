@@ -9,6 +9,8 @@ public class Flash : MonoBehaviour
 
 	protected VertexColor vertColour;
 
+	private LTDescr tween;
+
 	// Use this for initialization
 	protected void Awake () 
 	{
@@ -24,7 +26,11 @@ public class Flash : MonoBehaviour
 		// time.
 		tmp.a = 1f;
 		vertColour.VertColor = tmp;
-		LeanTween.value(gameObject, (float newValue) => 
+		if (tween != null && LeanTween.isTweening(tween.uniqueId))
+		{
+			tween.cancel();
+		}
+		tween = LeanTween.value(gameObject, (float newValue) => 
 		{
 			Color tmpCol = vertColour.VertColor;
 			tmpCol.a = newValue;
