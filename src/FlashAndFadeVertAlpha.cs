@@ -22,10 +22,15 @@ public class FlashAndFadeVertAlpha : MonoBehaviour
 
 	protected bool paused = false;
 
+	private bool activatedByFlash = false;
+
 
 	protected void Awake()
 	{
-		gameObject.SetActive(false);
+		if (!activatedByFlash)
+		{
+			gameObject.SetActive(false);
+		}
 	}
 
 	public void Resume()
@@ -59,6 +64,7 @@ public class FlashAndFadeVertAlpha : MonoBehaviour
 		}
 
 		Opacity = 0;
+		activatedByFlash = true;
 		gameObject.SetActive(true);
 		currentAnim = LeanTween.value(gameObject, UpdateOpacityTween, 0, 1, FadeInTime).setEase(LeanTweenType.linear).setOnComplete(delegate
 		{
