@@ -567,7 +567,7 @@ public class FloatingHoldable : MonoBehaviour
 
     /// <summary>
     /// Puts the object back at its spawn pose right away, stops motion and tweens, and goes Idle.
-    /// Any pending auto reset coroutine is only forgotten here, not stopped.
+    /// Any pending auto reset coroutine is stopped and forgotten here.
     /// </summary>
     public void Reset()
     {
@@ -596,6 +596,10 @@ public class FloatingHoldable : MonoBehaviour
             OnReset.Invoke();
         }
 
+        if (autoResetCoroutine != null)
+        {
+            StopCoroutine(autoResetCoroutine);
+        }
         autoResetCoroutine = null;
     }
 }
