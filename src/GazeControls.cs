@@ -225,8 +225,9 @@ public class GazeControls : AbstractControls
         }
 
         var startEulerAngles = new Vector3(targetTiltEulerAngles.x, targetTiltEulerAngles.y, targetTiltEulerAngles.z);
-        // On the back face vertical swipes are mirrored to match the flipped view.
-        if (selectableManager.StartedOnBackFace())
+        // On the back face vertical swipes are mirrored to match the flipped view; inverted tilt
+        // mirrors them too, and the two together cancel out.
+        if (selectableManager.StartedOnBackFace() != PlayerSettingsManager.Instance.PlayerSettings.InvertTiltControls)
         {
             if (direction == Direction.Up)
                 direction = Direction.Down;
@@ -297,10 +298,6 @@ public class GazeControls : AbstractControls
             default:
                 return;
         }
-
-        // Inversion is applied after stepping, so with invert on each swipe flips the sign of the
-        // stored target.
-        targetTiltEulerAngles.x = targetTiltEulerAngles.x * (PlayerSettingsManager.Instance.PlayerSettings.InvertTiltControls ? -1 : 1);
     }
 
     public override void ResetRotation()
