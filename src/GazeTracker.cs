@@ -90,6 +90,10 @@ public class GazeTracker : MonoBehaviour
                 }
                 tempSelectable = tempSelectable.Parent;
             } while (tempSelectable != null && tempSelectable != tempSelectable.Parent);
+            if (tempSelectable != null && tempSelectable == KTInputManager.Instance.RootSelectable)
+            {
+                isRootSelectableParent = true;
+            }
 
             // If a root-level selectable was found, select it.
             if (isRootSelectableParent)
