@@ -35,7 +35,7 @@ public class HapticCurve : ScriptableObject
         for (int i = 0; i < numClips; i++) {
             // The byte cast drops any fraction, so the curve times IntensityScale has to stay
             // within 0 to 255.
-            clipSamples[i] = (byte)(hapticCurve.Curve.Evaluate(timeBetweenKeyframes * i * hapticCurve.TimeScale) * Mathf.Cos(i * Mathf.PI * 2 / hzPerClip * hapticCurve.OscillationsPerSecond) * hapticCurve.IntensityScale);
+            clipSamples[i] = (byte)Mathf.Max(0f, hapticCurve.Curve.Evaluate(timeBetweenKeyframes * i * hapticCurve.TimeScale) * Mathf.Cos(i * Mathf.PI * 2 / hzPerClip * hapticCurve.OscillationsPerSecond) * hapticCurve.IntensityScale);
         }
 
         return  new OVRHapticsClip(clipSamples, clipSamples.Length);
