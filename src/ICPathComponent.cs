@@ -64,7 +64,7 @@ public class ICPathComponent : BombComponent, IWireParent {
 		                  TopLeft.transform.position.z - ChipVSpacing * row);
 		ICChip chip = Instantiate(ChipPrefab, startPosition, Quaternion.identity) as ICChip;
 		chip.transform.parent = transform;
-		int numProngs = (availableTraces <= 1) ? 1 : Random.Range(1, 4);
+		int numProngs = (availableTraces <= 1) ? 1 : Random.Range(1, Mathf.Min(4, availableTraces + 1));
 		chip.SetNumProngs(numProngs) ;
 		chip.Position = position;
 		return chip;
