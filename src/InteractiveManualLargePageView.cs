@@ -136,7 +136,7 @@ public class InteractiveManualLargePageView : MonoBehaviour
 							{
 								// Moves a fraction of the remaining distance each frame, e.g. 0.1
 								// away at 15 and 60 fps closes 0.025 this frame.
-								sideBySideZoom -= zoomDistToDefault * ZoomSnapScale * Time.deltaTime;
+								sideBySideZoom -= (sideBySideZoom - MIN_ZOOM) * Mathf.Min(ZoomSnapScale * Time.deltaTime, 1f);
 							}
 							ApplyZoom();
 						}
