@@ -431,8 +431,10 @@ public class KTInputManager : MonoBehaviour {
 
     //Makes the controller vibrate for the given duration
     public void Vibrate(float duration, float intensity) {
-        // This always forwards to the gamepad controls, whatever scheme is active.
-        GamepadControls.Vibrate(duration, intensity);
+        // This forwards to the gamepad controls, when they exist, whatever scheme is active.
+        if (GamepadControls != null) {
+            GamepadControls.Vibrate(duration, intensity);
+        }
     }
 
     public void AddExplosionVibration() {
@@ -528,7 +530,9 @@ public class KTInputManager : MonoBehaviour {
         // the active controls. The active controls then clear their own selection as well.
         RootSelectable = null;
         SelectableManager.ClearSelection();
-        currentControls.ClearSelection();
+        if (currentControls != null) {
+            currentControls.ClearSelection();
+        }
     }
 
     public void ResetRotation() {
