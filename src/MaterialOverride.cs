@@ -62,9 +62,10 @@ public class MaterialOverride : MonoBehaviour
             } else if (KTInputManager.Instance.CurrentControlType == ControlType.Daydream) {
                 finalPath = AbstractPlatformUtil.Instance.GetResourcesPath () + "/" + PathToDaydreamMaterial;
             } else if (KTInputManager.Instance.CurrentControlType == ControlType.Mouse) {
-                // The OSX mouse material wins whenever it is set, whatever platform is running;
+                // The OSX mouse material wins when it is set and the platform running is OSX;
                 // otherwise the generic mouse material is used.
-                if (!string.IsNullOrEmpty (PathToOSXMouseMaterial)) {
+                if ((Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.OSXEditor)
+                    && !string.IsNullOrEmpty (PathToOSXMouseMaterial)) {
                     finalPath = AbstractPlatformUtil.Instance.GetResourcesPath () + "/" + PathToOSXMouseMaterial;
                 } else {
                     finalPath = AbstractPlatformUtil.Instance.GetResourcesPath () + "/" + PathToMouseMaterial;

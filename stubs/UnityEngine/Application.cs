@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Application: scene loading through the builders the host registers
-// (EngineLoop.RegisterScene), quitting (EngineLoop.QuitRequested) and the persistent data folder,
-// which comes from the environment variable PERSISTENT_DATA_PATH (default: "PersistentData" in the
-// current directory) so that runs and tests can use a folder of their own.
+// (EngineLoop.RegisterScene), quitting (EngineLoop.QuitRequested), the operating system it runs on
+// as a player platform, and the persistent data folder, which comes from the environment variable
+// PERSISTENT_DATA_PATH (default: "PersistentData" in the current directory) so that runs and tests
+// can use a folder of their own.
 using System;
 using System.IO;
 
@@ -19,6 +20,16 @@ namespace UnityEngine
                 path = Path.GetFullPath(path);
                 Directory.CreateDirectory(path);
                 return path;
+            }
+        }
+
+        public static RuntimePlatform platform
+        {
+            get
+            {
+                if (OperatingSystem.IsMacOS())
+                    return RuntimePlatform.OSXPlayer;
+                return OperatingSystem.IsWindows() ? RuntimePlatform.WindowsPlayer : RuntimePlatform.LinuxPlayer;
             }
         }
 
