@@ -8,6 +8,7 @@ public class MenuAnimateInFadeChildren : MenuAnimateInBase
 	public float OverrideTargetAlphaValue = 0f;
 
 	private List<LTDescr> Tweens = new List<LTDescr>();
+	private List<System.Action> TargetSetters = new List<System.Action>();
 
 	protected int onCompleteTargetCount;
 	protected int onCompleteCurrentCount;
@@ -46,6 +47,7 @@ public class MenuAnimateInFadeChildren : MenuAnimateInBase
 				if (onCompleteCurrentCount == onCompleteTargetCount)
 				{
 					Tweens.Clear();
+					TargetSetters.Clear();
 					TweenCompleted();
 				}
 			};
@@ -65,6 +67,7 @@ public class MenuAnimateInFadeChildren : MenuAnimateInBase
 				startColor.a = 0f;
 				// The start color is set right away so children are hidden during InDelay.
 				child.color = startColor;
+				TargetSetters.Add(() => child.color = targetValue);
 				Tweens.Add(LeanTween.value(child.gameObject, startColor, targetValue, InDuration).setDelay(InDelay).setEase(TweenType).setOnComplete(tweenComplete).setOnUpdate(delegate (Color newColor)
 				{
 					if (!paused)
@@ -87,6 +90,7 @@ public class MenuAnimateInFadeChildren : MenuAnimateInBase
 				Color startColor = targetValue;
 				startColor.a = 0f;
 				child.color = startColor;
+				TargetSetters.Add(() => child.color = targetValue);
 				Tweens.Add(LeanTween.value(child.gameObject, startColor, targetValue, InDuration).setDelay(InDelay).setEase(TweenType).setOnComplete(tweenComplete).setOnUpdate(delegate (Color newColor)
 				{
 					if (!paused)
@@ -109,6 +113,7 @@ public class MenuAnimateInFadeChildren : MenuAnimateInBase
 				Color startColor = targetValue;
 				startColor.a = 0f;
 				child.VertColor = startColor;
+				TargetSetters.Add(() => child.VertColor = targetValue);
 				Tweens.Add(LeanTween.value(child.gameObject, startColor, targetValue, InDuration).setDelay(InDelay).setEase(TweenType).setOnComplete(tweenComplete).setOnUpdate(delegate (Color newColor)
 				{
 					if (!paused)
@@ -156,7 +161,13 @@ public class MenuAnimateInFadeChildren : MenuAnimateInBase
 			}
 		}
 
+		foreach (System.Action setTarget in TargetSetters)
+		{
+			setTarget();
+		}
+
 		Tweens.Clear();
+		TargetSetters.Clear();
 		TweenCompleted();
 	}
 }

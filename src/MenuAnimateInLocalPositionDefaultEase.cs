@@ -5,6 +5,7 @@ public class MenuAnimateInLocalPositionDefaultEase : MenuAnimateInLocalPosition
     [UnityEngine.Tooltip("Toggle to always animate in from the position this object had at Awake(), rather than its current position")]
     public bool AlwaysAnimateFromInitialPosition;
     protected UnityEngine.Vector3 startingLocalPosition;
+    private UnityEngine.Vector3 finishPosition;
 
     
 
@@ -17,7 +18,7 @@ public class MenuAnimateInLocalPositionDefaultEase : MenuAnimateInLocalPosition
     {
         base.AnimateIn(onComplete);
         UnityEngine.Vector3 standardLocalPosition = AlwaysAnimateFromInitialPosition ? startingLocalPosition : transform.localPosition;
-        UnityEngine.Vector3 finishPosition = standardLocalPosition;
+        finishPosition = standardLocalPosition;
         UnityEngine.Vector3 startPosition = standardLocalPosition + RelativeStartPosition;
         // Snap to the offset first; the tween then moves back to the resting position.
         transform.localPosition = startPosition;
@@ -43,6 +44,7 @@ public class MenuAnimateInLocalPositionDefaultEase : MenuAnimateInLocalPosition
     {
         // Completion is reported even when no tween is running, so callers always get it.
         if(tween != null && LeanTween.isTweening(tween.uniqueId)) tween.cancel();
+        if(tween != null) transform.localPosition = finishPosition;
         tween = null;
         TweenCompleted();
     }

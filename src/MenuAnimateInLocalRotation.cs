@@ -20,12 +20,15 @@ public class MenuAnimateInLocalRotation : MenuAnimateInBase
 
 	protected LTDescr tween;
 
+	private Vector3 targetEulerAngles;
+
 	public override void AnimateIn(System.Action onComplete)
 	{
 		base.AnimateIn(onComplete);
 		// Captured before the start angle is written, so this is the resting pose the tween
 		// returns to.
 		Vector3 localEulerAngles = base.transform.localEulerAngles;
+		targetEulerAngles = localEulerAngles;
 		Vector3 localEulerAngles2 = base.transform.localEulerAngles;
 		switch (TargetAxis)
 		{
@@ -76,6 +79,10 @@ public class MenuAnimateInLocalRotation : MenuAnimateInBase
 		if (tween != null && LeanTween.isTweening(tween.uniqueId))
 		{
 			tween.cancel();
+		}
+		if (tween != null)
+		{
+			base.transform.localEulerAngles = targetEulerAngles;
 		}
 		tween = null;
 		TweenCompleted();
