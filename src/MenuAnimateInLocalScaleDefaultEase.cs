@@ -8,10 +8,13 @@ public class MenuAnimateInLocalScaleDefaultEase : MenuAnimateInBase
 {
 	protected LTDescr tween;
 
+	private Vector3 targetScale;
+
 	public override void AnimateIn(System.Action onComplete)
 	{
 		base.AnimateIn(onComplete);
 		Vector3 localScale = base.transform.localScale;
+		targetScale = localScale;
 		// Kept inactive through InDelay and shown on the first tween update, so it never appears
 		// at full size before the delay ends.
 		base.gameObject.SetActive(false);
@@ -55,6 +58,11 @@ public class MenuAnimateInLocalScaleDefaultEase : MenuAnimateInBase
 		if (tween != null && LeanTween.isTweening(tween.uniqueId))
 		{
 			tween.cancel();
+		}
+		if (tween != null)
+		{
+			base.gameObject.SetActive(true);
+			base.transform.localScale = targetScale;
 		}
 		tween = null;
 		TweenCompleted();
