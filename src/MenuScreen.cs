@@ -294,9 +294,9 @@ public class MenuScreen : MonoBehaviour
 		var transparentTMProChildren = GetComponentsInChildren<TextMeshPro>(true);
 		foreach (var child in transparentTMProChildren)
 		{
-			// Divides by 255, unlike the VertexColor branch below, so the stored fraction differs
-			// in scale from child.color.a.
-			var currentTransparency = child.color.a / 255f;
+			// Uses child.color.a directly, like the VertexColor branch below, so the stored fraction
+			// matches the scale of child.color.a.
+			var currentTransparency = child.color.a;
 			// Only elements whose stored alpha is not exactly 1 get a PausedTransparency marker;
 			// calling Pause again adds another component rather than updating the existing one.
 			if (currentTransparency != 1)
