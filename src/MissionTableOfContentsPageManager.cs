@@ -128,10 +128,10 @@ public class MissionTableOfContentsPageManager : MonoBehaviour
 		}
 
 		currentCustomToC = demoManager.Settings.CustomToC;
-		currentToCIndex = SetupState.LastBombBinderTOCIndex;
+		currentToCIndex = Mathf.Clamp(SetupState.LastBombBinderTOCIndex, 0, tableOfContentsList.Count - 1);
 		currentPageIndex = SetupState.LastBombBinderTOCPage;
 		// The saved page is clamped because the list it belongs to may now have fewer pages. The
-		// saved contents index is not clamped.
+		// saved contents index is clamped too, as there may now be fewer lists.
 		currentPageIndex = Mathf.Clamp(currentPageIndex, 0, CurrentPages.Count - 1);
 		ShowPage(currentToCIndex, currentPageIndex, false);
 	}

@@ -208,6 +208,17 @@ namespace Tests
         }
 
         [Fact]
+        public void TheBinderOpensOnItsOnlyListWhenTheListLastViewedIsGone()
+        {
+            // The binder was last left on a second list, a mod's, and that mod is gone.
+            FinishFirstLaunch();
+            SetupState.LastBombBinderTOCIndex = 1;
+            StartToMainScene();
+            Type("a");
+            Assert.Equal("MissionEntry(Clone) | Game Overview | 0.1", Selected());
+        }
+
+        [Fact]
         public void AConferenceDemosBinderListsItsMissions()
         {
             File.WriteAllText(SavedFile("demoSettings.xml"),
