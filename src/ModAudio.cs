@@ -28,10 +28,12 @@ public class ModAudio : MonoBehaviour
 		if (didFind) {
 			
 			PlaySoundResult result = MasterAudio.PlaySound3DAtTransform (soundName, transform);
-			audio.StopSound += delegate()
-			{
-				result.ActingVariation.Stop();
-			};
+			if (result != null && result.ActingVariation != null) {
+				audio.StopSound += delegate()
+				{
+					result.ActingVariation.Stop();
+				};
+			}
 		}
 		return audio;
 	}
@@ -41,12 +43,14 @@ public class ModAudio : MonoBehaviour
 		var audio = new KMAudio.KMAudioRef ();
 		name = ModName + "_" + name;
 		var result = MasterAudio.PlaySound3DAtTransform (name, transform);
-		// ActingVariation is read without a check, so this line relies on the named sound actually
-		// playing.
-		result.ActingVariation.VarAudio.loop = loop;
-		audio.StopSound += delegate() {
-			result.ActingVariation.Stop();
-		};
+		// Loop and stop are set only when the named sound actually played; otherwise an empty
+		// ref is returned.
+		if (result != null && result.ActingVariation != null) {
+			result.ActingVariation.VarAudio.loop = loop;
+			audio.StopSound += delegate() {
+				result.ActingVariation.Stop();
+			};
+		}
 		return audio;
 
 	}
