@@ -409,8 +409,6 @@ namespace Host
             {
                 NeedyDischargeComponent module = Module<NeedyDischargeComponent>("NeedyCapacitor", ComponentTypeEnum.NeedyCapacitor, false);
                 module.IsSolvable = false;
-                // Each second held gives back DischargeSpeed / CountdownTime seconds: five.
-                module.DischargeSpeed = 200f;
                 module.DeathBarParent = Add<DeathBarParent>(module.gameObject, "DeathBarParent");
                 module.DischargeButton = Add<SpringedSwitch>(module.gameObject, "Lever");
                 module.DischargeButton.RotationPushed = new Vector3(-40f, 0f, 0f);

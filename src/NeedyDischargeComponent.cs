@@ -61,11 +61,10 @@ public class NeedyDischargeComponent : NeedyComponent
       return;
     }
 
-    // Holding adds time back, scaled by 1/TotalTime; with speed 5 and total 40 that is 0.125 s per
-    // second held.
+    // Holding adds time back at DischargeSpeed seconds per second held.
     if (buttonHeld && timer.TimeRemaining <= timer.TotalTime)
     {
-      timer.TimeRemaining += (Time.deltaTime * DischargeSpeed) / timer.TotalTime;
+      timer.TimeRemaining += Time.deltaTime * DischargeSpeed;
       UpdateDeathBar();
       DischargeLight.Brightness = deathBarCountdown.Value;
       if (deathBarCountdown.Value < 0) {
