@@ -13,6 +13,7 @@ public class Oscilloscope : InteractiveObject {
 	private float offset;
 	private float correctOffset = 0.4f;
 	private RenderTexture rTexture;
+	private Texture2D waveTexture;
 	private float[] basePattern;
 	
 	// Use this for initialization
@@ -49,6 +50,9 @@ public class Oscilloscope : InteractiveObject {
 
 		tex.Apply();
 		GetComponent<Renderer>().material.mainTexture = tex;
+		if(waveTexture != null)
+			Destroy(waveTexture);
+		waveTexture = tex;
 	}
 
 	private Mesh GetMeshForPattern(float[] pattern) {
