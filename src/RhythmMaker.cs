@@ -61,7 +61,7 @@ public class RhythmMaker {
 			(double passedValue, double newValue, double beatStartDSPTime, double currentDSPTime) => {
 				// While stopping, sounds whose target beat falls after the final value are dropped
 				// even if their trigger is still before it.
-				if (CurrentState == State.Stopped || (CurrentState == State.Stopping && beatStartDSPTime + beatStartOffset > ValueToTime(finalFullValue) + startTime)) {
+				if ((CurrentState == State.Stopped || CurrentState == State.Stopping) && beatStartDSPTime + beatStartOffset > ValueToTime(finalFullValue) + startTime) {
 					return;
 				}
 
