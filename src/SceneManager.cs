@@ -283,8 +283,8 @@ public class SceneManager : MonoBehaviour
         bool isSetup = true;
 
         // And then fade in and get everything going!
-        if (UnlockState && !ProgressionManager.Instance.HasUnlockedCurrentBombClass() ||
-            (!ProgressionManager.Instance.HasWatchedGameOverview() ||
+        if (UnlockState && (!ProgressionManager.Instance.HasUnlockedCurrentBombClass() ||
+            !ProgressionManager.Instance.HasWatchedGameOverview() ||
             (!ProgressionManager.Instance.HasCompletedControlsTutorial() && !KTInputManager.Instance.IsMotionControlMode())))
         {
             // We've never unlocked the current bomb class...
