@@ -42,8 +42,14 @@ public class ScreenshotSaverWorker : MonoBehaviour
 		Graphics.Blit(src, dest);
 
 		// The file is written after rendering continues. The target folder must already exist.
-		System.IO.File.WriteAllBytes(FilePath, bytes);
-		Destroy(this);
+		try
+		{
+			System.IO.File.WriteAllBytes(FilePath, bytes);
+		}
+		finally
+		{
+			Destroy(this);
+		}
 	}
 
 	/// <summary>
