@@ -10,7 +10,7 @@ public class TextMeshProConverter : MonoBehaviour
     public List<GameObject> IgnoredRootObjs;
     public TextMeshProConversionParam[] ConversionParams;
 
-    protected List<GameObject> sceneRootObjects;
+    protected List<GameObject> sceneRootObjects = new List<GameObject>();
     protected bool usingSDF;
 
     public void Awake()
@@ -140,7 +140,7 @@ public class TextMeshProConverter : MonoBehaviour
 
                 // For example, a font size of 50 with a character size of 0.1 gives a TMPro size
                 // of 5.
-                textComponent.fontSize = textMesh.font.fontSize * textMesh.characterSize;
+                textComponent.fontSize = (textMesh.fontSize != 0 ? textMesh.fontSize : textMesh.font.fontSize) * textMesh.characterSize;
                 
                 if (textMesh.lineSpacing != 1.0f)
                 {
@@ -304,6 +304,10 @@ public class TextMeshProConverter : MonoBehaviour
         // has nothing to walk.
         foreach (GameObject obj in sceneRootObjects)
         {
+            if (obj == null)
+            {
+                continue;
+            }
             TextMeshProConversionResult[] tms = obj.GetComponentsInChildren<TextMeshProConversionResult>(true);
             foreach (TextMeshProConversionResult tm in tms)
             {

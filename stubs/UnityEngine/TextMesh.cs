@@ -20,6 +20,9 @@ namespace UnityEngine
         public TextAlignment alignment { get; set; }
         [field: SerializeField]
         public TextAnchor anchor { get; set; }
+        // 0 uses the font's own size.
+        [field: SerializeField]
+        public int fontSize { get; set; }
         [field: SerializeField]
         public float characterSize { get; set; } = 1f;
         [field: SerializeField]
