@@ -17,7 +17,7 @@ using Object = UnityEngine.Object;
 namespace Tests
 {
     /// <summary>
-    /// Issue 8's developer tools, each on the objects its code looks up: a few frames, the pad
+    /// The developer tools, each on the objects its code looks up: a few frames, the pad
     /// button or key it reacts to, and the one effect its code has; none of them logs an exception.
     /// (TestKeypad runs in ModuleTests and InteractiveManualTestBootstrap in InputTests;
     /// LargeTextureFinder, TextMeshLostReference and BatchTester have no code to run; RotateSmoothTest,

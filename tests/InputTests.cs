@@ -9,7 +9,7 @@ using static Tests.Game;
 namespace Tests
 {
     /// <summary>
-    /// Issue 7's pointer and manual jobs: the mouse hovers, clicks and backs out through a ray from
+    /// The pointer and manual jobs: the mouse hovers, clicks and backs out through a ray from
     /// the player's camera; the Host's second-screen manual goes from its grid to its page view and
     /// turns pages from the keyboard, as the Host prints it.
     /// </summary>

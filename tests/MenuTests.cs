@@ -17,7 +17,7 @@ using static Tests.Game;
 namespace Tests
 {
     /// <summary>
-    /// Issue 8's demo jobs on the player the Host's resources hold: the demo recorder records the
+    /// The demo jobs on the player the Host's resources hold: the demo recorder records the
     /// fixed camera's glance into a demo project and plays it back onto it through the demo camera,
     /// and refuses to record over recorded data.
     /// </summary>
@@ -136,7 +136,7 @@ namespace Tests
     }
 
     /// <summary>
-    /// Issue 8's jobs played from the setup room the Host builds: the binder, the freeplay case,
+    /// The jobs played from the setup room the Host builds: the binder, the freeplay case,
     /// the dossier and its pages, the result and leaderboard pages.
     /// </summary>
     public class RoomMenuTests

@@ -21,7 +21,7 @@ using static Tests.Game;
 namespace Tests
 {
     /// <summary>
-    /// Issue 9's jobs: a mod folder read by Mod.LoadMod, the ModManager that loads the platform's
+    /// The mod jobs: a mod folder read by Mod.LoadMod, the ModManager that loads the platform's
     /// mod folders when the player's settings allow mods, and the proxies that answer a mod's
     /// bomb info, game info, game commands and gamepad.
     /// </summary>

@@ -16,7 +16,7 @@ using Object = UnityEngine.Object;
 namespace Tests
 {
     /// <summary>
-    /// Issue 6's module jobs in the round the Host's gameplay scene runs: the bomb its BombGenerator
+    /// The module jobs in the round the Host's gameplay scene runs: the bomb its BombGenerator
     /// built, and each module solved and struck through the SelectableManager as the gamepad's select
     /// button works it, with the answer read from the rule sets as the manual gives it.
     /// </summary>

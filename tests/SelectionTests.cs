@@ -8,7 +8,7 @@ using Direction = BombGame.Direction;
 namespace Tests
 {
     /// <summary>
-    /// Issue 7's selection rules on trees of Selectables built in code: moving through a parent's
+    /// The selection rules on trees of Selectables built in code: moving through a parent's
     /// grid, drilling in on interact, going back up on cancel, a locked selection, a held object's
     /// faces.
     /// </summary>

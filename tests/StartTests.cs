@@ -9,7 +9,7 @@ using static Tests.Game;
 namespace Tests
 {
     /// <summary>
-    /// Issue 10's start: the game boots through the Host's scenes with stepped time and is played
+    /// The start: the game boots through the Host's scenes with stepped time and is played
     /// with the Host's pad words.
     /// </summary>
     public class StartTests
