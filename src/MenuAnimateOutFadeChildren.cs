@@ -20,13 +20,13 @@ public class MenuAnimateOutFadeChildren : MenuAnimateOutBase
 	public override void AnimateOut(System.Action onComplete)
 	{
 		base.AnimateOut(onComplete);
-		TextMeshPro[] componentsInChildren = GetComponentsInChildren<TextMeshPro>(true);
-		TextMesh[] componentsInChildren2 = GetComponentsInChildren<TextMesh>(true);
-		VertexColor[] componentsInChildren3 = GetComponentsInChildren<VertexColor>(true);
+		TextMeshPro[] vectorTextChildren = GetComponentsInChildren<TextMeshPro>(true);
+		TextMesh[] textChildren = GetComponentsInChildren<TextMesh>(true);
+		VertexColor[] vertChildren = GetComponentsInChildren<VertexColor>(true);
 		onCompleteCurrentCount = 0;
 		// One completion per tween; with 2 texts and 3 vertex colours the handler fires on the
 		// fifth callback.
-		onCompleteTargetCount = componentsInChildren3.Length + componentsInChildren.Length + componentsInChildren2.Length;
+		onCompleteTargetCount = vertChildren.Length + vectorTextChildren.Length + textChildren.Length;
 		// Nothing to fade: complete at once, or the handler would never be called.
 		if (onCompleteTargetCount == 0)
 		{
@@ -43,9 +43,9 @@ public class MenuAnimateOutFadeChildren : MenuAnimateOutBase
 				TweenCompleted();
 			}
 		};
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		for (int i = 0; i < vectorTextChildren.Length; i++)
 		{
-			TextMeshPro child = componentsInChildren[i];
+			TextMeshPro child = vectorTextChildren[i];
 			Color fromValue = child.color;
 			Color toValue = child.color;
 			toValue.a = 0f;
@@ -62,37 +62,37 @@ public class MenuAnimateOutFadeChildren : MenuAnimateOutBase
 					}
 				}));
 		}
-		for (int j = 0; j < componentsInChildren2.Length; j++)
+		for (int j = 0; j < textChildren.Length; j++)
 		{
-			TextMesh child2 = componentsInChildren2[j];
-			Color color = child2.color;
-			Color toValue2 = child2.color;
-			toValue2.a = 0f;
-			child2.color = color;
-			Tweens.Add(LeanTween.value(child2.gameObject, color, toValue2, OutDuration).setDelay(OutDelay).setEase(TweenType)
+			TextMesh textChild = textChildren[j];
+			Color color = textChild.color;
+			Color textToValue = textChild.color;
+			textToValue.a = 0f;
+			textChild.color = color;
+			Tweens.Add(LeanTween.value(textChild.gameObject, color, textToValue, OutDuration).setDelay(OutDelay).setEase(TweenType)
 				.setOnComplete(action)
 				.setOnUpdate(delegate(Color newColor)
 				{
 					if (!paused)
 					{
-						child2.color = newColor;
+						textChild.color = newColor;
 					}
 				}));
 		}
-		for (int k = 0; k < componentsInChildren3.Length; k++)
+		for (int k = 0; k < vertChildren.Length; k++)
 		{
-			VertexColor child3 = componentsInChildren3[k];
-			Color vertColor = child3.VertColor;
-			Color toValue3 = child3.VertColor;
-			toValue3.a = 0f;
-			child3.VertColor = vertColor;
-			Tweens.Add(LeanTween.value(child3.gameObject, vertColor, toValue3, OutDuration).setDelay(OutDelay).setEase(TweenType)
+			VertexColor vertChild = vertChildren[k];
+			Color vertColor = vertChild.VertColor;
+			Color vertToValue = vertChild.VertColor;
+			vertToValue.a = 0f;
+			vertChild.VertColor = vertColor;
+			Tweens.Add(LeanTween.value(vertChild.gameObject, vertColor, vertToValue, OutDuration).setDelay(OutDelay).setEase(TweenType)
 				.setOnComplete(action)
 				.setOnUpdate(delegate(Color newColor)
 				{
 					if (!paused)
 					{
-						child3.VertColor = newColor;
+						vertChild.VertColor = newColor;
 					}
 				}));
 		}

@@ -44,13 +44,13 @@ public class PulseChildOpacity : MonoBehaviour
 		{
 			opacity = value;
 			// Only active children are found here, so inactive ones keep their old alpha.
-			VertexColor[] componentsInChildren = GetComponentsInChildren<VertexColor>();
-			foreach (VertexColor vertexColor in componentsInChildren)
+			VertexColor[] vertChildren = GetComponentsInChildren<VertexColor>();
+			foreach (VertexColor vertexColor in vertChildren)
 			{
 				vertexColor.VertColor = new Color(vertexColor.VertColor.r, vertexColor.VertColor.g, vertexColor.VertColor.b, value);
 			}
-			TextMeshPro[] componentsInChildren2 = GetComponentsInChildren<TextMeshPro>();
-			foreach (TextMeshPro textMeshPro in componentsInChildren2)
+			TextMeshPro[] vectorTextChildren = GetComponentsInChildren<TextMeshPro>();
+			foreach (TextMeshPro textMeshPro in vectorTextChildren)
 			{
 				textMeshPro.color = new Color(textMeshPro.color.r, textMeshPro.color.g, textMeshPro.color.b, value);
 			}

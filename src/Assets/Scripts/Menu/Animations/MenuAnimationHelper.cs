@@ -13,8 +13,8 @@ namespace Assets.Scripts.Menu.Animations
 			// Only the root's own components are cancelled, not its children's, before every child
 			// starts again.
 			CancelAndCompleteAnimations(go);
-			MenuAnimateInBase[] componentsInChildren = go.GetComponentsInChildren<MenuAnimateInBase>();
-			foreach (MenuAnimateInBase menuAnimateInBase in componentsInChildren)
+			MenuAnimateInBase[] animations = go.GetComponentsInChildren<MenuAnimateInBase>();
+			foreach (MenuAnimateInBase menuAnimateInBase in animations)
 			{
 				// Each component gets the same callback, so onComplete runs once per component,
 				// not once per hierarchy.
@@ -25,8 +25,8 @@ namespace Assets.Scripts.Menu.Animations
 		public static void CancelAndAnimateOut(GameObject go, System.Action onComplete)
 		{
 			CancelAndCompleteAnimations(go);
-			MenuAnimateOutBase[] componentsInChildren = go.GetComponentsInChildren<MenuAnimateOutBase>();
-			foreach (MenuAnimateOutBase menuAnimateOutBase in componentsInChildren)
+			MenuAnimateOutBase[] animations = go.GetComponentsInChildren<MenuAnimateOutBase>();
+			foreach (MenuAnimateOutBase menuAnimateOutBase in animations)
 			{
 				menuAnimateOutBase.AnimateOut(onComplete);
 			}
@@ -36,15 +36,15 @@ namespace Assets.Scripts.Menu.Animations
 		{
 			// Completing early fires any pending handlers, so those callbacks run before the new
 			// animation starts.
-			MenuAnimateInBase component = go.GetComponent<MenuAnimateInBase>();
-			if (component != null)
+			MenuAnimateInBase animateIn = go.GetComponent<MenuAnimateInBase>();
+			if (animateIn != null)
 			{
-				component.CancelAndComplete();
+				animateIn.CancelAndComplete();
 			}
-			MenuAnimateOutBase component2 = go.GetComponent<MenuAnimateOutBase>();
-			if (component2 != null)
+			MenuAnimateOutBase animateOut = go.GetComponent<MenuAnimateOutBase>();
+			if (animateOut != null)
 			{
-				component2.CancelAndComplete();
+				animateOut.CancelAndComplete();
 			}
 		}
 	}
