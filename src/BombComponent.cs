@@ -81,7 +81,6 @@ public class BombComponent : MonoBehaviour
 	{
 		// The strike is recorded before any handler runs, and it is counted on every call, with no
 		// guard.
-		RecordManager instance = RecordManager.Instance;
 		StrikeSource strikeSource = new StrikeSource();
 		strikeSource.ComponentType = ComponentType;
 		strikeSource.InteractionType = interactionType;
@@ -89,14 +88,13 @@ public class BombComponent : MonoBehaviour
 		// A name is recorded only for mod components; built-in types are identified by
 		// ComponentType alone.
 		strikeSource.ComponentName = ((ComponentType == ComponentTypeEnum.Mod || ComponentType == ComponentTypeEnum.NeedyMod) ? GetModuleDisplayName() : null);
-		StrikeSource details = strikeSource;
-		instance.RecordStrike(details);
-		bool flag = false;
+		RecordManager.Instance.RecordStrike(strikeSource);
+		bool finalStrike = false;
 		if (OnStrike != null)
 		{
 			// With several subscribers, only the last handler's return value reaches the global
 			// event.
-			flag = OnStrike(this);
+			finalStrike = OnStrike(this);
 			if (StatusLightParent != null)
 			{
 				// The light flashes only when a strike handler is subscribed.
@@ -105,7 +103,7 @@ public class BombComponent : MonoBehaviour
 		}
 		if (Events.BombComponentEvents.OnComponentStrike != null)
 		{
-			Events.BombComponentEvents.OnComponentStrike(this, flag);
+			Events.BombComponentEvents.OnComponentStrike(this, finalStrike);
 		}
 		StatsManager.Instance.RecordStatChange(StatsIDs.STAT_STRIKES, 1);
 		AnalyticsTracker.StrikeOccurred();
@@ -123,7 +121,7 @@ public class BombComponent : MonoBehaviour
 				IsSolved = true;
 			}
 			BombComponentLogger.Info("Pass");
-			bool flag = false;
+			bool finalPass = false;
 			if (OnPass != null)
 			{
 				if (StatusLightParent != null)
@@ -131,11 +129,11 @@ public class BombComponent : MonoBehaviour
 					// The light is set to pass before OnPass runs, so handlers see the lit state.
 					StatusLightParent.StatusLight.SetPass();
 				}
-				flag = OnPass(this);
+				finalPass = OnPass(this);
 			}
 			if (Events.BombComponentEvents.OnComponentPass != null)
 			{
-				Events.BombComponentEvents.OnComponentPass(this, flag);
+				Events.BombComponentEvents.OnComponentPass(this, finalPass);
 			}
 			if (IsSolvable)
 			{

@@ -44,20 +44,19 @@ public class BombFace : MonoBehaviour
 		TimerSpawnPoints = new List<ComponentSpawnPoint>();
 		for (int i = 0; i < Anchors.Count; i++)
 		{
-			ComponentSpawnPoint item = default(ComponentSpawnPoint);
-			item.Transform = Anchors[i];
+			ComponentSpawnPoint spawnPoint = default(ComponentSpawnPoint);
+			spawnPoint.Transform = Anchors[i];
 			// SelectableIndex always equals the anchor's position in Anchors.
-			item.SelectableIndex = i;
-			item.IsUsed = false;
+			spawnPoint.SelectableIndex = i;
+			spawnPoint.IsUsed = false;
 			// Anchors beyond the end of Backings get no backing (null).
-			item.Backing = ((Backings.Count <= i) ? null : Backings[i]);
-			ComponentSpawnPoint item2 = item;
+			spawnPoint.Backing = ((Backings.Count <= i) ? null : Backings[i]);
 			// An empty TimerAnchors list lets every anchor take the timer.
 			if (TimerAnchors.Count == 0 || TimerAnchors.Contains(Anchors[i]))
 			{
-				TimerSpawnPoints.Add(item2);
+				TimerSpawnPoints.Add(spawnPoint);
 			}
-			ComponentSpawnPoints.Add(item2);
+			ComponentSpawnPoints.Add(spawnPoint);
 		}
 	}
 }

@@ -63,10 +63,10 @@ public class ButtonComponent : BombComponent, PressableButton.IParent
 		button.parentComponent = this;
 		// Random.Range with ints excludes the upper bound, giving 0 to count-1. This assumes the
 		// enum values are contiguous from 0.
-		int num = Random.Range(0, System.Enum.GetNames(typeof(BombGame.ButtonInstruction)).Length);
-		SetButtonInstruction((BombGame.ButtonInstruction)num);
-		num = Random.Range(0, System.Enum.GetNames(typeof(BombGame.ButtonColor)).Length);
-		ButtonColor = (BombGame.ButtonColor)num;
+		int randomIndex = Random.Range(0, System.Enum.GetNames(typeof(BombGame.ButtonInstruction)).Length);
+		SetButtonInstruction((BombGame.ButtonInstruction)randomIndex);
+		randomIndex = Random.Range(0, System.Enum.GetNames(typeof(BombGame.ButtonColor)).Length);
+		ButtonColor = (BombGame.ButtonColor)randomIndex;
 		button.SetColor(ButtonColor);
 		IsHolding = false;
 		SetIndicatorOff();
@@ -130,7 +130,7 @@ public class ButtonComponent : BombComponent, PressableButton.IParent
 		{
 			return;
 		}
-		bool flag = false;
+		bool selectionStaysInModule = false;
 		if (newSelectable != null)
 		{
 			// Moving the selection to one of the module's own children, such as the button, keeps
@@ -139,12 +139,12 @@ public class ButtonComponent : BombComponent, PressableButton.IParent
 			{
 				if (moduleSelectable.Children[i] == newSelectable)
 				{
-					flag = true;
+					selectionStaysInModule = true;
 					break;
 				}
 			}
 		}
-		if (!flag)
+		if (!selectionStaysInModule)
 		{
 			CloseLid();
 		}
@@ -261,8 +261,7 @@ public class ButtonComponent : BombComponent, PressableButton.IParent
 
 	private void HandleRelease(float duration)
 	{
-		bool flag = RuleManager.Instance.ButtonRuleSet.ButtonReleased(this);
-		if (flag)
+		if (RuleManager.Instance.ButtonRuleSet.ButtonReleased(this))
 		{
 			HandlePass();
 		}

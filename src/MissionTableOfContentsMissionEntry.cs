@@ -73,8 +73,8 @@ public class MissionTableOfContentsMissionEntry : MissionTableOfContentsEntry
 		{
 			// Covers each text line with a strip, but never fewer than one and never more than
 			// there are strips.
-			int num = Mathf.Clamp(this.EntryText.textInfo.lineCount, 1, this.RedactedStrips.Length);
-			for (int j = 0; j < num; j++)
+			int stripCount = Mathf.Clamp(this.EntryText.textInfo.lineCount, 1, this.RedactedStrips.Length);
+			for (int j = 0; j < stripCount; j++)
 			{
 				this.RedactedStrips[j].gameObject.SetActive(true);
 				this.ShowRedacted(this.RedactedStrips[j], this.GetNextRedacted());
@@ -87,17 +87,16 @@ public class MissionTableOfContentsMissionEntry : MissionTableOfContentsEntry
 			// Multiplies onto the current rotation, so each stamped call adds another random tilt.
 			this.CheckStamp.transform.localRotation *= Quaternion.Euler(0f, 0f, UnityEngine.Random.Range(this.MinCheckRotation, this.MaxCheckRotation));
 		}
-		int num2 = Mathf.Clamp(this.EntryText.textInfo.lineCount - 1, 0, this.HighlightYScales.Length - 1);
+		int highlightIndex = Mathf.Clamp(this.EntryText.textInfo.lineCount - 1, 0, this.HighlightYScales.Length - 1);
 		Vector3 localScale = this.HighlightScale.transform.localScale;
-		localScale.y = this.HighlightYScales[num2];
+		localScale.y = this.HighlightYScales[highlightIndex];
 		this.HighlightScale.transform.localScale = localScale;
 	}
 
 	public override float GetHeight()
 	{
-		float num = this.BaseHeight;
 		// Each line past the first adds 0.013; e.g. three lines give BaseHeight + 0.026.
-		return num + (float)(this.EntryText.textInfo.lineCount - 1) * 0.013f;
+		return this.BaseHeight + (float)(this.EntryText.textInfo.lineCount - 1) * 0.013f;
 	}
 
 	public override bool IsSelectable()

@@ -44,19 +44,19 @@ public class TypewrittenText : MonoBehaviour
 	{
 		// Returns the total typing time, not counting the delay. With the defaults each letter
 		// takes 0.06 to 0.10 seconds.
-		float num = 0f;
+		float totalDuration = 0f;
 		// Must be filled before the coroutine starts, because TypeRoutine reads one duration per
 		// character.
 		letterDurations = new float[fullText.Length];
 		for (int i = 0; i < letterDurations.Length; i++)
 		{
-			float num2 = LetterDuration + Random.Range(-1f, 1f) * MaxRandomDurationModifier;
-			letterDurations[i] = num2;
-			num += num2;
+			float letterDuration = LetterDuration + Random.Range(-1f, 1f) * MaxRandomDurationModifier;
+			letterDurations[i] = letterDuration;
+			totalDuration += letterDuration;
 		}
 		textMesh.text = string.Empty;
 		routine = StartCoroutine(TypeRoutine(delay));
-		return num;
+		return totalDuration;
 	}
 
 	protected System.Collections.IEnumerator TypeRoutine(float delay)

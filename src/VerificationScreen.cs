@@ -59,10 +59,10 @@ public class VerificationScreen : MenuScreen
 	{
 		for (int i = 0; i < 9; ++i)
 		{
-			int num = i + 1;
-			// num is copied per iteration so each closure keeps its own digit and not the final
+			int digit = i + 1;
+			// digit is copied per iteration so each closure keeps its own digit and not the final
 			// loop value.
-			buttonParent.Children[i].OnInteract += () => { AddDigit(num); return false; };
+			buttonParent.Children[i].OnInteract += () => { AddDigit(digit); return false; };
 		}
 
 		buttonParent.Children[10].OnInteract += () => { AddDigit(0); return false; };

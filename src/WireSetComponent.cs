@@ -123,18 +123,18 @@ public class WireSetComponent : BombComponent, IWireParent
 
     public int GetColorCount(WireColor color)
     {
-        int num = 0;
+        int count = 0;
         foreach(var w in wires)
         {
             if(w.GetColor() == color)
             {
-                num++;
+                count++;
             }
         }
 
-        logger.DebugFormat("There are {0} {1} wires.", num, color);
+        logger.DebugFormat("There are {0} {1} wires.", count, color);
 
-        return num;
+        return count;
     }
 
     // Given a color, return the index of the first wire that matches it, or -1 if not found.

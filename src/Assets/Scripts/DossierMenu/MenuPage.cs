@@ -194,10 +194,10 @@ namespace Assets.Scripts.DossierMenu
 				if (!entry.IsHidden)
 				{
 					realChildrenSize++;
-					int num = entry.GetSelectableCount();
-					if (num > maxRowSize)
+					int selectableCount = entry.GetSelectableCount();
+					if (selectableCount > maxRowSize)
 					{
-						maxRowSize = num;
+						maxRowSize = selectableCount;
 					}
 				}
 			}
