@@ -27,28 +27,28 @@ public class MenuAnimateInLocalRotation : MenuAnimateInBase
 		base.AnimateIn(onComplete);
 		// Captured before the start angle is written, so this is the resting pose the tween
 		// returns to.
-		Vector3 localEulerAngles = base.transform.localEulerAngles;
-		targetEulerAngles = localEulerAngles;
-		Vector3 localEulerAngles2 = base.transform.localEulerAngles;
+		Vector3 restingEulerAngles = base.transform.localEulerAngles;
+		targetEulerAngles = restingEulerAngles;
+		Vector3 startEulerAngles = base.transform.localEulerAngles;
 		switch (TargetAxis)
 		{
 		case Axis.x:
-			localEulerAngles2.x = StartRotation;
+			startEulerAngles.x = StartRotation;
 			break;
 		case Axis.y:
-			localEulerAngles2.y = StartRotation;
+			startEulerAngles.y = StartRotation;
 			break;
 		case Axis.z:
-			localEulerAngles2.z = StartRotation;
+			startEulerAngles.z = StartRotation;
 			break;
 		}
 		// Snaps to the start pose at once so the object does not show its resting pose during
 		// InDelay.
-		base.transform.localEulerAngles = localEulerAngles2;
+		base.transform.localEulerAngles = startEulerAngles;
 		tween = LeanTween.value(base.gameObject, delegate(Vector3 value)
 		{
 			base.transform.localEulerAngles = value;
-		}, localEulerAngles2, localEulerAngles, InDuration).setDelay(InDelay).setEase(TweenType)
+		}, startEulerAngles, restingEulerAngles, InDuration).setDelay(InDelay).setEase(TweenType)
 			.setOnComplete((Action)delegate
 			{
 				tween = null;
