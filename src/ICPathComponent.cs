@@ -96,8 +96,7 @@ public class ICPathComponent : BombComponent, IWireParent {
 		int traceStatus = 0;
 
 		foreach(ICChip chip in chips) {
-			// 7 must match TRACES_PER_ROW.
-			traceStatus = traceStatus | chip.FilterSequence(lastSequence, 7);
+			traceStatus = traceStatus | chip.FilterSequence(lastSequence, TRACES_PER_ROW);
 		}
 
 		return traceStatus;

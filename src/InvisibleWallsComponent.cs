@@ -94,7 +94,7 @@ public class InvisibleWallsComponent : BombComponent, IButtonParent
         int prevIndicatorCount = 0;
         Cells = new List<List<InvisibleMazeCell>>();
 
-        for (int x = 0; x < 6; x++)
+        for (int x = 0; x < MAX_CELLS; x++)
         {
             List<InvisibleMazeCell> currentCellRow = new List<InvisibleMazeCell>();
             Cells.Add(currentCellRow);
