@@ -96,7 +96,7 @@ public class MissionTableOfContentsMissionEntry : MissionTableOfContentsEntry
 	public override float GetHeight()
 	{
 		// Each line past the first adds 0.013; e.g. three lines give BaseHeight + 0.026.
-		return this.BaseHeight + (float)(this.EntryText.textInfo.lineCount - 1) * 0.013f;
+		return this.BaseHeight + (this.EntryText.textInfo.lineCount - 1) * 0.013f;
 	}
 
 	public override bool IsSelectable()

@@ -111,9 +111,9 @@ public class ScreenFaderUtil : MonoBehaviour
             Color stateChangeFaderColor = StateChangeFader.CurrentColor;
             // When both faders are active, each channel takes the larger value; for example,
             // alphas of 0.3 and 0.8 draw at 0.8.
-            newColor = new Color((float)Mathf.Max(stateChangeFaderColor.r, CosmeticFader.CurrentColor.r),
-                            (float)Mathf.Max(StateChangeFader.CurrentColor.g, CosmeticFader.CurrentColor.g),
-                            (float)Mathf.Max(StateChangeFader.CurrentColor.b, CosmeticFader.CurrentColor.b), (float)Mathf.Max(StateChangeFader.CurrentColor.a, CosmeticFader.CurrentColor.a));
+            newColor = new Color(Mathf.Max(stateChangeFaderColor.r, CosmeticFader.CurrentColor.r),
+                            Mathf.Max(StateChangeFader.CurrentColor.g, CosmeticFader.CurrentColor.g),
+                            Mathf.Max(StateChangeFader.CurrentColor.b, CosmeticFader.CurrentColor.b), Mathf.Max(StateChangeFader.CurrentColor.a, CosmeticFader.CurrentColor.a));
             DrawQuad(newColor);
         }
         else if (StateChangeFader.IsFading)
