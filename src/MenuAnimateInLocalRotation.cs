@@ -20,15 +20,14 @@ public class MenuAnimateInLocalRotation : MenuAnimateInBase
 
 	protected LTDescr tween;
 
-	private Vector3 targetEulerAngles;
+	private Vector3 restingEulerAngles;
 
 	public override void AnimateIn(System.Action onComplete)
 	{
 		base.AnimateIn(onComplete);
 		// Captured before the start angle is written, so this is the resting pose the tween
 		// returns to.
-		Vector3 restingEulerAngles = base.transform.localEulerAngles;
-		targetEulerAngles = restingEulerAngles;
+		restingEulerAngles = base.transform.localEulerAngles;
 		Vector3 startEulerAngles = base.transform.localEulerAngles;
 		switch (TargetAxis)
 		{
@@ -82,7 +81,7 @@ public class MenuAnimateInLocalRotation : MenuAnimateInBase
 		}
 		if (tween != null)
 		{
-			base.transform.localEulerAngles = targetEulerAngles;
+			base.transform.localEulerAngles = restingEulerAngles;
 		}
 		tween = null;
 		TweenCompleted();
