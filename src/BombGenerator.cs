@@ -101,7 +101,7 @@ public class BombGenerator : MonoBehaviour
         // differ from a run without an override.
         GameObject bombPrefab = (this.BombPrefabOverride != null) ? this.BombPrefabOverride : this.GetBombPrefab(settings);
         
-        var temp = (GameObject)Instantiate(bombPrefab, spawn.transform.position, spawn.transform.rotation); // Location and Rotation of the actual bomb case in the scene
+        var temp = (GameObject)Instantiate(bombPrefab, GetSpawnPosition(spawn, bombType), GetSpawnRotation(spawn, bombType)); // Location and Rotation of the actual bomb case in the scene
         bomb = temp.GetComponent<Bomb>();
         bomb.Seed = seed; // Set seed value for the bomb object. The seed value is the mission seed
         

@@ -162,6 +162,12 @@ namespace Tests
             Assert.Equal(3, bomb.NumStrikesToLose);
             Assert.Same(bomb.GetTimer().StrikeIndicator, bomb.StrikeIndicator);
             Assert.Equal(2, bomb.StrikeIndicator.NumIndicators);
+
+            // The same round's bomb as a tabletop bomb lies flat, raised above the spawn point.
+            GameplayState round = SceneManager.Instance.GameplayState;
+            Bomb tabletop = Object.FindObjectOfType<BombGenerator>().CreateBomb(round.Mission.GeneratorSetting, round.Room.BombSpawnPosition, bomb.Seed, BombTypeEnum.Tabletop);
+            Assert.Equal(round.Room.BombSpawnPosition.transform.position + new Vector3(0f, 0.15f, 0f), tabletop.transform.position);
+            Assert.Equal(Quaternion.Euler(-90f, 0f, 0f), tabletop.transform.rotation);
         }
 
         [Fact]
