@@ -49,8 +49,8 @@ public class InvisibleMazeCell : MonoBehaviour
         manualWalls = new GameObject("Walls");
         manualWalls.transform.parent = transform;
         manualWalls.transform.localPosition = Vector3.zero;
-        // Wall geometry is built in units of 1/60 of the cell; CreateWall scales positions back
-        // down by this same factor.
+        // Wall geometry is built in units of 1/60 of the cell; CreateWall scales each wall along
+        // its length by this same factor.
         wallsDim = 1f / 60f;
         manualWalls.transform.localScale = new Vector3(wallsDim, wallsDim, wallsDim);
         manualWalls.transform.localRotation = Quaternion.identity;
@@ -82,7 +82,6 @@ public class InvisibleMazeCell : MonoBehaviour
         }
 
         Destroy(manualWalls);
-        Destroy(hiddenWalls);
     }
     /// <summary>
     /// The switch keys on Direction, so Up places the wall at +z half a cell out, Down at -z, and
@@ -113,9 +112,6 @@ public class InvisibleMazeCell : MonoBehaviour
                 break;
         }
 
-        // Positions above are in cell units; multiplying by wallsDim here brings them into the
-        // same scale as the wall containers.
-        wall.transform.localPosition = wall.transform.localPosition * wallsDim;
         wall.transform.localRotation = Quaternion.identity;
         wall.SetActive(true);
 

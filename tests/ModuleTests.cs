@@ -443,6 +443,9 @@ namespace Tests
             Route(start, bump).ForEach(arrow => Press(module.Buttons[arrow]));
             Press(module.Buttons[wall(bump)]);
             Assert.Equal(1, bomb.NumStrikes);
+            // The wall shows on the cell's edge, inside it by half its thickness.
+            Func<InvisibleMazeCell, string, Transform> child = (cell, name) => Enumerable.Range(0, cell.transform.childCount).Select(cell.transform.GetChild).First(shown => shown.name == name);
+            Assert.InRange(child(module.Cells[bump.X][bump.Y], "Quad").localPosition.magnitude, 0.4f, 0.5f);
             foreach (int arrow in Route(bump, end))
             {
                 Assert.False(module.IsSolved);
@@ -450,6 +453,13 @@ namespace Tests
             }
             Assert.True(module.IsSolved);
             Assert.Equal(1, bomb.NumStrikes);
+
+            // With hidden walls, a selected cell shows its hidden walls.
+            InvisibleMazeCell hidden = module.Cells[0][0];
+            hidden.Init(maze.GetCell(0, 0), 2, true);
+            Run(0.1f);
+            hidden.Select();
+            Assert.True(child(hidden, "HiddenWalls").gameObject.activeSelf);
         }
 
         [Fact]
