@@ -97,8 +97,8 @@ namespace Assets.Scripts.Platform.OSX
         /// location, we assume the new location is the most correct one, but if there is
         /// more missions opened on the old one, the old one will be used instead). Other save
         /// data is harder to figure out, so we chose to always default to the new location.
-        /// In any case, the old save directories are removed, regardless of the elected file
-        /// we chose to preserver.
+        /// In any case, once their files are copied, the old save directories are removed,
+        /// regardless of the elected file we chose to preserver.
         /// </summary>
         protected void FixOldBundlePath()
         {
@@ -115,7 +115,7 @@ namespace Assets.Scripts.Platform.OSX
             }
 
             // Back up old files and new files
-            CopyFiles(baseDirectoryOld, Path.Combine(Application.persistentDataPath, "Backup/oldFiles/"));
+            bool oldFilesCopied = CopyFiles(baseDirectoryOld, Path.Combine(Application.persistentDataPath, "Backup/oldFiles/"));
             // Only top-level files are copied, so the Backup folder created inside the new
             // location is not copied into itself.
             CopyFiles(Application.persistentDataPath, Path.Combine(Application.persistentDataPath, "Backup/newFiles/"));
@@ -141,7 +141,14 @@ namespace Assets.Scripts.Platform.OSX
             {
                 // Overwrites same-named files in the new location with every top-level old file,
                 // not only progression.xml.
-                CopyFiles(baseDirectoryOld, Application.persistentDataPath);
+                oldFilesCopied = CopyFiles(baseDirectoryOld, Application.persistentDataPath) && oldFilesCopied;
+            }
+
+            // An old file that failed to copy keeps the old directory, and the migration repeats
+            // on the next start.
+            if (!oldFilesCopied)
+            {
+                return;
             }
 
             // Delete old directory
@@ -159,9 +166,9 @@ namespace Assets.Scripts.Platform.OSX
 
         /// <summary>
         /// Non-recursive, and existing destination files are overwritten. The first exception stops
-        /// the remaining copies and is only logged.
+        /// the remaining copies, is logged, and makes this return false.
         /// </summary>
-        protected void CopyFiles(string oldPath, string newPath)
+        protected bool CopyFiles(string oldPath, string newPath)
         {
             try
             {
@@ -180,7 +187,9 @@ namespace Assets.Scripts.Platform.OSX
             catch (Exception e)
             {
                 logger.ErrorFormat("Failed to copy directory \"{0}\": {1}", oldPath, e.Message);
+                return false;
             }
+            return true;
         }
     }
 }
