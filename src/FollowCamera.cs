@@ -49,9 +49,8 @@ public class FollowCamera : MonoBehaviour {
 
                 Vector3 torgin = new Vector3(transform.position.x, 0, transform.position.z);
                 Vector3 torig = new Vector3(TransformToFollow.position.x, 0, TransformToFollow.position.z);
-                // The camera turns to face away from the target's flat position, on the same side
-                // as the orbit offset.
-                transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation((torgin - torig).normalized), RotationSlerpAmount * Time.deltaTime * 60);
+                // The camera turns to face the target's flat position.
+                transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation((torig - torgin).normalized), RotationSlerpAmount * Time.deltaTime * 60);
                 // Roll is forced to zero after the slerp so the horizon stays level.
                 transform.rotation = Quaternion.Euler(transform.rotation.eulerAngles.x, transform.rotation.eulerAngles.y, 0);
             }

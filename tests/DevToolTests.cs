@@ -21,7 +21,8 @@ namespace Tests
     /// button or key it reacts to, and the one effect its code has; none of them logs an exception.
     /// (TestKeypad runs in ModuleTests and InteractiveManualTestBootstrap in InputTests;
     /// LargeTextureFinder, TextMeshLostReference and BatchTester have no code to run; RotateSmoothTest,
-    /// Fps, TestStartGame, ScreenshotSaver and TestToyCube do nothing but drive the engine's stand-ins.)
+    /// Fps, TestStartGame, ScreenshotSaver and TestToyCube do nothing but drive the engine's stand-ins;
+    /// FollowCamera, which no scene holds, runs here on a target of its own.)
     /// </summary>
     public class DevToolTests
     {
@@ -206,6 +207,17 @@ namespace Tests
                 Assert.Equal(Color.red, Colour(cube.transform));
                 Assert.True(Vector3.Distance(new Vector3(5f, 0f, 0f), cube.transform.position) < 0.001f);
                 Assert.InRange(follow.transform.localPosition.x, -0.13f, 0.13f);
+            },
+            ["FollowCamera"] = () =>
+            {
+                StartToMainScene();
+                Transform target = new GameObject("Target").transform;
+                target.position = new Vector3(1f, 0f, 1f);
+                FollowCamera camera = Make<FollowCamera>(c => c.FollowDistance = 2f);
+                camera.SetTransformToFollow(target);
+                Run(1f);
+                // The camera, put in front of the target, turns to face it.
+                Assert.True(Vector3.Angle(camera.transform.forward, target.position - camera.transform.position) < 1f);
             },
             ["TextSizeTestPage"] = () =>
             {
