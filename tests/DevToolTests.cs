@@ -210,7 +210,6 @@ namespace Tests
             },
             ["FollowCamera"] = () =>
             {
-                StartToMainScene();
                 Transform target = new GameObject("Target").transform;
                 target.position = new Vector3(1f, 0f, 1f);
                 FollowCamera camera = Make<FollowCamera>(c => c.FollowDistance = 2f);
